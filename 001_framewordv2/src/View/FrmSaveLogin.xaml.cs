@@ -1,0 +1,43 @@
+using System;
+
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+namespace framewordv2.View
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class FrmSaveLogin : RenrelorForm
+    {
+        int _countSeconds = 5;
+        public FrmSaveLogin()
+        {
+            InitializeComponent();
+            V_ToHomePage();
+        }
+        void V_ToHomePage()
+        {
+            // Ticks once per second starting from 5. Returning Convert.ToBoolean(count) keeps the
+            // timer running while the count is non-zero and stops it when it reaches 0. That gives
+            // about five seconds before the switch to the main form.
+            Device.StartTimer(TimeSpan.FromSeconds(1), () =>
+            {
+                this._countSeconds--;
+                this.txtCount.Text = "Sau " + this._countSeconds.ToString() + " giây sẽ tự động đi đến trang chủ";
+                if (this._countSeconds == 0)
+                {
+                    App.Current.MainPage = new RenrelorFrmMain();
+                }
+                return Convert.ToBoolean(this._countSeconds);
+            });
+        }
+
+        /// <summary>
+        /// Skips the countdown. The timer is not stopped, so it can still set the main page again
+        /// when it reaches zero.
+        /// </summary>
+        private void RenrelorButton_Clicked(object sender, EventArgs e)
+        {
+            App.Current.MainPage = new RenrelorFrmMain();
+        }
+    }
+}
