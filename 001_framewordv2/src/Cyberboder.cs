@@ -1,4 +1,3 @@
-using LAB.RenrelorControls;
 using Xamarin.Forms;
 using Syncfusion.XForms.TextInputLayout;
 

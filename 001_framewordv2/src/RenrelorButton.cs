@@ -1,4 +1,3 @@
-using LAB.RenrelorControls;
 using System;
 using Syncfusion.XForms.Buttons;
 using Xamarin.Essentials;

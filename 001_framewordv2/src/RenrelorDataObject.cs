@@ -322,8 +322,11 @@ namespace framewordv2
                         case "datetime":
                             newrow[key] = new DateTime(1900, 1, 1);
                             break;
-                        case "int":
+                        case "int32":
                             newrow[key] = 0;
+                            break;
+                        case "int64":
+                            newrow[key] = 0L;
                             break;
                         case "decimal":
                             newrow[key] = Convert.ToDecimal(0);
@@ -331,10 +334,10 @@ namespace framewordv2
                         case "double":
                             newrow[key] = Convert.ToDouble(0);
                             break;
-                        case "float":
+                        case "single":
                             newrow[key] = Convert.ToSingle(0);
                             break;
-                        case "bool":
+                        case "boolean":
                             newrow[key] = false;
                             break;
                         default:

@@ -129,7 +129,7 @@ namespace framewordv2
         /// Wraps the page in its own NavigationPage before pushing it modally, so its title view
         /// and bar show. homePage is not used.
         /// </summary>
-        public async Task Show(ContentPage thisPage, Page homePage)
+        public async Task Show(Page thisPage, Page homePage = null)
         {
             NavigationPage navigation = new NavigationPage(this);
             await thisPage.Navigation.PushModalAsync(navigation);
@@ -174,7 +174,7 @@ namespace framewordv2
         /// Non-blocking confirm built on RenrelorPopup. The method returns right away, and the result
         /// arrives only through actionOk or actionCancel. Either action may be null.
         /// </summary>
-        public void msgbox(string MsgNote, string Ok, string cancel, Action<object, EventArgs> actionOk, Action<object, EventArgs> actionCancel)
+        public void msgbox(string MsgNote, string Ok, string cancel, Action<object, EventArgs> actionOk, Action<object, EventArgs> actionCancel = null)
         {
             RenrelorPopup popup = new RenrelorPopup();
             StackLayout stackDefault = new StackLayout() { Padding = 16, Spacing = 16 };

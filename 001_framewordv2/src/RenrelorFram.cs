@@ -15,7 +15,7 @@ namespace framewordv2
             HasShadow = false;
             BackgroundColor = renrelorDefault.renrelorSmodb.V_GetColor(renrelorDefault.FrameStyle.BackGroundColorDefault);
             BorderColor = Xamarin.Forms.Color.FromHex(renrelorDefault.FrameStyle.Color_Border);
-            CornerRadius = renrelorDefault.FrameStyle.Corner_Radius;
+            CornerRadius = (float)renrelorDefault.FrameStyle.Corner_Radius;
             Padding = 0;
         }
         /// <summary>

@@ -282,13 +282,5 @@ namespace framewordv2
         }
         public delegate void ClickedEvent(RenrelorLabel sender, EventArgs e);
     }
-    //***************
-    public enum RenrelorLabeType
-    {
-        labelChinh,
-        labelPhu,
-        labelHighLine,
-        labelhindText
-    }
 
 }

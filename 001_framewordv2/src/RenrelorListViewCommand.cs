@@ -109,4 +109,15 @@ namespace framewordv2
             ((renrelorLinearGradientBrush)bindable).color2 = (Color)newValue;
         }
     }
+    public static class RenrelorBindingExtensions
+    {
+        /// <summary>
+        /// SetBinding that returns the object, so a binding can be set inside an initializer.
+        /// </summary>
+        public static T V_SetBinding<T>(this T o, BindableProperty property, string path) where T : BindableObject
+        {
+            o.SetBinding(property, path);
+            return o;
+        }
+    }
 }

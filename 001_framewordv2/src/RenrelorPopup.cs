@@ -20,8 +20,8 @@ namespace framewordv2
         {
             IsOpen = false;
         }
-        View _Content;
-        public View ContentView
+        Xamarin.Forms.View _Content;
+        public Xamarin.Forms.View ContentView
         {
             set
             {

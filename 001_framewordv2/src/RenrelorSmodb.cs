@@ -14,8 +14,7 @@ using framewordv2.View;
 using framewordv2.View.ContentView;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static framewordv2.renrelorDefault;
-using Resources = framewordv2.Resources;
+using static renrelorDefault;
 
 public class RenrelorSmodb
 {
@@ -95,7 +94,7 @@ public class RenrelorSmodb
                             case "DATETIME":
                                 root += ((DateTime)dr[key]).ToString("yyyyMMdd");
                                 break;
-                            case "INT":
+                            case "INT32":
                                 root += ((int)dr[key]).ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             case "DOUBLE":
@@ -104,10 +103,10 @@ public class RenrelorSmodb
                             case "DECIMAL":
                                 root += ((decimal)dr[key]).ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture);
                                 break;
-                            case "FLOAT":
+                            case "SINGLE":
                                 root += ((float)dr[key]).ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture);
                                 break;
-                            case "LONG":
+                            case "INT64":
                                 root += ((long)dr[key]).ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             case "BOOL":
@@ -754,7 +753,7 @@ public class RenrelorSmodb
     }
 
 
-    public void PopupNotifiStatus(RenrelorDataTable dtStatus, Action<object, EventArgs> eventHandler)
+    public void PopupNotifiStatus(RenrelorDataTable dtStatus, Action<object, EventArgs> eventHandler = null)
     {
         var stackLayout = new StackLayout
         {

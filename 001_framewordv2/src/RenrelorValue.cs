@@ -611,7 +611,7 @@ namespace framewordv2
         /// Shows a non-modal confirm popup and returns before the user answers. Results arrive only
         /// through the callbacks, which receive this view as sender. Either action may be null.
         /// </summary>
-        public void msgbox(string MsgNote, string Ok, string cancel, Action<object, EventArgs> actionOk, Action<object, EventArgs> actionCancel)
+        public void msgbox(string MsgNote, string Ok, string cancel, Action<object, EventArgs> actionOk, Action<object, EventArgs> actionCancel = null)
         {
             RenrelorPopup popup = new RenrelorPopup();
 

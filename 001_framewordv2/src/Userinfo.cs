@@ -170,6 +170,10 @@ namespace framewordv2
         /// email. Returns false, with an optional alert, when the call fails or the server status
         /// is "N".
         /// </summary>
+        /// <summary>
+        /// Signs in again with the stored Email and UserName, showing no error.
+        /// </summary>
+        public Task<bool> V_Login(ContentPage _this) => V_Login(_this, Email, UserName, false);
         public async Task<bool> V_Login(ContentPage _this, string Email, string User_Name, bool isShowerror)
         {
             RenrelorSmlib RenrelorSmlib = new RenrelorSmlib();

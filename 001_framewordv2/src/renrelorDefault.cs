@@ -1,6 +1,5 @@
 using framewordv2;
 using framewordv2.Module;
-using framewordv2.windows;
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json;
 using Syncfusion.Licensing;

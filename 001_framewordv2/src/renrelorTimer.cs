@@ -1,4 +1,5 @@
 using Syncfusion.SfPicker.XForms;
+using SelectionChangedEventArgs = Syncfusion.SfPicker.XForms.SelectionChangedEventArgs;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Plugin.Media;
-using syncUser;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
-using framewordv2.Models;
 
 namespace framewordv2.ContenView
 {
@@ -35,12 +34,12 @@ namespace framewordv2.ContenView
                 return;
             }
             
-            foreach (RenrelorDataRow item in dt.data.Tables[0])
+            foreach (RenrelorDataRow item in dt.data.Tables(0))
             {
                 
                 var D = new DataNoti() { dtdataItem = item };
                 // Every notification is given the same third result table.
-                D.BindingData(dt.data.Tables[2]);
+                D.BindingData(dt.data.Tables(2));
                 _DataNoti.Add(D);
             }
             MsgListData.ItemsSource = _DataNoti;
@@ -61,7 +60,7 @@ namespace framewordv2.ContenView
                 return;
             }
             // Only the first returned row is saved.
-            RenrelorSmodb.SaveFile(dt.data.Tables[0].Rows[0]["file_name"].ToString(), dt.data.Tables[0].Rows[0]["file_bit"].ToString(), "");
+            RenrelorSmodb.SaveFile(dt.data.Tables(0).Rows(0)["file_name"].ToString(), dt.data.Tables(0).Rows(0)["file_bit"].ToString(), "");
             return;
         }
     }

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace framewordv2.ContenView
 {
-    [XamlFilePath("View/ContentView/RenrelorScreen.xaml")]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RenrelorScreen : RenrelorContentView
     {

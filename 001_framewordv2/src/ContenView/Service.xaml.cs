@@ -1,8 +1,5 @@
-using RenrelorContentView;
-using RenrelorLable;
-using SmartClass;
-using SmartClass.Element_Form;
 using Syncfusion.ListView.XForms;
+using ItemTappedEventArgs = Syncfusion.ListView.XForms.ItemTappedEventArgs;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -10,7 +7,7 @@ using Xamarin.Forms.Xaml;
 namespace framewordv2.ContenView
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class Service : RenrelorContentView.RenrelorContentView
+    public partial class Service : RenrelorContentView
     {
         public Service()
         {

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using System.Net.Http;
 using framewordv2.View;
-using System.Web.Services.Description;
 using Newtonsoft.Json;
 using Microsoft.AspNetCore.SignalR.Client;
 using Xamarin.CommunityToolkit.Extensions;
@@ -40,7 +39,7 @@ namespace framewordv2.ContenView
                     Msgbox(rt.message);
                     return;
                 }
-                renrelorDefault.dtUserinfo = rt.data.Tables[0];
+                renrelorDefault.dtUserinfo = rt.data.Tables(0);
             }
             ListData.ItemsSource = renrelorDefault.dtUserinfo;
             // Height assumes about 48 units per row plus 8 for the frame's vertical padding; five

@@ -110,7 +110,7 @@ namespace framewordv2.Controler
         /// <summary>
         /// Replaces any previous form, so the popup holds one edit view at a time.
         /// </summary>
-        public void ContentEdit(View editform)
+        public void ContentEdit(Xamarin.Forms.View editform)
         {
             this.stactContent.Children.Clear();
             this.stactContent.Children.Add(editform);

@@ -45,7 +45,7 @@ namespace framewordv2.View
                 }
                 else
                 {
-                    string groupby = result.data.Tables[0].Rows[0]["isGroup"].ToString();
+                    string groupby = result.data.Tables(0).Rows(0)["isGroup"].ToString();
                     lsdanhsachDiaDiem.DataSource.GroupDescriptors.Clear();
                     // An empty or null isGroup leaves the list flat; otherwise its value names the
                     // column whose text becomes each row's group key.
@@ -65,7 +65,7 @@ namespace framewordv2.View
 
                     // Tables[1] holds the places; Tables[0] only carries settings, and its first
                     // row is read above, so an empty Tables[0] throws before the list is filled.
-                    dtDataDiaDiem = result.data.Tables[1];
+                    dtDataDiaDiem = result.data.Tables(1);
 
                     
 

@@ -3,7 +3,6 @@ using framewordv2.View.ContentView;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using framewordv2.Lib.SQLHelpers;
 using framewordv2.View.ContentView.HangHoa;
 using framewordv2.View.ContentView.VeCuaToi;
 

@@ -1,4 +1,3 @@
-using framewordv2.Lib.SQLHelpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

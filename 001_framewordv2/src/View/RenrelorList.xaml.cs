@@ -1,8 +1,8 @@
 using framewordv2.Controler;
-using framewordv2.Model;
 using framewordv2.View.ContentView;
 using Newtonsoft.Json;
 using Syncfusion.ListView.XForms;
+using ItemTappedEventArgs = Syncfusion.ListView.XForms.ItemTappedEventArgs;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using framewordv2.MSAppCode;
 using Syncfusion.Licensing;
 using System;
 using System.Threading.Tasks;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using framewordv2;
-using mobiapv2.Models;
 using mobiapv2.View.Customer.ChonXe.ContenView;
 using mobiapv2.View.Customer.ThanhToan;
 using mobiapv2.View.Customer.TimLoTrinh;

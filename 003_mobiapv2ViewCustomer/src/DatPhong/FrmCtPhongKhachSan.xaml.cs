@@ -25,15 +25,15 @@ namespace mobiapv2.View.Customer.DatPhong
 
             // Row 0 of the first table supplies the page title; the next three tables hold hotels,
             // rooms and photos.
-            AddBarControl(dataReturn.data.Tables[0].Rows[0]["Ten_DDKs"].ToString(), false, false);
+            AddBarControl(dataReturn.data.Tables(0).Rows(0)["Ten_DDKs"].ToString(), false, false);
             lisKhachSan = new List<dataKhachSan>();
-            foreach (RenrelorDataRow dr in dataReturn.data.Tables[1])
+            foreach (RenrelorDataRow dr in dataReturn.data.Tables(1))
             {
                 var ltKs = new dataKhachSan { TTKS = dr, ishow = false };
                 ltKs.lsDataPhong = new List<dataPhongKhachSan>();
                 // Rooms are matched to the hotel by filtering on ma_ks, so a room row whose ma_ks
                 // differs from every hotel is never shown.
-                foreach (var d1 in dataReturn.data.Tables[2].Select("ma_ks='" + dr["ma_ks"].ToString() + "'"))
+                foreach (var d1 in dataReturn.data.Tables(2).Select("ma_ks='" + dr["ma_ks"].ToString() + "'"))
                 {
                     var fr = new dataPhongKhachSan();
                     fr.phongkhachsan = d1;
@@ -41,7 +41,7 @@ namespace mobiapv2.View.Customer.DatPhong
                     // binds to an empty table rather than null.
                     if (fr.chitietphongkhachsan == null)
                         fr.chitietphongkhachsan = new RenrelorDataTable();
-                    foreach (var d2 in dataReturn.data.Tables[3].Select("ma_ks='" + dr["ma_ks"].ToString() + "'"))
+                    foreach (var d2 in dataReturn.data.Tables(3).Select("ma_ks='" + dr["ma_ks"].ToString() + "'"))
                     {
                         // Photos are matched to a room by Ma_hangphong, trimmed and upper-cased on
                         // both sides, so " dlx" and "DLX" count as the same room type.

@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Syncfusion.ListView.XForms;
 using Syncfusion.XForms.Buttons;
-using mobiapv2.View.Customer.LoTrinhCu;
 using System.Globalization;
 
 namespace mobiapv2.View.Customer.TimLoTrinh

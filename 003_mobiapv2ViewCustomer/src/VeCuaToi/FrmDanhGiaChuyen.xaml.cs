@@ -9,7 +9,6 @@ using Xamarin.Forms.PlatformConfiguration;
 
 using Xamarin.Forms.Xaml;
 using static Syncfusion.XForms.TextInputLayout.SfTextInputLayout;
-using static framewordv2.RenrelorSmLib;
 
 using Xamarin.Essentials;
 

@@ -32,12 +32,12 @@ namespace mobiapv2.View.Customer.VeCuaToi
             }
 
             // An empty first table leaves drPh unset.
-            if (dataReturn.data.Tables[0].Count < 1)
+            if (dataReturn.data.Tables(0).Count < 1)
             {
                 return;
             }
 
-            drPh = dataReturn.data.Tables[0].Rows[0];
+            drPh = dataReturn.data.Tables(0).Rows(0);
 
             // The WebView source binds to [UrlMap], so setting the row as context is what loads
             // the map; if either early return fires, the view stays blank.

@@ -1,10 +1,7 @@
 using Xamarin.Forms;
 using framewordv2;
-using mobiapv2.View.Home.FunctionPages;
-using mobiapv2.View.Customer.ddh;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using apv2;
 
 namespace mobiapv2.View.Customer.XeBus
 {

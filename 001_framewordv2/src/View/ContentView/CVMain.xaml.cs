@@ -1,5 +1,3 @@
-using WelbeNix;
-using WelbeNixNetCore;
 using framewordv2.View.ContentView.TaiKhoan;
 using framewordv2.View.ContentView.ThongBao_KhuyenMai;
 using mobiapv2.View.Customer.ThanhToan;

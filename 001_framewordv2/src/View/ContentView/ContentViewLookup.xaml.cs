@@ -75,7 +75,7 @@ namespace framewordv2.View.ContentView
                 {
                     Padding = new Thickness(5)
                 };
-                RenrelorLabel label = new RenrelorLabel { FontSize = this.renrelorDefault.fontSize, TextColor = Color.FromHex("#3A3A3C"), HorizontalOptions = LayoutOptions.FillAndExpand, HorizontalTextAlignment = TextAlignment.Start, };
+                RenrelorLabel label = new RenrelorLabel { FontSize = renrelorDefault.fontSize, TextColor = Color.FromHex("#3A3A3C"), HorizontalOptions = LayoutOptions.FillAndExpand, HorizontalTextAlignment = TextAlignment.Start, };
                 label.SetBinding(Label.TextProperty, "[" + ColunmView + "]");
                 stackLayout.Children.Add(label);
                 stackLayout.Children.Add(new StackLayout { HeightRequest = 1, BackgroundColor = Color.LightSlateGray });

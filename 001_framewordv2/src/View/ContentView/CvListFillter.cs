@@ -8,7 +8,6 @@ using framewordv2.View.ContentView;
 
 namespace framewordv2.View.ContentView
 {
-    [XamlFilePath("View/ContentView/CvListFillter.xaml")]
     public partial class CvListFillter : RenrelorContentView
     {
         public RenrelorDataSet dsLookup;
@@ -81,7 +80,7 @@ namespace framewordv2.View.ContentView
                 return stack;
             });
          
-            lsData.SelectionMode = SelectionMode.Multiple;
+            lsData.SelectionMode = Syncfusion.ListView.XForms.SelectionMode.Multiple;
             lsData.AutoFitMode = AutoFitMode.Height;
             // dtClone gets one blank row to hold the values the user enters; V_Fillter reads only
             // row 0, so each call here appends a row that V_Fillter never reads.

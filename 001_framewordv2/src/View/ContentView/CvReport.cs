@@ -1,4 +1,3 @@
-using framewordv2.LibraryRenrelor;
 using System;
 using Xamarin.Forms;
 

@@ -1,6 +1,5 @@
 using framewordv2;
 using mobiapv2.View.Customer.ChonXe;
-using mobiapv2.View.Object;
 using Syncfusion.ListView.XForms;
 using System;
 using System.Threading.Tasks;

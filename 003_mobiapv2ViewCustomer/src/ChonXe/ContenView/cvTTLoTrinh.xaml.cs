@@ -1,6 +1,4 @@
 using framewordv2;
-using mobiap_tochuc.Model;
-using mobiapv2.Model;
 using Syncfusion.SfRating.XForms;
 using System.Collections.Generic;
 using Xamarin.Essentials;

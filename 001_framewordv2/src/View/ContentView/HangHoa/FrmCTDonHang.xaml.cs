@@ -31,10 +31,10 @@ namespace framewordv2.View.ContentView.HangHoa
             if (await RenrelorSmodb.V_CheckDataReturnAsync(returnDataMsg) == false) { return; }
             // Only the first header row is used; the flags, action targets and order code all come
             // from it.
-            drPH = returnDataMsg.data.Tables[0].Rows[0];
-            dtTrangThai = returnDataMsg.data.Tables[2];
-            dtInfoHH = returnDataMsg.data.Tables[3];
-            listImage.ItemsSource = returnDataMsg.data.Tables[1];
+            drPH = returnDataMsg.data.Tables(0).Rows(0);
+            dtTrangThai = returnDataMsg.data.Tables(2);
+            dtInfoHH = returnDataMsg.data.Tables(3);
+            listImage.ItemsSource = returnDataMsg.data.Tables(1);
             stepProgress.Orientation = StepOrientation.Vertical;
             stepProgress.TitleAlignment = StepTitleAlignment.Start;
             stepProgress.NotStartedStepStyle.MarkerShapeType = StepShapeType.Square;

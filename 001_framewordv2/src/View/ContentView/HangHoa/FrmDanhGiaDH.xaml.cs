@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
 
 namespace framewordv2.View.ContentView.HangHoa
 {
-    [XamlCompilation(compilationOptions: XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmDanhGiaDH : RenrelorForm
     {
         public FrmDanhGiaDH()

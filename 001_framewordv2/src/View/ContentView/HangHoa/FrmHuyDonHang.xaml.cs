@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using framework.Views;
 using framewordv2.Controler;
 using Xamarin.Essentials;
 

@@ -1,16 +1,7 @@
-using RenrelorFrame.Authentication.Model;
-using RenrelorX3.Brain;
-using RenrelorX3.Brain.Extension;
-using RenrelorX3.Brain.Sqlite;
-using RenrelorX3.XForm;
 using framewordv2.View.ContentView.HangHoa;
 using framewordv2.View.ContentView.HangHoa.ContentView;
-using framewordv2.View.ContentView.TrackingSalesPerson.ContentView;
-using framewordv2.View.Page;
-using First.XForm.Controls;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using RenrelorX3.XForm.Extension;
 using System;
 using System.Linq;
 using System.Net.Http;

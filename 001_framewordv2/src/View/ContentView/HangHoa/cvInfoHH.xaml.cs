@@ -1,4 +1,3 @@
-using framewordv2.Model;
 using Plugin.Media.Abstractions;
 using Syncfusion.SfBusyIndicator.XForms;
 using Syncfusion.SfCalendar.XForms;

@@ -1,4 +1,3 @@
-using framewordv2.Core;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -34,9 +33,9 @@ namespace framewordv2.View.ContentView.HopDong
             }
             // Result sets are positional: table 0 holds the single header row, table 1 amenities,
             // table 2 photos.
-            drPH = res.data.Tables[0].Rows[0];
-            dtTienIch = res.data.Tables[1];
-            dtAnhXe = res.data.Tables[2];
+            drPH = res.data.Tables(0).Rows(0);
+            dtTienIch = res.data.Tables(1);
+            dtAnhXe = res.data.Tables(2);
 
             // Header row is the binding context so the XAML label can read Ten_LoaiXe by indexer.
             this.BindingContext = drPH;

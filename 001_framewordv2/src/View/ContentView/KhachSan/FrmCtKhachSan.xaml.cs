@@ -5,7 +5,6 @@ using Xamarin.Essentials;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.CommunityToolkit.Effects;
-using framewordv2.Renrelor;
 
 namespace framewordv2.View.ContentView.KhachSan
 {

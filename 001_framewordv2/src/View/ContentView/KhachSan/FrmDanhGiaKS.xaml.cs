@@ -1,4 +1,3 @@
-using framewordv2.Model;
 using Syncfusion.SfRating.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -23,7 +22,7 @@ namespace framewordv2.View.ContentView.KhachSan
             if (!await RenrelorSmodb.V_CheckDataReturnAsync(dataReturn))
                 return;
             // Only the first row of the first table is used.
-            drPH = dataReturn.data.Tables[0].Rows[0];
+            drPH = dataReturn.data.Tables(0).Rows(0);
             BindingContext = drPH;
             // Only "1" in Danh_Gia enables rating; any other value disables the form and hides the
             // send button.
@@ -63,7 +62,7 @@ namespace framewordv2.View.ContentView.KhachSan
                 strData + "#" + user.Ma_Dvcs + "#" + user.UserName);
             if (!await RenrelorSmodb.V_CheckDataReturnAsync(returnDataSave))
                 return;
-            RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables[0], (iTrue, ei) =>
+            RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables(0), (iTrue, ei) =>
             {
                 if ((bool)iTrue)
                 {

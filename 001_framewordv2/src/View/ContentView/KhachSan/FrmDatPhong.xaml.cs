@@ -5,7 +5,6 @@ namespace framewordv2.View.ContentView.KhachSan
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
     using framewordv2.Controler;
-    using framewordv2.Controler.DrawControl;
     using Syncfusion.XForms.Buttons;
     using Syncfusion.XForms.Popup;
     using Syncfusion.SfNumericTextBox.XForms;
@@ -48,17 +47,17 @@ namespace framewordv2.View.ContentView.KhachSan
 
             // Table order is fixed by the procedure: 0 banners, 1 the header row, 2 destinations,
             // 3 places, 4 hotels, 5 room classes.
-            drPh = result.data.Tables[1].Rows[0];
+            drPh = result.data.Tables(1).Rows(0);
 
 
-            slideBanner.ItemsSource = result.data.Tables[0];
-            lsdd.ItemsSource = result.data.Tables[2];
+            slideBanner.ItemsSource = result.data.Tables(0);
+            lsdd.ItemsSource = result.data.Tables(2);
 
-            Ma_DDKs1.DtLookup = result.data.Tables[3];
+            Ma_DDKs1.DtLookup = result.data.Tables(3);
             Ma_DDKs1.Field_Name = "Ma_DDKs";
             Ma_DDKs1.Field_Display = "Ten_DDKs";
 
-            Ma_Ks.DtLookup = result.data.Tables[4];
+            Ma_Ks.DtLookup = result.data.Tables(4);
             Ma_Ks.Field_Name = "Ma_Ks";
             Ma_Ks.Field_Display = "Ten_Ks";
             // Both lookups start filtered by the codes already in the header row, so a saved place
@@ -66,7 +65,7 @@ namespace framewordv2.View.ContentView.KhachSan
             // filter text as they stand.
             Ma_Ks.strFillter = "Ma_DDKs='" + drPh["Ma_DDKs"].ToString() + "'";
 
-            Ma_HangPhong.DtLookup = result.data.Tables[5];
+            Ma_HangPhong.DtLookup = result.data.Tables(5);
             Ma_HangPhong.Field_Name = "Ma_HangPhong";
             Ma_HangPhong.Field_Display = "Ten_HangPhong";
             Ma_HangPhong.strFillter = "Ma_Ks='" + drPh["Ma_Ks"].ToString() + "'";
@@ -106,8 +105,8 @@ namespace framewordv2.View.ContentView.KhachSan
             }
 
             cvInfoKS cvInfoKS = new cvInfoKS();
-            cvInfoKS.drPH = result.data.Tables[0].Rows[0];
-            cvInfoKS.dtImage = result.data.Tables[1];
+            cvInfoKS.drPH = result.data.Tables(0).Rows(0);
+            cvInfoKS.dtImage = result.data.Tables(1);
             cvInfoKS.V_Load();
             cvInfoKS.thisParent = popup;
             popup.ContentView = cvInfoKS;
@@ -407,7 +406,7 @@ namespace framewordv2.View.ContentView.KhachSan
                 return;
             }
             // Only the first row of the first table is read for the price.
-            lblSoTien.Text= result.data.Tables[0].Rows[0]["Tien_NT"].ToString();
+            lblSoTien.Text= result.data.Tables(0).Rows(0)["Tien_NT"].ToString();
         }
         async void BtnDatPhong_Clicked(object sender, EventArgs e)
         {
@@ -422,7 +421,7 @@ namespace framewordv2.View.ContentView.KhachSan
 
             // The form is reset only when the save reports success; on failure the guest keeps the
             // entered data.
-            RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables[0], (isTrue, ei) =>
+            RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables(0), (isTrue, ei) =>
             {
                 if ((bool)isTrue)
                 {

@@ -1,5 +1,4 @@
 using framewordv2.View.ContentView.KhachSan.ContentView;
-using R1RenrelorMobile.View.Dialog;
 using Syncfusion.ListView.XForms;
 using Syncfusion.SfPullToRefresh.XForms;
 using Syncfusion.XForms.Backdrop;

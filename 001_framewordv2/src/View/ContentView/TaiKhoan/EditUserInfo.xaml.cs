@@ -34,12 +34,12 @@ namespace framewordv2.View.ContentView.TaiKhoan
             }
             // Row 0 of the first returned table becomes the editable record; the save later
             // serializes this same row, so edits made through the bindings are what get sent.
-            drPh = redt.data.Tables[0].Rows[0];
+            drPh = redt.data.Tables(0).Rows(0);
             // The last table in the result is passed separately from the full set; the lookup
             // tables are then taken from the resulting dataset by name.
-            dsDataEditUser = RenrelorSmodb.V_SetDataToDataset(redt.data, redt.data.Tables[redt.data.Count -1]);
-            dtDmNN = dsDataEditUser.Tables["DmNN"];
-            dtDmMDDL= dsDataEditUser.Tables["DmMDDL"];
+            dsDataEditUser = RenrelorSmodb.V_SetDataToDataset(redt.data, redt.data.Tables(redt.data.Count -1));
+            dtDmNN = dsDataEditUser.Tables("DmNN");
+            dtDmMDDL= dsDataEditUser.Tables("DmMDDL");
             Ma_NN.Field_Name = "Ma_NN";
             Ma_NN.Field_Display = "Ten_NN";
             Ma_NN.DtLookup = dtDmNN;
@@ -67,7 +67,7 @@ namespace framewordv2.View.ContentView.TaiKhoan
                 return;
             }
             // The page closes only from the notification callback, after the status is shown.
-            RenrelorSmodb.PopupNotifiStatus(redtSave.data.Tables[0], (sednder, er) =>
+            RenrelorSmodb.PopupNotifiStatus(redtSave.data.Tables(0), (sednder, er) =>
             {
                 Close();
             }

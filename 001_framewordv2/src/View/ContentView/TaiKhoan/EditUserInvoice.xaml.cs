@@ -1,4 +1,3 @@
-using framewordv2.Model;
 using Syncfusion.SfDataGrid.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -20,7 +19,7 @@ namespace framewordv2.View.ContentView.TaiKhoan
         {
             ReturnData AM_DataOut = await RenrelorSmlib.SQLExecute("CP_Mobi_LoadDataUser_VAT", user.Ma_Dvcs + "#" + user.UserName);
             if (!await RenrelorSmodb.V_CheckDataReturnAsync(AM_DataOut)) return;
-            drPh = AM_DataOut.data.Tables[0].Rows[0];
+            drPh = AM_DataOut.data.Tables(0).Rows(0);
             // The XAML binds indexers like [Email_VAT] to this row, so edits write straight into
             // drPh.
             BindingContext = drPh;
@@ -36,7 +35,7 @@ namespace framewordv2.View.ContentView.TaiKhoan
             // Arguments are joined with '#': XML, unit, then user name.
             ReturnData AM_DataOutSave = await RenrelorSmlib.SQLExecute("CP_Mobi_DataUser_VAT_Save", sql + "#" + user.Ma_Dvcs + "#" + user.UserName);
             if (!await RenrelorSmodb.V_CheckDataReturnAsync(AM_DataOutSave)) return;
-            RenrelorSmodb.PopupNotifiStatus(AM_DataOutSave.data.Tables[0], (i, ei) =>
+            RenrelorSmodb.PopupNotifiStatus(AM_DataOutSave.data.Tables(0), (i, ei) =>
             {
                 // The screen closes only after the result popup is acknowledged.
                 Close();

@@ -1,9 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using framewordv2.Class;
-using framewordv2.Models;
-using framewordv2.View.ContentView.TaiKhoan.InfoDetailPopup;
 
 namespace framewordv2.View.ContentView.TaiKhoan
 {

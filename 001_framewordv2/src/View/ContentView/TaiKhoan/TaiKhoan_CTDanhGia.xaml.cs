@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Xamarin.CommunityToolkit.UI.Views;
-using static framewordv2.Cyberlib;
 using Syncfusion.ListView.XForms.Control;
 using framewordv2.Controler;
 
@@ -29,7 +28,7 @@ namespace framewordv2.View.ContentView.TaiKhoan
             if (await this.RenrelorSmodb.V_CheckDataReturnAsync(dataReturn) == false) { return; }
             // The first row of the first table is taken as the review; the whole page binds to it,
             // so the XAML bracket paths name its columns.
-            drPH = dataReturn.data.Tables[0].Rows[0];
+            drPH = dataReturn.data.Tables(0).Rows(0);
             BindingContext = drPH;
         }
     }

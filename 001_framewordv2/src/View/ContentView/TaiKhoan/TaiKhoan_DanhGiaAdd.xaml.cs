@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using framewordv2.Controler;
-using framewordv2.Model;
 
 namespace framewordv2.View.ContentView.TaiKhoan
 {

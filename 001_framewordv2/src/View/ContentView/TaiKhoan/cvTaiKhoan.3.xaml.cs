@@ -1,18 +1,10 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Shapes;
-using SignalRWebViewSample.HubConnectivity;
-using framewordv2.View.ViewSingle;
-using framewordv2.View.Popup;
 using Xamarin.Essentials;
 
 using Syncfusion.XForms.TabView;
 using Syncfusion.SfProgressBar.XForms;
-using framewordv2.View.ContentView.MoiGioi;
-using framewordv2.View.ContentView.Notification;
-using static framewordv2.View.ContentView.Notification.cvNotification;
-using static framewordv2.View.ContentView.nvc;
-using framewordv2.View.ContentView.BatDongSan;
 using Syncfusion.SfBusyIndicator.XForms;
 
 namespace framewordv2.View.ContentView.TaiKhoan

@@ -1,4 +1,3 @@
-using framewordv2.Model;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 using Xamarin.Forms.Xaml;

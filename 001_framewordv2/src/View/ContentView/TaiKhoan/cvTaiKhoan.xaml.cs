@@ -6,8 +6,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using framewordv2.View.ContentView.Menu;
-using framewordv2.integration;
 using Syncfusion.DataSource.Extensions;
 using Syncfusion.XForms.TabView;
 
@@ -49,13 +47,13 @@ namespace framewordv2.View.ContentView.TaiKhoan
 
             // data dr All Info User
             // data dtDanhGia Đánh giá
-            dr = dataUser.data.Tables[0].Rows[0];
+            dr = dataUser.data.Tables(0).Rows(0);
             // Table order from CP_Mobi_GetDataUser is fixed: user row, profile links, support
             // links, reviews, review filter list.
-            dtInfoHSHV = dataUser.data.Tables[1];
-            dtSupport = dataUser.data.Tables[2];
-            dtDanhGia = dataUser.data.Tables[3];
-            dtDmFilterKM = dataUser.data.Tables[4];
+            dtInfoHSHV = dataUser.data.Tables(1);
+            dtSupport = dataUser.data.Tables(2);
+            dtDanhGia = dataUser.data.Tables(3);
+            dtDmFilterKM = dataUser.data.Tables(4);
 
             //Thực hiện load dữ liệu lên màn hình.
             Ten_KH.Text = dr["Ten_KH"].ToString();
@@ -157,8 +155,8 @@ namespace framewordv2.View.ContentView.TaiKhoan
             {
                 return;
             }
-            var dataInfo = returnDataSave.data.Tables[0].Rows[0];
-            this.RenrelorSmodb.PopupNotifiStatus( returnDataSave.data.Tables[0]);
+            var dataInfo = returnDataSave.data.Tables(0).Rows(0);
+            this.RenrelorSmodb.PopupNotifiStatus( returnDataSave.data.Tables(0));
             // Any status other than "N" counts as a completed deletion and returns to the login
             // screen; the status popup is shown in both cases.
             if(dataInfo["Status"].ToString().ToUpper() != "N")

@@ -1,11 +1,8 @@
-using framewordv2.Model;
-using MobiExtensions;
 using Newtonsoft.Json;
 using Syncfusion.DataSource.Extensions;
 using Syncfusion.ListView.XForms;
 using System;
 using Xamarin.Essentials;
-using Xamarin;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -136,14 +133,14 @@ namespace framewordv2.View.ContentView.ThanhToan
                 return;
             }
 
-            if (returnDataSave.data.Tables[0].Rows[0]["Status"].ToString().Trim().ToUpper() == "N")
+            if (returnDataSave.data.Tables(0).Rows(0)["Status"].ToString().Trim().ToUpper() == "N")
             {
-                this.RenrelorSmodb.PopupNotifiStatusFalse(returnDataSave.data.Tables[0].Rows[0]["Note"].ToString());
+                this.RenrelorSmodb.PopupNotifiStatusFalse(returnDataSave.data.Tables(0).Rows(0)["Note"].ToString());
 
                 return;
             }
 
-            mobiapv2.View.Customer.ThanhToan.WebThanhToan frm = new mobiapv2.View.Customer.ThanhToan.WebThanhToan(returnDataSave.data.Tables[2], returnDataSave.data.Tables[1].Rows[0]["vnp_url"].ToString(), returnDataSave.data.Tables[1].Rows[0]["vnp_HashSecret"].ToString(), true);
+            mobiapv2.View.Customer.ThanhToan.WebThanhToan frm = new mobiapv2.View.Customer.ThanhToan.WebThanhToan(returnDataSave.data.Tables(2), returnDataSave.data.Tables(1).Rows(0)["vnp_url"].ToString(), returnDataSave.data.Tables(1).Rows(0)["vnp_HashSecret"].ToString(), true);
             frm.Procedure = "";
             frm.Show((ContentPage)Xamarin.Forms.Application.Current.MainPage);
 

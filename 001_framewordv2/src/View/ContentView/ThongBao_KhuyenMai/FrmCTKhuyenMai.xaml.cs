@@ -1,5 +1,3 @@
-using framewordv2.Class;
-using framewordv2.ClassLocal;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -49,11 +47,7 @@ namespace framewordv2.View.ContentView.ThongBao_KhuyenMai
             // An empty link opens nothing even when the label is visible.
             if (!string.IsNullOrEmpty(drPH["Url_link"].ToString()))
             {
-                FrmWebView frm = new FrmWebView
-                {
-                    strWebView = drPH["Url_link"].ToString()
-                };
-                await frm.Show(this, null);
+                RenrelorSmodb.V_OpenWebsite(drPH["Url_link"].ToString());
             }
         }
     }

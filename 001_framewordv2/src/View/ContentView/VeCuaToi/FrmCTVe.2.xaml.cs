@@ -1,5 +1,3 @@
-using framewordv2.Model;
-using framewordv2.View.Popup;
 using Newtonsoft.Json;
 using System;
 using System.Linq;

@@ -1,8 +1,3 @@
-using framewordv2.Extensions.API.SQL_User;
-using framewordv2.Extensions.API.Sys_User;
-using framewordv2.Extensions.Helpers;
-using framewordv2.Helpers.API;
-using framewordv2.View.Component;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

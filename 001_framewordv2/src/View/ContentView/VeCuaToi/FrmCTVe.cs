@@ -1,14 +1,9 @@
-using framewordv2.Classes;
-using framewordv2.DTO.QR;
-using framewordv2.View.Display.RenrelorDiaLog;
-using framewordv2.View.Display.RenrelorPopup;
 using Newtonsoft.Json;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 using Xamarin.Forms.Xaml;
-using static framewordv2.Classes.Cons;
 
 namespace framewordv2.View.ContentView.VeCuaToi
 {

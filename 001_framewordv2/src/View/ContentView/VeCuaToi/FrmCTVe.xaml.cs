@@ -33,9 +33,9 @@ namespace framewordv2.View.ContentView.VeCuaToi
             // Row 0 of the first table carries the booking totals and the per-action procedure
             // names. The second table holds one row per ticket. Both must be present or the
             // indexing throws.
-            drPH = dataReturn.data.Tables[0].Rows[0];
-            dtPH = dataReturn.data.Tables[0];
-            dtDSVe = dataReturn.data.Tables[1];
+            drPH = dataReturn.data.Tables(0).Rows(0);
+            dtPH = dataReturn.data.Tables(0);
+            dtDSVe = dataReturn.data.Tables(1);
             this.id_ve = drPH["ID_Ve"].ToString();
             BindingContext = drPH;
 			DataCTVe.ItemsSource = dtDSVe;
@@ -125,7 +125,7 @@ namespace framewordv2.View.ContentView.VeCuaToi
                         ReturnData returnDataSave = await RenrelorSmlib.SQLExecute(cp_NameHuyVe, StrParameterHuyVe);
                         if (!await RenrelorSmodb.V_CheckDataReturnAsync(returnDataSave))
                             return;
-                        RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables[0]);
+                        RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables(0));
                     });
             }
             else
@@ -154,7 +154,7 @@ namespace framewordv2.View.ContentView.VeCuaToi
                         ReturnData returnDataSave = await RenrelorSmlib.SQLExecute(cp_NameHuyVe, strParameterHuyVe);
                         if (!await RenrelorSmodb.V_CheckDataReturnAsync(returnDataSave))
                             return;
-                        RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables[0]);
+                        RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables(0));
                     });
             }
             else
@@ -208,7 +208,7 @@ namespace framewordv2.View.ContentView.VeCuaToi
                     ReturnData returnDataSave = await RenrelorSmlib.SQLExecute(cp_NameDoiVe, StrParameterDoiVe);
                     if (!await RenrelorSmodb.V_CheckDataReturnAsync(returnDataSave))
                         return;
-                    RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables[0]);
+                    RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables(0));
 
                 });
         }
@@ -268,12 +268,12 @@ namespace framewordv2.View.ContentView.VeCuaToi
             ReturnData returnDataSave = await RenrelorSmlib.SQLExecute("CP_Mobi_VTHK_DoiDiemKhuyenMai", strParameter);
             if (!await RenrelorSmodb.V_CheckDataReturnAsync(returnDataSave))
                 return;
-            RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables[0]);
+            RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables(0));
             // Status "N" with msg "Y" shows the same notification a second time.
-            if (returnDataSave.data.Tables[0].Rows[0]["status"].ToString().Trim() == "N" && returnDataSave.data.Tables[0].Rows[0]["msg"].ToString().Trim() == "Y"
+            if (returnDataSave.data.Tables(0).Rows(0)["status"].ToString().Trim() == "N" && returnDataSave.data.Tables(0).Rows(0)["msg"].ToString().Trim() == "Y"
                 )
             {
-                RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables[0]);
+                RenrelorSmodb.PopupNotifiStatus(returnDataSave.data.Tables(0));
             }
         }
         /// <summary>

@@ -26,10 +26,10 @@ namespace framewordv2.View.ContentView.VeCuaToi
 
             ReturnData dataReturn = await RenrelorSmlib.SQLExecute(cp_name, strParameter, false);
             if (!(await RenrelorSmodb.V_CheckDataReturnAsync(dataReturn))) { return; }
-            drPh = dataReturn.data.Tables[0].Rows[0];
+            drPh = dataReturn.data.Tables(0).Rows(0);
             this.BindingContext = drPh;
             // The warning note comes from the second table, bound apart from the main row.
-            Ghi_Chu.BindingContext = dataReturn.data.Tables[1].Rows[0];
+            Ghi_Chu.BindingContext = dataReturn.data.Tables(1).Rows(0);
         }
 
         void V_AddHandle() {
@@ -58,18 +58,18 @@ namespace framewordv2.View.ContentView.VeCuaToi
             }
             // The status row is the last table returned; "N" means the points were refused, and
             // the note is shown only when its msg flag is "Y".
-            if (dataReturn.data.Tables[nCount - 1].Rows[0]["status"].ToString().Trim() == "N")
+            if (dataReturn.data.Tables(nCount - 1).Rows(0)["status"].ToString().Trim() == "N")
             {
-                if (dataReturn.data.Tables[nCount - 1].Rows[0]["msg"].ToString().Trim() == "Y")
+                if (dataReturn.data.Tables(nCount - 1).Rows(0)["msg"].ToString().Trim() == "Y")
                 {
-                    this.Msgbox(dataReturn.data.Tables[nCount - 1].Rows[0]["Note"].ToString().Trim());
+                    this.Msgbox(dataReturn.data.Tables(nCount - 1).Rows(0)["Note"].ToString().Trim());
                 }
 
                 return;
             }
             // Server values are copied into the existing row rather than rebinding, so the
             // bindings to drPh stay live.
-            this.RenrelorSmodb.V_UpdateRowToRow(dataReturn.data.Tables[0].Rows[0], drPh);
+            this.RenrelorSmodb.V_UpdateRowToRow(dataReturn.data.Tables(0).Rows(0), drPh);
             this.V_UpdateList();
         }
         void V_UpdateList()
@@ -83,9 +83,9 @@ namespace framewordv2.View.ContentView.VeCuaToi
             if (!(await RenrelorSmodb.V_CheckDataReturnAsync(dataReturn))) { return; }
             // Status is compared trimmed and upper-cased, so "n" also counts as failure; any other
             // value closes the form.
-            if (dataReturn.data.Tables[0].Rows[0]["Status"].ToString().Trim().ToUpper() == "N")
+            if (dataReturn.data.Tables(0).Rows(0)["Status"].ToString().Trim().ToUpper() == "N")
             {
-                this.RenrelorSmodb.PopupNotifiStatus(dataReturn.data.Tables[0], (iTrue, ei) => { });
+                this.RenrelorSmodb.PopupNotifiStatus(dataReturn.data.Tables(0), (iTrue, ei) => { });
             }
             else {
                 Close();

@@ -1,4 +1,3 @@
-using framewordv2.View.Popup;
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -34,11 +33,11 @@ namespace framewordv2.View.ContentView.VeCuaToi
 			if (!await RenrelorSmodb.V_CheckDataReturnAsync(dataReturn)) return;
 			// Row 0 of table 0 is the refund header; the bindings, the selected payout method and
 			// the save all read and write this one row.
-			drPH = dataReturn.data.Tables[0].Rows[0];
-			dtPH = dataReturn.data.Tables[0];
-			dtDataDSVeHuy = dataReturn.data.Tables[1];
-			dtDataDSVP = dataReturn.data.Tables[2];
-			dtDmNH = dataReturn.data.Tables[3];
+			drPH = dataReturn.data.Tables(0).Rows(0);
+			dtPH = dataReturn.data.Tables(0);
+			dtDataDSVeHuy = dataReturn.data.Tables(1);
+			dtDataDSVP = dataReturn.data.Tables(2);
+			dtDmNH = dataReturn.data.Tables(3);
 
 			BindingContext = drPH;
 			DataVe.ItemsSource = dtDataDSVeHuy;
@@ -73,7 +72,7 @@ namespace framewordv2.View.ContentView.VeCuaToi
 			var k = RenrelorSmodb.ConvertdataToXm(new RenrelorDataTable[] { dtPH, dtDataDSVeHuy }, new string[] { "Datasave", "VTHK_VE_Huy" });
 			var dataReturn = await RenrelorSmlib.SQLExecute("CP_VTHK_BanVe_HuyVe_Save", "A##" + Ma_Ve + "#" + k + "#" + user.Ma_Dvcs + "#" + user.UserName);
 			if (!await RenrelorSmodb.V_CheckDataReturnAsync(dataReturn)) return;
-			RenrelorSmodb.PopupNotifiStatus(dataReturn.data.Tables[0],(iTrue,ei)=> 
+			RenrelorSmodb.PopupNotifiStatus(dataReturn.data.Tables(0),(iTrue,ei)=> 
 			{
 				// The page closes only when the status popup reports success.
 				if ((bool)iTrue) Close();

@@ -1,11 +1,8 @@
-using RenrelorEntity;
 using System;
 using System.Threading.Tasks;
-using mobiapv2.Lib;
 using mobiapv2.View.Customer.VeCuaToi;
 using syncf = Syncfusion.ListView.XForms;
 using Syncfusion.ListView.XForms;
-using mobiapv2.View.Common;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -66,14 +63,14 @@ namespace framewordv2.View.ContentView.VeCuaToi
             if (!await RenrelorSmodb.V_CheckDataReturnAsync(returnData)) return;
             // The last table in the result holds the header row. The code assumes it always has at
             // least one row.
-            drPH = returnData.data.Tables[returnData.data.Count - 1].Rows[0];
+            drPH = returnData.data.Tables(returnData.data.Count - 1).Rows(0);
             
             // Tables 0 to 3 are read by position, so the result must keep this order: intercity,
             // chartered, history, cancelled.
-            dtLT = returnData.data.Tables[0];
-            dtHD = returnData.data.Tables[1];
-            dtLS = returnData.data.Tables[2];
-            dtHuy = returnData.data.Tables[3];
+            dtLT = returnData.data.Tables(0);
+            dtHD = returnData.data.Tables(1);
+            dtLS = returnData.data.Tables(2);
+            dtHuy = returnData.data.Tables(3);
             #region LienTinh
             // An empty table hides the list and shows the "no tickets" panel. visible_LT is
             // toggled with the list.
@@ -424,12 +421,12 @@ namespace framewordv2.View.ContentView.VeCuaToi
                 if (!await RenrelorSmodb.V_CheckDataReturnAsync(returnData)) return;
                 // Replacing drPH means the next popup opens with the values returned by the
                 // server.
-                drPH = returnData.data.Tables[returnData.data.Count - 1].Rows[0];
+                drPH = returnData.data.Tables(returnData.data.Count - 1).Rows(0);
 
-                dtLT = returnData.data.Tables[0];
-                dtHD = returnData.data.Tables[1];
-                dtLS = returnData.data.Tables[2];
-                dtHuy = returnData.data.Tables[3];
+                dtLT = returnData.data.Tables(0);
+                dtHD = returnData.data.Tables(1);
+                dtLS = returnData.data.Tables(2);
+                dtHuy = returnData.data.Tables(3);
                 #region LienTinh
                 if (dtLT.Count == 0)
                 {

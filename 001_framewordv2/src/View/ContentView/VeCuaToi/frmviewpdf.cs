@@ -25,7 +25,7 @@ namespace framewordv2.View.ContentView.VeCuaToi
             }
             // Assumes the checked reply has a first table with a first row holding an UrlPDF
             // column; an empty result here would throw instead of leaving the viewer blank.
-            ViewPDF.url = dr.data.Tables[0].Rows[0]["UrlPDF"].ToString();
+            ViewPDF.url = dr.data.Tables(0).Rows(0)["UrlPDF"].ToString();
         }
     }
 }

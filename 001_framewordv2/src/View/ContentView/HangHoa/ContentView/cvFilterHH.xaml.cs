@@ -1,5 +1,4 @@
 using framewordv2.Controler;
-using Sunny;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

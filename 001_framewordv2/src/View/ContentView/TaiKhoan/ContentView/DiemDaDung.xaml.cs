@@ -1,4 +1,3 @@
-using framewordv2.Model.Building.All.BangTT;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

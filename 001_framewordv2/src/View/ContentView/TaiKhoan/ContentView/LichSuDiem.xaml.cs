@@ -1,4 +1,3 @@
-using framewordv2.ClassHelper;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

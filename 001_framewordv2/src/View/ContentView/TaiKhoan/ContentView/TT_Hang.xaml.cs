@@ -1,5 +1,3 @@
-using framewordv2.Brigde.Utils;
-using framewordv2.Service.APIService;
 using Syncfusion.ListView.XForms;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;

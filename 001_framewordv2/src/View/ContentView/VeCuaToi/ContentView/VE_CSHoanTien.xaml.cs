@@ -1,5 +1,3 @@
-using framewordv2.Class;
-using framewordv2.HamDungChung;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

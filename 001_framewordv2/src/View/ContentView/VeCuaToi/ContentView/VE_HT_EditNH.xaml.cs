@@ -1,4 +1,3 @@
-using framework;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -3,7 +3,6 @@ using System.Data;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using mobiapv2.Class;
 using framewordv2;
 
 namespace mobiapv2.View.Customer.ThanhToan
@@ -25,7 +24,7 @@ namespace mobiapv2.View.Customer.ThanhToan
         {
             InitializeComponent();
             // Tittle
-            AddBarControl("Điểm thưởng", isBarColor: false, isCenterTitle: false);
+            AddBarControl("Điểm thưởng");
             // Event
             cmdSave.Clicked += this.V_Save;
         }

@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using framewordv2;
 using framewordv2.View;
-using mobiapv2.View.Customer.KQHT;
 
 namespace mobiapv2.View.Customer.ThanhToan
 {
@@ -52,14 +51,14 @@ namespace mobiapv2.View.Customer.ThanhToan
             gridDefault.Children.Add(tbCHU, 3, 0);
 
             dsdata = dataReturn.data;
-            if (dsdata[1].Rows[0]["IsEnable"].ToString() == "True")
+            if (dsdata[1].Rows(0)["IsEnable"].ToString() == "True")
             {
                 foreach (var item in dsdata[1])
                 {
                     dataKH.Add(new TTKhachHang(item));
                 }
             }
-            dr = dsdata[0].Rows[0];
+            dr = dsdata[0].Rows(0);
             ListData.ItemsSource = dataKH;
             BindingContext = dr;
         }
@@ -103,7 +102,7 @@ namespace mobiapv2.View.Customer.ThanhToan
                     dt.dataKH["DIA_CHI_DON2"] = dia_diem.ToString();
                     var dataTrungChuyen = await RenrelorSmlib.SQLExecute("CP_Mobi_VTHK_GetTrungChuyen", dia_diem + "#" + LastDi.ToString(culture) + "#" + LongDi.ToString(culture) + "#" + ma_tuyen + "#" + ma_sp + "#" + stt_rec + "#" + ma_dd + "#" + user.Ma_Dvcs + "#" + user.UserName);
                     if (!(await this.RenrelorSmodb.V_CheckDataReturnAsync(dataTrungChuyen))) return;
-                    dt.dataKH["Is_TC_tra2"] = dataTrungChuyen.data[0].Rows[0]["Trung_Chuyen"].ToString();
+                    dt.dataKH["Is_TC_tra2"] = dataTrungChuyen.data[0].Rows(0)["Trung_Chuyen"].ToString();
                     dt.dataKH.RefreshData();
                     ListData.RefreshView();
                 }
@@ -138,7 +137,7 @@ namespace mobiapv2.View.Customer.ThanhToan
                     dt.dataKH["DIA_CHI_TRA2"] = dia_diem.ToString();
                     var dataTrungChuyen = await RenrelorSmlib.SQLExecute("CP_Mobi_VTHK_GetTrungChuyen", dia_diem + "#" + LastDi.ToString(culture) + "#" + LongDi.ToString(culture) + "#" + ma_tuyen + "#" + ma_sp + "#" + stt_rec + "#" + ma_dd + "#" + user.Ma_Dvcs + "#" + user.UserName);
                     if (!(await this.RenrelorSmodb.V_CheckDataReturnAsync(dataTrungChuyen))) return;
-                    dt.dataKH["Is_TC_don2"] = dataTrungChuyen.data[0].Rows[0]["Trung_Chuyen"].ToString();
+                    dt.dataKH["Is_TC_don2"] = dataTrungChuyen.data[0].Rows(0)["Trung_Chuyen"].ToString();
                     dt.dataKH.RefreshData();
                     ListData.RefreshView();
                 }
@@ -173,7 +172,7 @@ namespace mobiapv2.View.Customer.ThanhToan
                     dt.dataKH["DIA_CHI_DON1"] = dia_diem.ToString();
                     var dataTrungChuyen = await RenrelorSmlib.SQLExecute("CP_Mobi_VTHK_GetTrungChuyen", dia_diem + "#" + LastDi.ToString(culture) + "#" + LongDi.ToString(culture) + "#" + ma_tuyen + "#" + ma_sp + "#" + stt_rec + "#" + ma_dd + "#" + user.Ma_Dvcs + "#" + user.UserName);
                     if (!(await this.RenrelorSmodb.V_CheckDataReturnAsync(dataTrungChuyen))) return;
-                    dt.dataKH["Is_TC_don1"] = dataTrungChuyen.data[0].Rows[0]["Trung_Chuyen"].ToString();
+                    dt.dataKH["Is_TC_don1"] = dataTrungChuyen.data[0].Rows(0)["Trung_Chuyen"].ToString();
                     dt.dataKH.RefreshData();
                     ListData.RefreshView();
                 }
@@ -208,7 +207,7 @@ namespace mobiapv2.View.Customer.ThanhToan
                     dt.dataKH["DIA_CHI_TRA1"] = dia_diem.ToString();
                     var dataTrungChuyen = await RenrelorSmlib.SQLExecute("CP_Mobi_VTHK_GetTrungChuyen", dia_diem + "#" + LastDen.ToString(culture) + "#" + LongDen.ToString(culture) + "#" + ma_tuyen + "#" + ma_sp + "#" + stt_rec + "#" + ma_dd + "#" + user.Ma_Dvcs + "#" + user.UserName);
                     if (!(await this.RenrelorSmodb.V_CheckDataReturnAsync(dataTrungChuyen))) return;
-                    dt.dataKH["Is_TC_tra1"] = dataTrungChuyen.data[0].Rows[0]["Trung_Chuyen"].ToString();
+                    dt.dataKH["Is_TC_tra1"] = dataTrungChuyen.data[0].Rows(0)["Trung_Chuyen"].ToString();
                     dt.dataKH.RefreshData();
                     ListData.RefreshView();
                 }
@@ -225,8 +224,8 @@ namespace mobiapv2.View.Customer.ThanhToan
                 if ((bool)itrue)
                 {
                     isSuccess = true;
-                    dataLoTrinh.dtdataItem["Ghi_Chu_ThongTin"] = returnDataSave.data[0].Rows[0]["Ghi_Chu_ThongTin"].ToString();
-                    dataLoTrinh.dtdataItem["Forecolor_Thongtin"] = returnDataSave.data[0].Rows[0]["Forecolor_Thongtin"].ToString();
+                    dataLoTrinh.dtdataItem["Ghi_Chu_ThongTin"] = returnDataSave.data[0].Rows(0)["Ghi_Chu_ThongTin"].ToString();
+                    dataLoTrinh.dtdataItem["Forecolor_Thongtin"] = returnDataSave.data[0].Rows(0)["Forecolor_Thongtin"].ToString();
                     var frm = new FrmThanhToan();
                     frm.is_CapNhat = dataLoTrinh.dtdataItem["Ghi_Chu_ThongTin"].ToString();
                     dataLoTrinh.dtdataItem.RefreshData();

@@ -56,11 +56,11 @@ namespace mobiapv2.View.Customer.ThanhToan
                 var vnp_TxnRef = param.Get("vnp_TxnRef");
                 var cyberlib = new RenrelorSmlib();
                 var dataCheck = await cyberlib.SQLExecute("CP_MobiCheckThanhToan", vnp_TxnRef);
-                if(dataCheck.data[0].Rows[0]["status"].ToString() == "Y")
+                if(dataCheck.data[0].Rows(0)["status"].ToString() == "Y")
                 {
                     if (is_Thanh_Toan)
                     {
-                        Application.Current.MainPage = new NavigationPage(new Success(dataCheck.data[0].Rows[0]["Note"].ToString(), true));
+                        Application.Current.MainPage = new NavigationPage(new Success(dataCheck.data[0].Rows(0)["Note"].ToString(), true));
                     }
                     else
                     {
@@ -69,10 +69,10 @@ namespace mobiapv2.View.Customer.ThanhToan
                 }
                 else
                 {
-                    note = dataCheck.data[0].Rows[0]["Note"].ToString();
+                    note = dataCheck.data[0].Rows(0)["Note"].ToString();
                     if (is_Thanh_Toan)
                     {
-                        Application.Current.MainPage = new NavigationPage(new Success(dataCheck.data[0].Rows[0]["Note"].ToString(), true));
+                        Application.Current.MainPage = new NavigationPage(new Success(dataCheck.data[0].Rows(0)["Note"].ToString(), true));
                     }
                     this.SaveOk = false;
                     this.Close();
