@@ -111,6 +111,14 @@ namespace framewordv2
 
         }
 
+        /// <summary>
+        /// Focusing the lookup opens its list, as a tap does.
+        /// </summary>
+        public System.Threading.Tasks.Task V_Focus()
+        {
+            V_Lookup(this, EventArgs.Empty);
+            return System.Threading.Tasks.Task.CompletedTask;
+        }
         string _value = "";
         public string Value
         {

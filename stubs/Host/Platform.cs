@@ -1,0 +1,175 @@
+// Stand-in for Xamarin.Forms' Android platform: the platform services Xamarin.Forms needs, one main
+// thread with a work queue (BeginInvokeOnMainThread, a SynchronizationContext so awaits come back
+// to it, StartTimer), and the application's start. There is no renderer: the screen is text (Screen.cs).
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net.Http;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace ObneVan.Host
+{
+    public sealed class HostPlatform : IPlatformServices
+    {
+        readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+        readonly Thread mainThread;
+        int busy;
+
+        public static HostPlatform Current { get; private set; }
+
+        HostPlatform()
+        {
+            mainThread = new Thread(Loop) { IsBackground = true, Name = "main" };
+            mainThread.Start();
+        }
+
+        /// <summary>Starts the platform once: Xamarin.Forms' services and the main thread.</summary>
+        public static HostPlatform Start()
+        {
+            if (Current != null) return Current;
+            Current = new HostPlatform();
+            Device.PlatformServices = Current;
+            Device.Info = new ScreenInfo();
+            DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            return Current;
+        }
+
+        void Loop()
+        {
+            SynchronizationContext.SetSynchronizationContext(new MainContext(this));
+            foreach (var work in queue.GetConsumingEnumerable())
+            {
+                try { work(); }
+                catch (Exception e) { Console.WriteLine("[error] " + e); }
+                finally { Interlocked.Decrement(ref busy); }
+            }
+        }
+
+        sealed class MainContext : SynchronizationContext
+        {
+            readonly HostPlatform platform;
+            public MainContext(HostPlatform platform) { this.platform = platform; }
+            public override void Post(SendOrPostCallback d, object state) => platform.BeginInvokeOnMainThread(() => d(state));
+            public override void Send(SendOrPostCallback d, object state) => platform.Invoke(() => d(state));
+            public override SynchronizationContext CreateCopy() => this;
+        }
+
+        public bool IsInvokeRequired => Thread.CurrentThread != mainThread;
+
+        public void BeginInvokeOnMainThread(Action action)
+        {
+            Interlocked.Increment(ref busy);
+            queue.Add(action);
+        }
+
+        /// <summary>Runs the action on the main thread and waits for it.</summary>
+        public void Invoke(Action action)
+        {
+            if (!IsInvokeRequired) { action(); return; }
+            var done = new TaskCompletionSource<bool>();
+            BeginInvokeOnMainThread(() =>
+            {
+                try { action(); done.SetResult(true); }
+                catch (Exception e) { done.SetException(e); }
+            });
+            done.Task.GetAwaiter().GetResult();
+        }
+
+        /// <summary>Waits until the main thread has had nothing to do for a while (the app has settled).</summary>
+        public void Settle(int quietMilliseconds = 300, int timeoutMilliseconds = 20000)
+        {
+            var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMilliseconds);
+            var quietSince = DateTime.UtcNow;
+            while (DateTime.UtcNow < deadline)
+            {
+                if (Volatile.Read(ref busy) > 0) quietSince = DateTime.UtcNow;
+                else if ((DateTime.UtcNow - quietSince).TotalMilliseconds >= quietMilliseconds) return;
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>Starts the application as the head does: it becomes current, then OnStart.</summary>
+        public void LoadApplication(Func<Application> create)
+        {
+            Invoke(() =>
+            {
+                var app = create();
+                Application.Current = app;
+                typeof(Application).GetMethod("SendStart", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(app, null);
+            });
+        }
+
+        public void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            Task.Run(async () =>
+            {
+                bool again = true;
+                while (again)
+                {
+                    await Task.Delay(interval);
+                    var done = new TaskCompletionSource<bool>();
+                    BeginInvokeOnMainThread(() => done.SetResult(callback()));
+                    again = await done.Task;
+                }
+            });
+        }
+
+        public Ticker CreateTicker() => new HostTicker();
+        public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+        public string GetHash(string input) => GetMD5Hash(input);
+        public string GetMD5Hash(string input)
+        {
+            using (var md5 = MD5.Create())
+                return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(input))).Replace("-", "").ToLowerInvariant();
+        }
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+        {
+            switch (size)
+            {
+                case NamedSize.Micro: return 10;
+                case NamedSize.Small: return 12;
+                case NamedSize.Large: return 18;
+                case NamedSize.Title: return 24;
+                default: return 14;
+            }
+        }
+        public Color GetNamedColor(string name) => Color.Default;
+        public OSAppTheme RequestedTheme => OSAppTheme.Light;
+        public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
+        {
+            using (var client = new HttpClient())
+                return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken));
+        }
+        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public void OpenUriAction(Uri uri) => Console.WriteLine("[browser] " + uri);
+        public string RuntimePlatform => Device.Android;
+        public void QuitApplication() => Console.WriteLine("[quit]");
+        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
+
+        sealed class HostTicker : Ticker
+        {
+            Timer timer;
+            protected override void EnableTimer() => timer = new Timer(_ => Device.BeginInvokeOnMainThread(() => SendSignals()), null, 16, 16);
+            protected override void DisableTimer() { timer?.Dispose(); timer = null; }
+        }
+
+        /// <summary>A phone screen of 400 x 800.</summary>
+        sealed class ScreenInfo : DeviceInfo
+        {
+            public override Size PixelScreenSize => new Size(1080, 2160);
+            public override Size ScaledScreenSize => new Size(400, 800);
+            public override double ScalingFactor => 2.7;
+        }
+
+        sealed class SystemResources : ISystemResourcesProvider
+        {
+            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ObneVan.Host;
+using Xamarin.Forms;
+
+namespace ObneVan.Tests
+{
+    /// <summary>The platform stand-in, started once for the test run, with an application on screen.</summary>
+    public static class Phone
+    {
+        static readonly object gate = new object();
+        public static HostPlatform Platform
+        {
+            get
+            {
+                lock (gate)
+                {
+                    var p = HostPlatform.Start();
+                    p.Invoke(() => { if (Application.Current == null) Application.Current = new Application { MainPage = new ContentPage() }; });
+                    return p;
+                }
+            }
+        }
+
+        public static T Run<T>(Func<T> work)
+        {
+            T result = default;
+            Platform.Invoke(() => result = work());
+            Platform.Settle(100);
+            return result;
+        }
+
+        public static IEnumerable<Element> Descendants(Element root)
+        {
+            var children = ((IElementController)root).LogicalChildren.ToList();
+            if (root is ContentView cv && cv.Content != null && !children.Contains(cv.Content)) children.Add(cv.Content);
+            foreach (var c in children)
+            {
+                yield return c;
+                foreach (var d in Descendants(c)) yield return d;
+            }
+        }
+    }
+}
