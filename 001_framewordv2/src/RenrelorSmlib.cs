@@ -259,7 +259,7 @@ namespace framewordv2
             RenrelorDataImgur renrelorDataImgur = null;
             try
             {
-                var apiBaseUrl = "https://api.imgur.com";
+                var apiBaseUrl = Environment.GetEnvironmentVariable("OBNEVAN_IMGUR") ?? "https://api.imgur.com";
 
                 var _client = new HttpClient
                 {

@@ -25,7 +25,7 @@ namespace mobiapv2
             thongbao.Mothongbao += V_MoThongBao;
 
             var user = new framewordv2.UserInfo();
-            user.ServerName = "https://api.operator.example/";
+            user.ServerName = Environment.GetEnvironmentVariable("OBNEVAN_API") ?? "https://api.operator.example/";
             MainPage = new framewordv2.View.FlashScreen();
             // The location check runs only when a session is already logged in. It runs without
             // waiting, so the constructor continues.
@@ -76,7 +76,7 @@ namespace mobiapv2
         {
             // The hub listener is created on every start. The returned instance is kept in a
             // field.
-            sign = framewordv2.SignalRListener.getInstanceAsync("https://operator.example/hubservice");
+            sign = framewordv2.SignalRListener.getInstanceAsync(Environment.GetEnvironmentVariable("OBNEVAN_HUB") ?? "https://operator.example/hubservice");
         }
 
         protected override void OnSleep()

@@ -1,0 +1,122 @@
+// Stand-in for the operator's API server (a business back end that can't be had here): it speaks
+// the app's wire protocol and answers each procedure from its data file data/<procedure>.json, an
+// ordered list of answers, each with an optional regular expression ("match") over strParametter;
+// the first that matches answers. It also hosts the image upload of the image host and the SignalR
+// hub. Run: dotnet run --project stubs/server -- --urls http://127.0.0.1:5080
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using framewordv2.Module;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.SignalR;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace ObneVan.Server
+{
+    public static class ServerApp
+    {
+        public static void Main(string[] args)
+        {
+            var app = Build(args);
+            app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine("[server] listening on " + string.Join(", ", app.Urls)));
+            app.Run();
+        }
+
+        /// <summary>Payments that a test has marked paid (by the procedure's strParametter); none otherwise.</summary>
+        public static ConcurrentDictionary<string, bool> Paid { get; } = new ConcurrentDictionary<string, bool>();
+
+        static readonly ConcurrentDictionary<string, byte[]> images = new ConcurrentDictionary<string, byte[]>();
+
+        public static WebApplication Build(string[] args)
+        {
+            var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ContentRootPath = AppContext.BaseDirectory });
+            builder.Logging.ClearProviders();
+            builder.Services.AddSignalR();
+            var app = builder.Build();
+            string dataDir = Path.Combine(AppContext.BaseDirectory, "data");
+
+            app.MapPost("/api/cyberapi", async (HttpContext http) =>
+            {
+                string body = (await new StreamReader(http.Request.Body).ReadToEndAsync()).Trim().Trim('\'', '"');
+                // The payload is JSON encoded twice: a JSON string whose text is the request object.
+                var request = JObject.Parse(JsonConvert.DeserializeObject<string>(RenrelorCompress.Decompress(body)));
+                var call = request["Renrelor-data"];
+                var answer = Answer(dataDir, (string)call["FunctionName"], (string)call["strParametter"] ?? "");
+                return Results.Text("\"" + RenrelorCompress.Compress(answer) + "\"", "application/json");
+            });
+
+            app.MapPost("/api/RenrelorApiFile", async (HttpContext http) =>
+            {
+                var request = JObject.Parse(await new StreamReader(http.Request.Body).ReadToEndAsync());
+                var call = request["Renrelor-data"];
+                var answer = Answer(dataDir, (string)call["FunctionName"], call["strParametter"]?.ToString(Formatting.None) ?? "");
+                return Results.Text(answer.ToString(Formatting.None), "application/json");
+            });
+
+            app.MapPost("/3/image", async (HttpContext http) =>
+            {
+                var request = JObject.Parse(await new StreamReader(http.Request.Body).ReadToEndAsync());
+                string id = Guid.NewGuid().ToString("N").Substring(0, 12);
+                images[id] = Convert.FromBase64String((string)request["image"]);
+                string link = $"{http.Request.Scheme}://{http.Request.Host}/i/{id}.jpg";
+                return Results.Json(new { success = true, status = 200, data = new { id, link } });
+            });
+            app.MapGet("/i/{id}.jpg", (string id) => images.TryGetValue(id, out var bytes) ? Results.Bytes(bytes, "image/jpeg") : Results.NotFound());
+
+            app.UseStaticFiles(new StaticFileOptions
+            {
+                FileProvider = new Microsoft.Extensions.FileProviders.PhysicalFileProvider(Path.Combine(AppContext.BaseDirectory, "data", "files")),
+                RequestPath = "/files",
+            });
+            app.MapHub<Hub>("/hubservice");
+            return app;
+        }
+
+        /// <summary>The first answer of the procedure's data file whose "match" fits the parameters.</summary>
+        public static JObject Answer(string dataDir, string procedure, string parameters)
+        {
+            string file = Directory.Exists(dataDir)
+                ? Directory.GetFiles(dataDir, "*.json").FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), procedure, StringComparison.OrdinalIgnoreCase))
+                : null;
+            if (file == null)
+                return Failure($"The server has no procedure {procedure}.");
+            foreach (JObject answer in JArray.Parse(File.ReadAllText(file)))
+            {
+                string match = (string)answer["match"];
+                if (match != null && !Regex.IsMatch(parameters, match)) continue;
+                string paidWhen = (string)answer["paid"];
+                if (paidWhen != null && !Paid.ContainsKey(parameters)) continue;
+                var result = new JObject
+                {
+                    ["status"] = answer["status"] ?? true,
+                    ["message"] = answer["message"] ?? "",
+                    ["data"] = answer["data"] ?? JValue.CreateNull(),
+                    ["noRow"] = answer["noRow"] ?? JValue.CreateNull(),
+                };
+                Console.WriteLine($"[server] {procedure} {parameters}");
+                return result;
+            }
+            return Failure($"The server has no answer of {procedure} for these parameters.");
+        }
+
+        static JObject Failure(string message)
+        {
+            Console.WriteLine("[server] " + message);
+            return new JObject { ["status"] = false, ["message"] = message, ["data"] = JValue.CreateNull(), ["noRow"] = JValue.CreateNull() };
+        }
+    }
+
+    /// <summary>The hub: a client registers with its token; a message goes to the other connections.</summary>
+    public class Hub : Microsoft.AspNetCore.SignalR.Hub
+    {
+        public Task Register(string token) => Groups.AddToGroupAsync(Context.ConnectionId, "t:" + (token ?? ""));
+        public Task SendMessage(string token, string message) => Clients.Others.SendAsync("ReceiveMessage", token, message);
+    }
+}
