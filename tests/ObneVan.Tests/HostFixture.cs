@@ -4,6 +4,8 @@ using System.Linq;
 using ObneVan.Host;
 using Xamarin.Forms;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ObneVan.Tests
 {
     /// <summary>The platform stand-in, started once for the test run, with an application on screen.</summary>
