@@ -266,18 +266,11 @@ namespace Syncfusion.SfPicker.XForms
 
     public class SfPicker : View
     {
-        object selectedItem;
+        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(SfPicker), null, BindingMode.TwoWay,
+            propertyChanged: (b, o, n) => ((SfPicker)b).SelectionChanged?.Invoke(b, new SelectionChangedEventArgs { OldValue = o, NewValue = n }));
+
         public object ItemsSource { get; set; }
-        public object SelectedItem
-        {
-            get => selectedItem;
-            set
-            {
-                var old = selectedItem;
-                selectedItem = value;
-                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs { OldValue = old, NewValue = value });
-            }
-        }
+        public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public string HeaderText { get; set; }
         public ObservableCollection<string> ColumnHeaderText { get; set; }
         public bool ShowHeader { get; set; }
@@ -302,7 +295,7 @@ namespace Syncfusion.SfPicker.XForms
         /// <summary>The user picks a value (one entry per column) and confirms it.</summary>
         public void Pick(object value)
         {
-            var old = selectedItem;
+            var old = SelectedItem;
             SelectedItem = value;
             IsOpen = false;
             OkButtonClicked?.Invoke(this, new SelectionChangedEventArgs { OldValue = old, NewValue = value });
@@ -318,7 +311,8 @@ namespace Syncfusion.XForms.Pickers
     public class SfDatePicker : View
     {
         public PickerMode PickerMode { get; set; }
-        public DateTime Date { get; set; } = DateTime.Today;
+        public static readonly BindableProperty DateProperty = BindableProperty.Create(nameof(Date), typeof(DateTime), typeof(SfDatePicker), DateTime.Today, BindingMode.TwoWay);
+        public DateTime Date { get => (DateTime)GetValue(DateProperty); set => SetValue(DateProperty, value); }
         public DateTime MinimumDate { get; set; } = new DateTime(1900, 1, 1);
         public DateTime MaximumDate { get; set; } = new DateTime(2100, 12, 31);
         public DateFormat Format { get; set; }
