@@ -198,7 +198,7 @@ namespace ObneVan.Host
             if (e is Syncfusion.XForms.TextInputLayout.SfTextInputLayout field && !string.IsNullOrEmpty(field.Hint))
                 sb.AppendLine($"{pad}{field.Hint}:");
             foreach (var child in Children(e))
-                Walk(child, sb, depth + (e is Layout ? 0 : 0));
+                Walk(child, sb, depth);
         }
 
         static IEnumerable<Element> Children(Element e)
@@ -207,6 +207,10 @@ namespace ObneVan.Host
             if (e is ContentView cv && cv.Content != null && !children.Contains(cv.Content)) children.Add(cv.Content);
             return children;
         }
+
+        /// <summary>Every element below <paramref name="root"/>, as the screen walks them.</summary>
+        public static IEnumerable<Element> Descendants(Element root) =>
+            Children(root).SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
         static string Text(Element e)
         {

@@ -170,32 +170,18 @@ namespace Xamarin.Essentials
         public static Task<IEnumerable<Location>> GetLocationsAsync(string address) => Task.FromResult(Enumerable.Empty<Location>());
     }
 
-    public struct DevicePlatform : IEquatable<DevicePlatform>
+    public record struct DevicePlatform(string Name)
     {
-        readonly string name;
-        DevicePlatform(string name) { this.name = name; }
         public static DevicePlatform Android { get; } = new DevicePlatform("Android");
         public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
-        public bool Equals(DevicePlatform other) => name == other.name;
-        public override bool Equals(object obj) => obj is DevicePlatform p && Equals(p);
-        public override int GetHashCode() => name?.GetHashCode() ?? 0;
-        public static bool operator ==(DevicePlatform a, DevicePlatform b) => a.Equals(b);
-        public static bool operator !=(DevicePlatform a, DevicePlatform b) => !a.Equals(b);
-        public override string ToString() => name;
+        public override string ToString() => Name;
     }
 
-    public struct DeviceIdiom : IEquatable<DeviceIdiom>
+    public record struct DeviceIdiom(string Name)
     {
-        readonly string name;
-        DeviceIdiom(string name) { this.name = name; }
         public static DeviceIdiom Phone { get; } = new DeviceIdiom("Phone");
         public static DeviceIdiom Tablet { get; } = new DeviceIdiom("Tablet");
-        public bool Equals(DeviceIdiom other) => name == other.name;
-        public override bool Equals(object obj) => obj is DeviceIdiom p && Equals(p);
-        public override int GetHashCode() => name?.GetHashCode() ?? 0;
-        public static bool operator ==(DeviceIdiom a, DeviceIdiom b) => a.Equals(b);
-        public static bool operator !=(DeviceIdiom a, DeviceIdiom b) => !a.Equals(b);
-        public override string ToString() => name;
+        public override string ToString() => Name;
     }
 
     /// <summary>The stand-in phone is an Android phone, as the head it replaces.</summary>

@@ -91,8 +91,7 @@ namespace ObneVan.Server
             {
                 string match = (string)answer["match"];
                 if (match != null && !Regex.IsMatch(parameters, match)) continue;
-                string paidWhen = (string)answer["paid"];
-                if (paidWhen != null && !Paid.ContainsKey(parameters)) continue;
+                if ((bool?)answer["paid"] == true && !Paid.ContainsKey(parameters)) continue;
                 var result = new JObject
                 {
                     ["status"] = answer["status"] ?? true,

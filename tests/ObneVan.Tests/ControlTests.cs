@@ -77,7 +77,7 @@ namespace ObneVan.Tests
             });
             Phone.Run(() =>
             {
-                var list = Phone.Descendants(SfPopupLayout.OpenPopups.Last().ShownContent).OfType<RenrelorListView>().Single();
+                var list = Screen.Descendants(SfPopupLayout.OpenPopups.Last().ShownContent).OfType<RenrelorListView>().Single();
                 Screen.Tap(list.Children[1], "item", list);
                 return 0;
             });

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using ObneVan.Host;
 using Xamarin.Forms;
 
@@ -31,17 +29,6 @@ namespace ObneVan.Tests
             Platform.Invoke(() => result = work());
             Platform.Settle(100);
             return result;
-        }
-
-        public static IEnumerable<Element> Descendants(Element root)
-        {
-            var children = ((IElementController)root).LogicalChildren.ToList();
-            if (root is ContentView cv && cv.Content != null && !children.Contains(cv.Content)) children.Add(cv.Content);
-            foreach (var c in children)
-            {
-                yield return c;
-                foreach (var d in Descendants(c)) yield return d;
-            }
         }
     }
 }
