@@ -208,3 +208,10 @@ public static class renrelorDefault
         }
     }
 }
+/// <summary>
+/// Colours of the forms that build their view in code.
+/// </summary>
+public static class renrelorColor
+{
+    public static Xamarin.Forms.Color RenrelorFormBackgroundColor = Xamarin.Forms.Color.FromRgb(244, 244, 244);
+}

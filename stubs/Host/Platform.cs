@@ -101,6 +101,13 @@ namespace ObneVan.Host
             {
                 var app = create();
                 Application.Current = app;
+                // A new main page replaces the whole screen on the phone, the modal pages above it too.
+                app.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName != nameof(Application.MainPage)) return;
+                    for (int n = app.MainPage?.Navigation.ModalStack.Count ?? 0; n > 0; n--)
+                        app.MainPage.Navigation.PopModalAsync(false);
+                };
                 typeof(Application).GetMethod("SendStart", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(app, null);
             });
         }

@@ -78,8 +78,21 @@ namespace ObneVan.Host
                 var before = shown;
                 Update();
                 if (ReferenceEquals(before, shown)) break;
+                passed.Add((shown, Render()));
             }
             platform.Settle();
+        }
+
+        /// <summary>Pages shown while the app settled, as they looked when they appeared.</summary>
+        readonly List<(Page page, string screen)> passed = new List<(Page, string)>();
+
+        /// <summary>Writes the pages the app passed through (but the one it stays on), then the screen.</summary>
+        void Show(TextWriter output)
+        {
+            foreach (var (page, screen) in passed)
+                if (!ReferenceEquals(page, shown)) output.Write(screen);
+            passed.Clear();
+            output.Write(Render());
         }
 
         /// <summary>Draws the screen as text.</summary>
@@ -127,7 +140,7 @@ namespace ObneVan.Host
             {
                 case SfTabView tabs:
                     for (int i = 0; i < tabs.Items.Count; i++)
-                        sb.AppendLine($"{pad}[{Number(tabs, "tab", i)}] tab {(i == tabs.SelectedIndex ? "*" : "")}{tabs.Items[i].Title}");
+                        sb.AppendLine($"{pad}[{Number(tabs, "tab", i)}] tab {(i == tabs.SelectedIndex ? "*" : "")}{(tabs.Items[i].HeaderContent == null ? tabs.Items[i].Title : Text(tabs.Items[i].HeaderContent))}");
                     if (tabs.Content != null) Walk(tabs.Content, sb, depth + 1);
                     return;
                 case SfListView list:
@@ -180,8 +193,8 @@ namespace ObneVan.Host
                     sb.AppendLine($"{pad}pdf: {pdf.PageCount} page(s)");
                     return;
                 case Label l:
-                    string text = l.FormattedText?.ToString() ?? l.Text;
-                    if (Tappable(l)) sb.AppendLine($"{pad}[{Number(l, "tap")}] {text}");
+                    string text = Clean(l.FormattedText?.ToString() ?? l.Text);
+                    if (Tappable(l)) sb.AppendLine($"{pad}[{Number(l, "tap")}] {(string.IsNullOrWhiteSpace(text) ? "(icon)" : text)}");
                     else if (!string.IsNullOrWhiteSpace(text)) sb.AppendLine($"{pad}{text}");
                     return;
                 case Image img:
@@ -218,7 +231,7 @@ namespace ObneVan.Host
             void Collect(Element x)
             {
                 if (x is VisualElement v && !v.IsVisible) return;
-                if (x is Label l && !string.IsNullOrWhiteSpace(l.FormattedText?.ToString() ?? l.Text)) parts.Add((l.FormattedText?.ToString() ?? l.Text).Trim());
+                if (x is Label l && !string.IsNullOrWhiteSpace(Clean(l.FormattedText?.ToString() ?? l.Text))) parts.Add(Clean(l.FormattedText?.ToString() ?? l.Text).Trim());
                 else if (x is SfButton b && !string.IsNullOrWhiteSpace(b.Text)) parts.Add(b.Text.Trim());
                 else if (x is Entry en && !string.IsNullOrWhiteSpace(en.Text)) parts.Add(en.Text.Trim());
                 foreach (var c in Children(x)) Collect(c);
@@ -226,6 +239,9 @@ namespace ObneVan.Host
             Collect(e);
             return string.Join(" | ", parts);
         }
+
+        /// <summary>Drops icon-font glyphs (the private use area), which a text screen can't show.</summary>
+        static string Clean(string text) => text == null ? null : new string(text.Where(c => c < '\ue000' || c > '\uf8ff').ToArray());
 
         static string Describe(object o)
         {
@@ -368,13 +384,13 @@ namespace ObneVan.Host
         public void RunLoop(TextReader input, TextWriter output)
         {
             Settle();
-            output.Write(Render());
+            Show(output);
             string line;
             while ((line = input.ReadLine()) != null)
             {
                 output.WriteLine("> " + line);
                 if (!Execute(line)) break;
-                output.Write(Render());
+                Show(output);
             }
         }
     }

@@ -23,6 +23,15 @@ namespace ObneVan.Tests
             }
         }
 
+        /// <summary>Starts the app as the head does: the application on the platform, then its screen.</summary>
+        public static Screen StartApp()
+        {
+            _ = LocalServer.Url;
+            var platform = Platform;
+            platform.LoadApplication(() => new mobiapv2.App());
+            return new Screen(platform);
+        }
+
         public static T Run<T>(Func<T> work)
         {
             T result = default;

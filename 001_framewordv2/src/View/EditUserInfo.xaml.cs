@@ -186,7 +186,7 @@ namespace framewordv2.View
                 return;
             }
             // On success, go to the countdown page that leads to the home screen.
-            App.Current.MainPage = new FrmSaveLogin();
+            Application.Current.MainPage = new FrmSaveLogin();
         }
     }
 }

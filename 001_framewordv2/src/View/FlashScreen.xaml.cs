@@ -27,10 +27,10 @@ namespace framewordv2.View
             // form.
             if (!await user.V_Login(this))
             {
-                App.Current.MainPage = new RenrelorLogin();
+                Application.Current.MainPage = new RenrelorLogin();
                 return;
             }
-            App.Current.MainPage = new RenrelorFrmMain();
+            Application.Current.MainPage = new RenrelorFrmMain();
         }
     }
 }

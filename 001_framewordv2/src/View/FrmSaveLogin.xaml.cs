@@ -25,7 +25,7 @@ namespace framewordv2.View
                 this.txtCount.Text = "Sau " + this._countSeconds.ToString() + " giây sẽ tự động đi đến trang chủ";
                 if (this._countSeconds == 0)
                 {
-                    App.Current.MainPage = new RenrelorFrmMain();
+                    Application.Current.MainPage = new RenrelorFrmMain();
                 }
                 return Convert.ToBoolean(this._countSeconds);
             });
@@ -37,7 +37,7 @@ namespace framewordv2.View
         /// </summary>
         private void RenrelorButton_Clicked(object sender, EventArgs e)
         {
-            App.Current.MainPage = new RenrelorFrmMain();
+            Application.Current.MainPage = new RenrelorFrmMain();
         }
     }
 }

@@ -19,7 +19,7 @@ namespace mobiapv2.View.Customer.DatPhong
         protected override async void OnAppearing()
         {
             base.OnAppearing();
-            var dataReturn = await RenrelorSmlib.SQLExecute(cp_name, strParameter, isloadding: false);
+            var dataReturn = await RenrelorSmlib.SQLExecute(cp_name, strParameter, isShowLoading: false);
             if (!await RenrelorSmodb.V_CheckDataReturnAsync(dataReturn))
                 return;
 

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace mobiapv2.View.Customer.XeBus
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class FrmXeBusDetail : RenrelorForm
 	{
 		private static readonly Color SeparatorColor = Color.FromHex("#EAEAEA");

@@ -34,6 +34,7 @@ namespace Syncfusion.XForms.TabView
         public double TitleFontSize { get; set; }
         public ImageSource ImageIcon { get; set; }
         public View Content { get; set; }
+        public View HeaderContent { get; set; }
     }
 
     public class TabItemCollection : ObservableCollection<SfTabItem> { }

@@ -5,19 +5,13 @@ using Xamarin.Forms.Xaml;
 using Syncfusion.XForms.ProgressBar;
 namespace framewordv2.View.ContentView.HangHoa
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmCTDonHang : RenrelorForm
     {
-        /// <summary>
-        /// Builds the page in code; InitializeComponent must run before the background is set,
-        /// since it assigns Content.
-        /// </summary>
-        public FrmCTDonHang()
-        {
-            InitializeComponent();
-
-            this.BackgroundColor = renrelorColor.RenrelorFormBackgroundColor;
-        }
+        RenrelorLabel cmdcopy;
+        StackLayout stackMoTa;
+        RenrelorListView listImage;
+        SfStepProgressBar stepProgress;
+        RenrelorButton cmdHuy, cmdDanhGia;
 
         /// <summary>
         /// Text bindings use indexer paths like "[Ma_DH]", so the binding context must support
@@ -180,12 +174,7 @@ namespace framewordv2.View.ContentView.HangHoa
                 AutoFitMode = Syncfusion.ListView.XForms.AutoFitMode.Height,
                 ColumnCount = 5
             };
-            var imageTemplateLoader = new mc
-            {
-                parentValues = new object[] { listImage, imageGrid, infoStack, contentStack, scroll, rootStack, this },
-                root = this
-            };
-            listImage.ItemTemplate = new DataTemplate(imageTemplateLoader.LoadDataTemplate);
+            listImage.ItemTemplate = new DataTemplate(CreateImageItem);
             imageGrid.Children.Add(listImage);
             infoStack.Children.Add(imageGrid);
 

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 namespace framewordv2.View.ContentView.HangHoa
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("View/ContentView/HangHoa/FrmCTDonHang.xaml")]
     public partial class FrmCTDonHang : RenrelorForm
     {
         RenrelorDataRow drPH;
@@ -17,6 +16,7 @@ namespace framewordv2.View.ContentView.HangHoa
         public FrmCTDonHang()
         {
             InitializeComponent();
+            this.BackgroundColor = renrelorColor.RenrelorFormBackgroundColor;
             AddBarControl("Chi tiết đơn hàng", false, false);
             V_AddHandle();
         }

@@ -15,7 +15,6 @@ namespace framewordv2.View.ContentView.KhachSan
     using Syncfusion.ListView.XForms;
     using framewordv2.View.ContentView.KhachSan.ContentView;
 
-    [XamlFilePath("View/ContentView/KhachSan/FrmDatPhong.xaml")]
     public partial class FrmDatPhong : RenrelorForm
     {
         public FrmDatPhong()

@@ -11,6 +11,18 @@ using Xamarin.Essentials;
     /// </summary>
     public partial class cvTaiKhoan : RenrelorContentView 
     {
+        StackLayout stackInfo;
+        Image urmimage;
+        RenrelorLabel Ten_KH, txtcomment, sl_ma_km, cmdDelete, cmdLogout;
+        RenrelorFram cmdInfoDetail, cmdHang, cmdKM;
+        RenrelorIcon iconInfoDetail, cmdFilter;
+        SfLinearProgressBar progressPer;
+        SfTabView TableMain;
+        SfTabItem TabThongTin, TabDanhGia;
+        ScrollView scrollInfo;
+        Grid frmUser1, frmUser2;
+        RenrelorListView DataInfoHSHV, DataSupport, lsDataDG;
+
         /// <summary>
         /// Builds the view tree in code; each template loader's parentValues lists its ancestors
         /// innermost first, so keep it matched to the nesting.
@@ -325,7 +337,7 @@ using Xamarin.Essentials;
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
-            DataInfoSYROREX = new RenrelorListView
+            DataInfoHSHV = new RenrelorListView
             {
                 AutoFitMode = AutoFitMode.Height,
                 VerticalOptions = LayoutOptions.FillAndExpand,
@@ -338,11 +350,11 @@ using Xamarin.Essentials;
             var infoTemplate = new DataTemplate(infoTemplateLoader.LoadDataTemplate);
             infoTemplateLoader.parentValues = new object[]
             {
-                infoTemplate, DataInfoSYROREX, frmUser1, categoryLayout, categoryFrame, shortcutLayout, accountLayout,
+                infoTemplate, DataInfoHSHV, frmUser1, categoryLayout, categoryFrame, shortcutLayout, accountLayout,
                 scrollInfo, TabThongTin, TableMain, tabLayout, mainGrid, stackInfo, rootLayout, this
             };
-            DataInfoSYROREX.ItemTemplate = infoTemplate;
-            frmUser1.Children.Add(DataInfoSYROREX);
+            DataInfoHSHV.ItemTemplate = infoTemplate;
+            frmUser1.Children.Add(DataInfoHSHV);
             categoryLayout.Children.Add(frmUser1);
             categoryFrame.Content = categoryLayout;
             shortcutLayout.Children.Add(categoryFrame);

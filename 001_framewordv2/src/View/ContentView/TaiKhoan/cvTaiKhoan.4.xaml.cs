@@ -4,10 +4,25 @@ using Xamarin.Forms.Xaml;
 
 namespace framewordv2.View.ContentView.TaiKhoan
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class cvTaiKhoan : RenrelorContentView   
     {
         static string TAG = "cvPlaceHolder";
+
+        /// <summary>
+        /// Row loaders of the profile and support lists: both lists show the menu row.
+        /// </summary>
+        private sealed class InfoItemTemplateLoader
+        {
+            internal cvTaiKhoan root;
+            internal object[] parentValues;
+            internal object LoadDataTemplate() => root.CreateMenuItemTemplate().CreateContent();
+        }
+        private sealed class SupportItemTemplateLoader
+        {
+            internal cvTaiKhoan root;
+            internal object[] parentValues;
+            internal object LoadDataTemplate() => root.CreateMenuItemTemplate().CreateContent();
+        }
 
         private DataTemplate CreateMenuItemTemplate()
         {

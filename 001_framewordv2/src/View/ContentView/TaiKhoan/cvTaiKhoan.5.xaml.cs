@@ -7,8 +7,11 @@ namespace framewordv2.View.ContentView.TaiKhoan
 {
     public partial class cvTaiKhoan : RenrelorContentView
     {
-        private sealed partial class jg
+        private sealed partial class ReviewItemTemplateLoader
         {
+            internal cvTaiKhoan root;
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one feedback card per item: header, note, staff tags, topic tags, up to five
             /// photos and a date at the bottom. Visibility of each part comes from its own flag in

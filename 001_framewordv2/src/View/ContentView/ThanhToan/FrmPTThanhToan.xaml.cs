@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Syncfusion.DataSource.Extensions;
 using Syncfusion.ListView.XForms;
+using ItemTappedEventArgs = Syncfusion.ListView.XForms.ItemTappedEventArgs;
 using System;
 using Xamarin.Essentials;
 using Xamarin.CommunityToolkit.Extensions;

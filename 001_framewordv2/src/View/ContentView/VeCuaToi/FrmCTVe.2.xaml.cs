@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace framewordv2.View.ContentView.VeCuaToi
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmCTVe : RenrelorForm
     {
         #region //Xử lý hủy vé

@@ -84,6 +84,90 @@ namespace framewordv2.View.ContentView.VeCuaToi
             });
         }
 
+        private object LoadHeaderTemplate() => CreateTongTienTemplate().CreateContent();
+
+        /// <summary>
+        /// One ticket card: code, status, route, time, seat, vehicle, prices (promotion and points
+        /// links), pickup and drop-off, the QR code of the ticket and its row buttons.
+        /// </summary>
+        private object LoadItemTemplate()
+        {
+            var grid = new Grid { RowSpacing = 8, Padding = new Thickness(12, 8, 12, 8) };
+            void Field(string caption, Xamarin.Forms.View value, int column, int row)
+            {
+                var cell = new StackLayout { Spacing = 4 };
+                cell.Children.Add(new RenrelorLabel { Text = caption, renrelorLabeType = RenrelorLabeType.labelPhu });
+                cell.Children.Add(value);
+                grid.Children.Add(cell, column, row);
+            }
+            Field("Mã vé", BoundCaptionLabel("[Ma_ve]"), 0, 0);
+            Field("Trạng thái", ValueLabel("[Trang_thai]", "[ForeColor_Trang_Thai]", false, null), 1, 0);
+            Field("Tuyến", BoundCaptionLabel("[Ten_tuyen]"), 0, 1);
+            Field("Thời gian", BoundCaptionLabel("[StrNgay]"), 1, 1);
+            var xe = new StackLayout { Orientation = StackOrientation.Horizontal };
+            xe.Children.Add(ValueLabel("[Ma_Xe]", "[ForeColor_Xe]", false, null));
+            xe.Children.Add(BoundCaptionLabel("[Ten_SP]"));
+            Field("Biển số/Hạng xe", xe, 0, 2);
+            Field("Số ghế/giường", ValueLabel("[Ten_ViTri]", null, false, null), 1, 2);
+
+            var prices = new Grid();
+            void Price(Xamarin.Forms.View caption, string valuePath, int column, int row, string color = null)
+            {
+                prices.Children.Add(caption, column * 2, row);
+                var value = ValueLabel(valuePath, null, false, null);
+                if (color != null)
+                    value.TextColor = Color.FromHex(color);
+                prices.Children.Add(value, column * 2 + 1, row);
+            }
+            RenrelorLabel Link(string text, string enabledPath, RenrelorLabel.ClickedEvent clicked)
+            {
+                var link = new RenrelorLabel { Text = text, renrelorLabeType = RenrelorLabeType.labelHighLine, TextDecorations = TextDecorations.Underline, ActivClick = true };
+                link.SetBinding(IsEnabledProperty, enabledPath);
+                link.Clicked += clicked;
+                return link;
+            }
+            Price(CaptionLabel("Giá vé"), "[strGia_Ve]", 0, 0);
+            Price(CaptionLabel("Giảm giá"), "[StrGiam_Gia]", 0, 1);
+            Price(Link("Khuyến mại", "[Is_Khuyen_Mai]", V_KhuyenMai), "[StrKhuyen_Mai]", 0, 2);
+            Price(Link("Đổi điểm:", "[Is_Doi_Diem]", V_DoiDiem), "[StrDoi_Diem]", 0, 3);
+            Price(BoundCaptionLabel("[Caption_GT_Phat]"), "[StrGT_Phat]", 1, 0);
+            Price(CaptionLabel("Thành tiền"), "[StrThanh_Tien]", 1, 1);
+            Price(CaptionLabel("Đã TT:"), "[StrDa_TT]", 1, 2, "#EF4123");
+            Price(CaptionLabel("Còn lại:"), "[StrCon_Lai]", 1, 3, "#EF4123");
+            grid.Children.Add(prices, 0, 3);
+            Grid.SetColumnSpan(prices, 2);
+
+            var places = new StackLayout { Padding = new Thickness(12, 4, 0, 12) };
+            foreach (var path in new[] { "[Ten_DD_TC_Di]", "[Gio_di]", "[Gio_den]", "[Ten_DD_TC_Den]" })
+                places.Children.Add(BoundCaptionLabel(path));
+            var qr = new Syncfusion.SfBarcode.XForms.SfBarcode { ShowText = false, Symbology = Syncfusion.SfBarcode.XForms.BarcodeSymbolType.QRCode, WidthRequest = 100, HeightRequest = 100 };
+            qr.SetBinding(Syncfusion.SfBarcode.XForms.SfBarcode.TextProperty, "[Ma_ve]");
+            places.Children.Add(qr);
+
+            var buttons = new StackLayout { Padding = new Thickness(16, 0, 16, 16), Orientation = StackOrientation.Horizontal };
+            RenrelorButton Button(string text, string visiblePath, System.EventHandler<System.EventArgs> clicked)
+            {
+                var button = new RenrelorButton { Text = text, FontSize = 12, HeightRequest = 36, HorizontalOptions = LayoutOptions.FillAndExpand };
+                button.SetBinding(IsVisibleProperty, visiblePath);
+                button.Clicked += clicked;
+                buttons.Children.Add(button);
+                return button;
+            }
+            Button("Hủy vé", "[HuyVe]", V_HoanTien);
+            Button("Thanh toán", "[ThanhToan]", V_ThanhToan_MotVe);
+            Button("Vị trí xe", "[ViTriXe]", V_ViTriXe);
+            Button("Đánh giá chuyến đi", "[DanhGia]", V_DanhGia);
+
+            var card = new StackLayout { Spacing = 0 };
+            card.Children.Add(grid);
+            card.Children.Add(places);
+            card.Children.Add(buttons);
+            var frame = new RenrelorFram { Padding = 0, Content = card };
+            frame.SetBinding(Frame.BorderColorProperty, "[BorderColor]");
+            frame.SetBinding(BackgroundColorProperty, "[BackColor]");
+            return frame;
+        }
+
         private static RenrelorLabel CaptionLabel(string text)
         {
             return new RenrelorLabel { Text = text };

@@ -2,6 +2,9 @@ using System.Collections.Generic;
 
 namespace framewordv2.View.ContentView.VeCuaToi {
     public partial class FrmCTVe : RenrelorForm {
+        RenrelorListView DataCTVe;
+        global::Xamarin.Forms.StackLayout stackDoiHuy;
+        RenrelorButton cmdHuyAll, cmdDoiAll, cmdThanhToan;
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
         private void InitializeComponent() {
             if (global::Xamarin.Forms.Internals.ResourceLoader.IsEnabled) {

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using framewordv2;
+using framewordv2.View;
+using Xamarin.Forms;
+using Xunit;
+
+namespace ObneVan.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void StartShowsTheSplashThenTheLoginPageAndANotificationWhileLoggedOutGoesBackToTheSplash()
+        {
+            Phone.Run(() => { new UserInfo().logout(); renrelorDefault.isLogin = false; return 0; });
+            var screen = Phone.StartApp();
+            screen.Update();
+            Assert.Contains("== FlashScreen", screen.Render());
+            Assert.Contains("©" + DateTime.Now.Year, screen.Render());
+            screen.Settle();
+            Assert.IsType<RenrelorLogin>(screen.CurrentPage);
+
+            var shown = new List<Type>();
+            Phone.Run(() => { Application.Current.PropertyChanged += (s, e) => { if (e.PropertyName == "MainPage") shown.Add(Application.Current.MainPage.GetType()); }; return 0; });
+            screen.Execute("notify FrmCTVe CP_X A");
+            Assert.Equal(new[] { typeof(FlashScreen), typeof(RenrelorLogin) }, shown);
+        }
+    }
+}
