@@ -61,12 +61,24 @@ namespace ObneVan.Host
         {
             platform.Invoke(() =>
             {
+                var main = Application.Current?.MainPage;
+                if (main != null) foreach (var p in new[] { main }.Concat(main.Navigation.ModalStack)) Enable(p);
                 var page = CurrentPage;
                 if (ReferenceEquals(page, shown)) return;
                 shown?.SendDisappearing();
                 shown = page;
                 page?.SendAppearing();
             });
+        }
+
+        static readonly System.Reflection.PropertyInfo platformEnabled =
+            typeof(VisualElement).GetProperty("IsPlatformEnabled", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+
+        /// <summary>A page on the screen has its platform part, as a renderer gives it: its alerts can show.</summary>
+        static void Enable(Page page)
+        {
+            for (; page != null; page = (page as IPageContainer<Page>)?.CurrentPage)
+                if (!(bool)platformEnabled.GetValue(page)) platformEnabled.SetValue(page, true);
         }
 
         /// <summary>Lets the app settle (and pages appear) after a step.</summary>
@@ -118,7 +130,7 @@ namespace ObneVan.Host
                 if (popup.ShownContent != null) Walk(popup.ShownContent, sb, 1);
             }
             if (OpenAlert is AlertArguments a)
-                sb.AppendLine($"-- alert: {a.Title}: {a.Message} [yes: {a.Accept}{(a.Cancel == null ? "" : ", no: " + a.Cancel)}]");
+                sb.AppendLine($"-- alert: {a.Title}: {a.Message} [{(a.Accept == null ? "" : "yes: " + a.Accept + (a.Cancel == null ? "" : ", "))}{(a.Cancel == null ? "" : "no: " + a.Cancel)}]");
             else if (OpenAlert is ActionSheetArguments s)
                 sb.AppendLine($"-- choose ({s.Title}): {string.Join(" | ", s.Buttons ?? Enumerable.Empty<string>())} [no: {s.Cancel}]");
             return sb.ToString();

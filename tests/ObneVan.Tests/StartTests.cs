@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using ObneVan.Host;
 using framewordv2;
 using framewordv2.View;
 using Xamarin.Forms;
@@ -12,12 +14,12 @@ namespace ObneVan.Tests
         [Fact]
         public void StartShowsTheSplashThenTheLoginPageAndANotificationWhileLoggedOutGoesBackToTheSplash()
         {
+            _ = LocalServer.Url;
             Phone.Run(() => { new UserInfo().logout(); renrelorDefault.isLogin = false; return 0; });
             var screen = Phone.StartApp();
-            screen.Update();
-            Assert.Contains("== FlashScreen", screen.Render());
-            Assert.Contains("©" + DateTime.Now.Year, screen.Render());
+            var splash = Assert.IsType<FlashScreen>(Phone.Run(() => Application.Current.MainPage));
             screen.Settle();
+            Assert.Contains(Screen.Descendants(splash).OfType<Label>(), l => l.Text.StartsWith("©" + DateTime.Now.Year));
             Assert.IsType<RenrelorLogin>(screen.CurrentPage);
 
             var shown = new List<Type>();
