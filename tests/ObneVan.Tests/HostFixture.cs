@@ -1,4 +1,8 @@
 using System;
+using System.Linq;
+using framewordv2;
+using Syncfusion.ListView.XForms;
+using Syncfusion.XForms.PopupLayout;
 using ObneVan.Host;
 using Xamarin.Forms;
 
@@ -28,12 +32,59 @@ namespace ObneVan.Tests
         {
             _ = LocalServer.Url;
             var platform = Platform;
+            // A phone runs one app: the one a test started before no longer gets the notifications.
+            typeof(OneSignalSDK.Xamarin.OneSignalClient).GetField("NotificationOpened", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(OneSignalSDK.Xamarin.OneSignal.Default, null);
             platform.LoadApplication(() => new mobiapv2.App());
             return new Screen(platform);
         }
 
+        /// <summary>Starts the app with no customer signed in.</summary>
+        public static Screen StartLoggedOut()
+        {
+            _ = LocalServer.Url;
+            Run(() => { var user = new UserInfo { UserName = "", Email = "" }; user.logout(); renrelorDefault.isLogin = false; return 0; });
+            return StartApp();
+        }
+
+        /// <summary>Starts the app with the first customer of the server's data remembered: it opens on the main page.</summary>
+        public static Screen StartSignedIn()
+        {
+            _ = LocalServer.Url;
+            Run(() => new UserInfo { strTokenId = "TK-AN", UserName = "0912345678", Email = "an@example.com" });
+            var screen = StartApp();
+            screen.Settle();
+            return screen;
+        }
+
+        /// <summary>The message of the alert on screen, which the user then dismisses.</summary>
+        public static string Alert(this Screen screen)
+        {
+            string message = (screen.OpenAlert as Xamarin.Forms.Internals.AlertArguments)?.Message;
+            screen.Execute("yes");
+            return message;
+        }
+
+        /// <summary>Does what the user does on the main thread, then lets the app settle.</summary>
+        public static void Act(this Screen screen, Action action)
+        {
+            Platform.Invoke(action);
+            screen.Settle();
+        }
+
+        /// <summary>An element the page (or view) names.</summary>
+        public static T Named<T>(this Element root, string name) where T : Element => Run(() => root.FindByName<T>(name));
+
+        /// <summary>Taps the list's first item whose row fits.</summary>
+        public static void TapItem(this Screen screen, SfListView list, Func<RenrelorDataRow, bool> which) =>
+            screen.Act(() => Screen.Tap(list.Children.First(c => c.BindingContext is RenrelorDataRow r && which(r)), "item", list));
+
+        /// <summary>The first element of this type in the popup on top.</summary>
+        public static T InPopup<T>() => Run(() => Screen.Descendants(SfPopupLayout.OpenPopups.Last().ShownContent).OfType<T>().First());
+
         public static T Run<T>(Func<T> work)
         {
+            if (!Platform.IsInvokeRequired) return work();
             T result = default;
             Platform.Invoke(() => result = work());
             Platform.Settle(100);

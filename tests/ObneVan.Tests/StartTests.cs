@@ -14,9 +14,7 @@ namespace ObneVan.Tests
         [Fact]
         public void StartShowsTheSplashThenTheLoginPageAndANotificationWhileLoggedOutGoesBackToTheSplash()
         {
-            _ = LocalServer.Url;
-            Phone.Run(() => { new UserInfo().logout(); renrelorDefault.isLogin = false; return 0; });
-            var screen = Phone.StartApp();
+            var screen = Phone.StartLoggedOut();
             var splash = Assert.IsType<FlashScreen>(Phone.Run(() => Application.Current.MainPage));
             screen.Settle();
             Assert.Contains(Screen.Descendants(splash).OfType<Label>(), l => l.Text.StartsWith("©" + DateTime.Now.Year));
