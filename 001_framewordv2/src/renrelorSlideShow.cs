@@ -55,7 +55,7 @@ namespace framewordv2
         {
             // Reads the row at SelectedIndex instead of the tapped item, so the row used is
             // whichever slide is selected at the time of the tap.
-            RenrelorDataRow oData = Data.Rows(SelectedIndex);
+            RenrelorDataRow oData = (ItemsSource as RenrelorDataTable ?? Data).Rows(SelectedIndex);
             if (oData == null) return;
 
             bool CO_WEBSITE = false;

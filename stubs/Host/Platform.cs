@@ -37,6 +37,8 @@ namespace ObneVan.Host
             Device.PlatformServices = Current;
             Device.Info = new ScreenInfo();
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            // The phone has a documents folder, where the app keeps the files it downloads.
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             return Current;
         }
 
@@ -153,7 +155,24 @@ namespace ObneVan.Host
             using (var client = new HttpClient())
                 return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken));
         }
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new Store();
+
+        /// <summary>The app's own storage (Xamarin.Forms keeps its picture cache there): a folder under the temporary files.</summary>
+        sealed class Store : IIsolatedStorageFile
+        {
+            static readonly string root = Path.Combine(Path.GetTempPath(), "obnevan-store");
+            static string Full(string path) => Path.Combine(root, path);
+            public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(Full(path)); return Task.CompletedTask; }
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Full(path)));
+                return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+            }
+        }
         public void OpenUriAction(Uri uri) => Console.WriteLine("[browser] " + uri);
         public string RuntimePlatform => Device.Android;
         public void QuitApplication() => Console.WriteLine("[quit]");

@@ -161,6 +161,9 @@ namespace ObneVan.Host
                     {
                         list.ItemTypes.TryGetValue(child, out var type);
                         sb.AppendLine($"{pad}  [{Number(child, "item", list)}] {(type == ItemType.Record ? "item" : type.ToString())}: {Text(child)}");
+                        // A list inside an item (such as its attachments) has items of its own to tap.
+                        foreach (var inner in Descendants(child).OfType<SfListView>().Where(l => Outer(l) == list))
+                            Walk(inner, sb, depth + 2);
                     }
                     return;
                 case SfRotator rotator:
@@ -236,6 +239,13 @@ namespace ObneVan.Host
         /// <summary>Every element below <paramref name="root"/>, as the screen walks them.</summary>
         public static IEnumerable<Element> Descendants(Element root) =>
             Children(root).SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        static SfListView Outer(Element e)
+        {
+            for (e = e.Parent; e != null; e = e.Parent)
+                if (e is SfListView l) return l;
+            return null;
+        }
 
         static string Text(Element e)
         {

@@ -49,7 +49,7 @@ namespace ObneVan.Server
                 var request = JObject.Parse(JsonConvert.DeserializeObject<string>(RenrelorCompress.Decompress(body)));
                 var call = request["Renrelor-data"];
                 var answer = Answer(dataDir, (string)call["FunctionName"], (string)call["strParametter"] ?? "");
-                return Results.Text("\"" + RenrelorCompress.Compress(answer) + "\"", "application/json");
+                return Results.Text("\"" + RenrelorCompress.Compress(JObject.Parse(Links(answer, http))) + "\"", "application/json");
             });
 
             app.MapPost("/api/RenrelorApiFile", async (HttpContext http) =>
@@ -57,7 +57,7 @@ namespace ObneVan.Server
                 var request = JObject.Parse(await new StreamReader(http.Request.Body).ReadToEndAsync());
                 var call = request["Renrelor-data"];
                 var answer = Answer(dataDir, (string)call["FunctionName"], call["strParametter"]?.ToString(Formatting.None) ?? "");
-                return Results.Text(answer.ToString(Formatting.None), "application/json");
+                return Results.Text(Links(answer, http), "application/json");
             });
 
             app.MapPost("/3/image", async (HttpContext http) =>
@@ -104,6 +104,10 @@ namespace ObneVan.Server
             }
             return Failure($"The server has no answer of {procedure} for these parameters.");
         }
+
+        /// <summary>Links in the data are written "{server}/files/...": they point at this server as the app reaches it.</summary>
+        static string Links(JObject answer, HttpContext http) =>
+            answer.ToString(Formatting.None).Replace("{server}", http.Request.Scheme + "://" + http.Request.Host);
 
         static JObject Failure(string message)
         {

@@ -99,6 +99,8 @@ namespace Syncfusion.ListView.XForms
         public IReadOnlyList<GroupResult> Groups => groups;
         List<GroupResult> groups = new List<GroupResult>();
         bool collapsed;
+        /// <summary>Groups the user opened or closed against <see cref="collapsed"/>, by key.</summary>
+        readonly HashSet<object> toggled = new HashSet<object>();
 
         void OnItemsSourceChanged(object oldValue, object newValue)
         {
@@ -115,8 +117,8 @@ namespace Syncfusion.ListView.XForms
                 RefreshView();
         }
 
-        public void ExpandAll() { collapsed = false; RefreshView(); }
-        public void CollapseAll() { collapsed = true; RefreshView(); }
+        public void ExpandAll() { collapsed = false; toggled.Clear(); RefreshView(); }
+        public void CollapseAll() { collapsed = true; toggled.Clear(); RefreshView(); }
 
         /// <summary>Builds the children again from the items.</summary>
         public void RefreshView()
@@ -150,7 +152,7 @@ namespace Syncfusion.ListView.XForms
                     groups.Add(result);
                     if (GroupHeaderTemplate != null)
                         views.Add(Create(GroupHeaderTemplate, result, ItemType.GroupHeader));
-                    if (!collapsed)
+                    if (collapsed == toggled.Contains(g.Key))
                         AddRecords(result.Items, views);
                 }
             }
@@ -198,6 +200,11 @@ namespace Syncfusion.ListView.XForms
             if (type == ItemType.Record && SelectionMode != SelectionMode.None)
                 SelectedItem = item;
             ItemTapped?.Invoke(this, new ItemTappedEventArgs { ItemData = item, ItemType = type });
+            if (type == ItemType.GroupHeader && AllowGroupExpandCollapse && item is GroupResult group)
+            {
+                if (!toggled.Remove(group.Key)) toggled.Add(group.Key);
+                RefreshView();
+            }
         }
 
         /// <summary>The user holds the row of this item.</summary>
