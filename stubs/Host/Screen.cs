@@ -136,6 +136,9 @@ namespace ObneVan.Host
             return sb.ToString();
         }
 
+        /// <summary>Above zero inside a list item: its text is already on the item's line.</summary>
+        int interactiveOnly;
+
         int Number(Element e, string kind, object extra = null)
         {
             numbered.Add((e, kind, extra));
@@ -161,9 +164,10 @@ namespace ObneVan.Host
                     {
                         list.ItemTypes.TryGetValue(child, out var type);
                         sb.AppendLine($"{pad}  [{Number(child, "item", list)}] {(type == ItemType.Record ? "item" : type.ToString())}: {Text(child)}");
-                        // A list inside an item (such as its attachments) has items of its own to tap.
-                        foreach (var inner in Descendants(child).OfType<SfListView>().Where(l => Outer(l) == list))
-                            Walk(inner, sb, depth + 2);
+                        // What can be used inside an item (its buttons, links, a list of its own) gets numbers too.
+                        interactiveOnly++;
+                        foreach (var inner in Children(child)) Walk(inner, sb, depth + 2);
+                        interactiveOnly--;
                     }
                     return;
                 case SfRotator rotator:
@@ -179,6 +183,9 @@ namespace ObneVan.Host
                     return;
                 case SfCheckBox c:
                     sb.AppendLine($"{pad}[{Number(c, "tap")}] [{(c.IsChecked == true ? "x" : " ")}] {c.Text}");
+                    return;
+                case RadioButton rb:
+                    sb.AppendLine($"{pad}[{Number(rb, "tap")}] ({(rb.IsChecked ? "o" : " ")}) {rb.Content}");
                     return;
                 case CheckBox c:
                     sb.AppendLine($"{pad}[{Number(c, "tap")}] [{(c.IsChecked ? "x" : " ")}]");
@@ -210,18 +217,23 @@ namespace ObneVan.Host
                 case Label l:
                     string text = Clean(l.FormattedText?.ToString() ?? l.Text);
                     if (Tappable(l)) sb.AppendLine($"{pad}[{Number(l, "tap")}] {(string.IsNullOrWhiteSpace(text) ? "(icon)" : text)}");
-                    else if (!string.IsNullOrWhiteSpace(text)) sb.AppendLine($"{pad}{text}");
+                    else if (!string.IsNullOrWhiteSpace(text) && interactiveOnly == 0) sb.AppendLine($"{pad}{text}");
                     return;
                 case Image img:
                     string src = (img.Source as UriImageSource)?.Uri?.ToString() ?? (img.Source as FileImageSource)?.File;
                     if (Tappable(img)) sb.AppendLine($"{pad}[{Number(img, "tap")}] image {src}");
-                    else if (!string.IsNullOrEmpty(src)) sb.AppendLine($"{pad}image {src}");
+                    else if (!string.IsNullOrEmpty(src) && interactiveOnly == 0) sb.AppendLine($"{pad}image {src}");
                     return;
             }
             if (e is View v && Tappable(v))
             {
-                sb.AppendLine($"{pad}[{Number(v, "tap")}] {e.GetType().Name}");
-                depth++;
+                // A tappable frame or layout shows its text on its own line; inside it only what can be used.
+                string text = Text(v);
+                sb.AppendLine($"{pad}[{Number(v, "tap")}] {(text.Length > 0 ? text : e.GetType().Name)}");
+                interactiveOnly++;
+                foreach (var child in Children(e)) Walk(child, sb, depth + 1);
+                interactiveOnly--;
+                return;
             }
             if (e is Syncfusion.XForms.TextInputLayout.SfTextInputLayout field && !string.IsNullOrEmpty(field.Hint))
                 sb.AppendLine($"{pad}{field.Hint}:");
@@ -239,13 +251,6 @@ namespace ObneVan.Host
         /// <summary>Every element below <paramref name="root"/>, as the screen walks them.</summary>
         public static IEnumerable<Element> Descendants(Element root) =>
             Children(root).SelectMany(c => new[] { c }.Concat(Descendants(c)));
-
-        static SfListView Outer(Element e)
-        {
-            for (e = e.Parent; e != null; e = e.Parent)
-                if (e is SfListView l) return l;
-            return null;
-        }
 
         static string Text(Element e)
         {
@@ -349,6 +354,7 @@ namespace ObneVan.Host
                 case SfCheckBox c: c.Tap(); return;
                 case Button b: if (b.IsEnabled) ((IButtonController)b).SendClicked(); return;
                 case CheckBox c: c.IsChecked = !c.IsChecked; return;
+                case RadioButton rb: rb.IsChecked = true; return;
                 case Switch s: s.IsToggled = !s.IsToggled; return;
             }
             for (var e = element; e != null; e = e.Parent)

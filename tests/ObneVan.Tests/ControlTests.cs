@@ -69,6 +69,7 @@ namespace ObneVan.Tests
         [Fact]
         public void LookupButtonTakesValueAndTextFromTheChosenRow()
         {
+            int open = Phone.Run(() => SfPopupLayout.OpenPopups.Count);
             var button = Phone.Run(() =>
             {
                 var b = new RenrelorButtonLookup { Field_Name = "Ma", Field_Display = "Ten", DtLookup = Table(("+84", "", "Việt Nam"), ("+1", "", "Hoa Kỳ")) };
@@ -83,7 +84,7 @@ namespace ObneVan.Tests
             });
             Assert.Equal("+1", button.Value);
             Assert.Equal("Hoa Kỳ", button.Text);
-            Assert.Empty(SfPopupLayout.OpenPopups);
+            Assert.Equal(open, SfPopupLayout.OpenPopups.Count);
         }
     }
 }

@@ -35,6 +35,7 @@ namespace ObneVan.Tests
             // A phone runs one app: the one a test started before no longer gets the notifications.
             typeof(OneSignalSDK.Xamarin.OneSignalClient).GetField("NotificationOpened", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .SetValue(OneSignalSDK.Xamarin.OneSignal.Default, null);
+            Run(() => { foreach (var popup in SfPopupLayout.OpenPopups.ToList()) popup.IsOpen = false; return 0; });
             platform.LoadApplication(() => new mobiapv2.App());
             return new Screen(platform);
         }
@@ -78,6 +79,14 @@ namespace ObneVan.Tests
         /// <summary>Taps the list's first item whose row fits.</summary>
         public static void TapItem(this Screen screen, SfListView list, Func<RenrelorDataRow, bool> which) =>
             screen.Act(() => Screen.Tap(list.Children.First(c => c.BindingContext is RenrelorDataRow r && which(r)), "item", list));
+
+        /// <summary>Taps the numbered element whose line on the screen shows this text (the shortest such line, the first of equals), as the user reads and taps it.</summary>
+        public static void TapOn(this Screen screen, string text)
+        {
+            var line = screen.Render().Split('\n').Where(l => l.Contains(text) && System.Text.RegularExpressions.Regex.IsMatch(l, @"\[\d+\]"))
+                .OrderBy(l => l.Trim().Length).First();
+            screen.Execute("tap " + System.Text.RegularExpressions.Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
+        }
 
         /// <summary>The first element of this type in the popup on top.</summary>
         public static T InPopup<T>() => Run(() => Screen.Descendants(SfPopupLayout.OpenPopups.Last().ShownContent).OfType<T>().First());
