@@ -92,7 +92,13 @@ namespace framewordv2
             set
             {
                 _proceduer = value;
+                if (!isLoaded)
+                {
+                    isLoaded = true;
+                    V_FirstLoad();
+                }
                 V_LoadFrom();
+                V_AfterLoad();
             }
         }
 
@@ -240,6 +246,21 @@ namespace framewordv2
         /// Hook for subclasses. It runs each time Procedure is set.
         /// </summary>
         protected virtual void V_LoadFrom() { }
+        private bool isLoaded = false, isFocused = false;
+        /// <summary>
+        /// Hooks for subclasses: V_FirstLoad runs before the first load, V_AfterLoad after each
+        /// V_LoadFrom, and V_Focus when the form first appears (to put the user on its first field).
+        /// </summary>
+        public virtual void V_FirstLoad() { }
+        public virtual void V_AfterLoad() { }
+        public virtual Task V_Focus() => Task.CompletedTask;
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (isFocused) return;
+            isFocused = true;
+            V_Focus();
+        }
         #endregion
         /// <summary>
         /// Rebuilds the title view every time it is called. The search view is chosen only when

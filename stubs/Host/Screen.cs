@@ -211,6 +211,12 @@ namespace ObneVan.Host
                     foreach (var series in chart.Series)
                         sb.AppendLine($"{pad}chart {series.GetType().Name} {series.Label}: {Describe(series.ItemsSource)}");
                     return;
+                case Syncfusion.XForms.ProgressBar.StepView step:
+                    sb.AppendLine($"{pad}step ({step.Status}): {step.PrimaryFormattedText} {step.SecondaryFormattedText}".TrimEnd());
+                    return;
+                case Syncfusion.XForms.ProgressBar.SfLinearProgressBar bar:
+                    sb.AppendLine($"{pad}progress {bar.Progress:0}%");
+                    return;
                 case Syncfusion.SfPdfViewer.XForms.SfPdfViewer pdf:
                     sb.AppendLine($"{pad}pdf: {pdf.PageCount} page(s)");
                     return;
@@ -235,7 +241,7 @@ namespace ObneVan.Host
                 interactiveOnly--;
                 return;
             }
-            if (e is Syncfusion.XForms.TextInputLayout.SfTextInputLayout field && !string.IsNullOrEmpty(field.Hint))
+            if (e is Syncfusion.XForms.TextInputLayout.SfTextInputLayout field && !string.IsNullOrEmpty(field.Hint) && interactiveOnly == 0)
                 sb.AppendLine($"{pad}{field.Hint}:");
             foreach (var child in Children(e))
                 Walk(child, sb, depth);
@@ -367,11 +373,29 @@ namespace ObneVan.Host
 
         public static void Type(Element element, string text)
         {
+            Focus(element, true);
             if (element is Entry entry) { entry.Text = text; entry.SendCompleted(); }
             else if (element is Editor editor) { editor.Text = text; }
+            Focus(element, false);
+        }
+
+        static readonly BindablePropertyKey focusedKey = (BindablePropertyKey)typeof(VisualElement)
+            .GetField("IsFocusedPropertyKey", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(null);
+
+        /// <summary>The field the user types in or picks from has the focus meanwhile (Focused, then Unfocused).</summary>
+        static void Focus(Element element, bool focused)
+        {
+            if (element is VisualElement v) ((IVisualElementController)v).SetValueFromRenderer(focusedKey, focused);
         }
 
         public static void Pick(Element element, string value)
+        {
+            Focus(element, true);
+            PickValue(element, value);
+            Focus(element, false);
+        }
+
+        static void PickValue(Element element, string value)
         {
             switch (element)
             {

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 
 namespace mobiapv2.View.Customer.GuiHang
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FrmGuiHang : RenrelorForm
     {
         /// <summary>
