@@ -81,9 +81,11 @@ namespace ObneVan.Tests
             screen.Act(() => Screen.Tap(list.Children.First(c => c.BindingContext is RenrelorDataRow r && which(r)), "item", list));
 
         /// <summary>Taps the numbered element whose line on the screen shows this text (the shortest such line, the first of equals), as the user reads and taps it.</summary>
-        public static void TapOn(this Screen screen, string text)
+        public static void TapOn(this Screen screen, string text, bool inPopup = false)
         {
-            var line = screen.Render().Split('\n').Where(l => l.Contains(text) && System.Text.RegularExpressions.Regex.IsMatch(l, @"\[\d+\]"))
+            string shown = screen.Render();
+            if (inPopup) shown = shown.Substring(shown.LastIndexOf("-- popup"));
+            var line = shown.Split('\n').Where(l => l.Contains(text) && System.Text.RegularExpressions.Regex.IsMatch(l, @"\[\d+\]"))
                 .OrderBy(l => l.Trim().Length).First();
             screen.Execute("tap " + System.Text.RegularExpressions.Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
         }
