@@ -225,6 +225,9 @@ namespace ObneVan.Host
                     if (Tappable(l)) sb.AppendLine($"{pad}[{Number(l, "tap")}] {(string.IsNullOrWhiteSpace(text) ? "(icon)" : text)}");
                     else if (!string.IsNullOrWhiteSpace(text) && interactiveOnly == 0) sb.AppendLine($"{pad}{text}");
                     return;
+                case ImageButton ib:
+                    sb.AppendLine($"{pad}[{Number(ib, "tap")}] image button {(ib.Source as UriImageSource)?.Uri?.ToString() ?? (ib.Source as FileImageSource)?.File}");
+                    return;
                 case Image img:
                     string src = (img.Source as UriImageSource)?.Uri?.ToString() ?? (img.Source as FileImageSource)?.File;
                     if (Tappable(img)) sb.AppendLine($"{pad}[{Number(img, "tap")}] image {src}");
@@ -359,6 +362,7 @@ namespace ObneVan.Host
                 case SfButton b: b.Tap(); return;
                 case SfCheckBox c: c.Tap(); return;
                 case Button b: if (b.IsEnabled) ((IButtonController)b).SendClicked(); return;
+                case ImageButton ib: if (ib.IsEnabled) ((IButtonController)ib).SendClicked(); return;
                 case CheckBox c: c.IsChecked = !c.IsChecked; return;
                 case RadioButton rb: rb.IsChecked = true; return;
                 case Switch s: s.IsToggled = !s.IsToggled; return;

@@ -33,7 +33,9 @@ namespace Syncfusion.XForms.TabView
         public string TitleFontFamily { get; set; }
         public double TitleFontSize { get; set; }
         public ImageSource ImageIcon { get; set; }
-        public View Content { get; set; }
+        View content;
+        /// <summary>A new content shows at once when its tab is the selected one.</summary>
+        public View Content { get => content; set { content = value; OnPropertyChanged(); } }
         public View HeaderContent { get; set; }
     }
 
@@ -59,7 +61,11 @@ namespace Syncfusion.XForms.TabView
             }
         }
 
-        void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e) => ShowSelected();
+        void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            foreach (SfTabItem item in e.NewItems ?? new SfTabItem[0]) item.PropertyChanged += (o, a) => ShowSelected();
+            ShowSelected();
+        }
 
         public int SelectedIndex
         {
