@@ -217,6 +217,11 @@ namespace ObneVan.Host
                 case Syncfusion.XForms.ProgressBar.SfLinearProgressBar bar:
                     sb.AppendLine($"{pad}progress {bar.Progress:0}%");
                     return;
+                case Syncfusion.SfDataGrid.XForms.SfDataGrid grid:
+                    sb.AppendLine($"{pad}grid ({grid.Rows.Count} rows): {string.Join(" | ", grid.Columns.Select(c => c.HeaderText ?? c.MappingName))}");
+                    foreach (var row in grid.Rows)
+                        sb.AppendLine($"{pad}  {string.Join(" | ", grid.Columns.Select(c => Cell(row, c)))}");
+                    return;
                 case Syncfusion.SfPdfViewer.XForms.SfPdfViewer pdf:
                     sb.AppendLine($"{pad}pdf: {pdf.PageCount} page(s)");
                     return;
@@ -274,6 +279,24 @@ namespace ObneVan.Host
             }
             Collect(e);
             return string.Join(" | ", parts);
+        }
+
+        /// <summary>A grid cell as its template draws it, else the row's value by column name, or by position where the name is "[n]".</summary>
+        static string Cell(object row, Syncfusion.SfDataGrid.XForms.GridColumn column)
+        {
+            if (column is Syncfusion.SfDataGrid.XForms.GridTemplateColumn t && t.CellTemplate?.CreateContent() is View cell)
+            {
+                cell.BindingContext = row;
+                return Text(cell);
+            }
+            string name = column.MappingName ?? "";
+            if (row is IDictionary d)
+            {
+                if (name.StartsWith("[") && int.TryParse(name.Trim('[', ']'), out int n))
+                    return d.Values.Cast<object>().ElementAtOrDefault(n)?.ToString();
+                return d.Contains(name) ? d[name]?.ToString() : "";
+            }
+            return row?.GetType().GetProperty(name)?.GetValue(row)?.ToString();
         }
 
         /// <summary>Drops icon-font glyphs (the private use area), which a text screen can't show.</summary>
