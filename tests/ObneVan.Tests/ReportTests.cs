@@ -1,0 +1,45 @@
+using ObneVan.Host;
+using Xunit;
+
+namespace ObneVan.Tests
+{
+    public class ReportTests
+    {
+        [Fact]
+        public void AReportFolderOpensItsReportsAndAReportRunsFromItsFilterIntoTheGrid()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.TapOn("item: Báo cáo");
+            Assert.Equal("SmReport", screen.CurrentPage.GetType().Name);
+            screen.TapOn("item: Báo cáo vé");
+            Assert.Contains("item: Vé hủy theo ngày", screen.Render());
+            screen.Execute("back");
+            screen.TapOn("item: Doanh thu theo tuyến");
+            Assert.Contains("Điều kiện lọc", screen.Render());
+            screen.TapOn("Xác nhận");
+            string grid = screen.Render();
+            Assert.Contains("grid (3 rows): Tuyến | Số vé | Doanh thu", grid);
+            Assert.Contains("Tổng cộng | 200 | 30,000,000", grid);
+        }
+
+        [Fact]
+        public void AListFiltersByItsTabsAndARecordsMenuShowsItsHistoryAndADashboard()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.TapOn("item: Danh sách");
+            Assert.Contains("item: DC0002", screen.Render());
+            screen.TapOn("item: Chưa thanh toán");
+            Assert.DoesNotContain("item: DC0002", screen.Render());
+            screen.TapOn("item: Tất cả");
+            screen.Execute("hold " + System.Text.RegularExpressions.Regex.Match(screen.Render(), @"\[(\d+)\] item: DC0001").Groups[1].Value);
+            screen.TapOn("item: Lịch sử", inPopup: true);
+            Assert.Equal("CP_MobiSysHistory#####DC0001", screen.Alert());
+            Assert.Contains("item: Sửa | Đổi ghế A02", screen.Render());
+            screen.Execute("back");
+            screen.Execute("hold " + System.Text.RegularExpressions.Regex.Match(screen.Render(), @"\[(\d+)\] item: DC0001").Groups[1].Value);
+            screen.TapOn("item: Bảng điều khiển", inPopup: true);
+            screen.TapOn("item: Báo cáo doanh thu");
+            Assert.Equal("SmReport", screen.CurrentPage.GetType().Name);
+        }
+    }
+}
