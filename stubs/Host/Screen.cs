@@ -166,7 +166,7 @@ namespace ObneVan.Host
                         sb.AppendLine($"{pad}  [{Number(child, "item", list)}] {(type == ItemType.Record ? "item" : type.ToString())}: {Text(child)}");
                         // What can be used inside an item (its buttons, links, a list of its own) gets numbers too.
                         interactiveOnly++;
-                        foreach (var inner in Children(child)) Walk(inner, sb, depth + 2);
+                        Walk(child, sb, depth + 2);
                         interactiveOnly--;
                     }
                     return;

@@ -41,5 +41,24 @@ namespace ObneVan.Tests
             screen.TapOn("item: Báo cáo doanh thu");
             Assert.Equal("SmReport", screen.CurrentPage.GetType().Name);
         }
+    
+        [Fact]
+        public void ARecordTakesANoteAndChangesItsPostFromItsMenu()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.TapOn("item: Danh sách");
+            string hold = "hold " + System.Text.RegularExpressions.Regex.Match(screen.Render(), @"\[(\d+)\] item: DC0001").Groups[1].Value;
+            screen.Execute(hold);
+            screen.TapOn("item: Ghi chú", inPopup: true);
+            screen.Execute("type " + System.Text.RegularExpressions.Regex.Match(screen.Render(), @"\[(\d+)\] field \(Ghi chú\)").Groups[1].Value + " Gọi lại lúc 9 giờ");
+            screen.TapOn("button: Lưu");
+            Assert.Contains("item: Ghi chú mới", screen.Render());
+            screen.Execute("back");
+            screen.Execute(hold);
+            screen.TapOn("item: Đổi trạng thái", inPopup: true);
+            screen.TapOn("[ ] Đã xác nhận");
+            screen.TapOn("button: Lưu");
+            Assert.Contains("item: DC0001 | Đà Nẵng - Huế | Đã xác nhận", screen.Render());
+        }
     }
 }
