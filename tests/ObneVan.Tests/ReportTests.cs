@@ -43,7 +43,7 @@ namespace ObneVan.Tests
         }
     
         [Fact]
-        public void ARecordTakesANoteAndChangesItsPostFromItsMenu()
+        public void ARecordTakesANoteChangesItsPostAndPrintsFromItsMenu()
         {
             var screen = Phone.StartSignedIn();
             screen.TapOn("item: Danh sách");
@@ -59,6 +59,12 @@ namespace ObneVan.Tests
             screen.TapOn("[ ] Đã xác nhận");
             screen.TapOn("button: Lưu");
             Assert.Contains("item: DC0001 | Đà Nẵng - Huế | Đã xác nhận", screen.Render());
+            screen.Execute(hold);
+            screen.TapOn("item: In phiếu", inPopup: true);
+            screen.TapOn("[ ] Phiếu đặt chỗ");
+            screen.TapOn("Xem bản in");
+            Assert.Equal("RenrelorFrmViewPDF", screen.CurrentPage.GetType().Name);
+            Assert.Contains("pdf: 1 page(s)", screen.Render());
         }
     }
 }
