@@ -226,15 +226,15 @@ namespace ObneVan.Host
                     sb.AppendLine($"{pad}pdf: {pdf.PageCount} page(s)");
                     return;
                 case Label l:
-                    string text = Clean(l.FormattedText?.ToString() ?? l.Text);
+                    string text = Shown(l);
                     if (Tappable(l)) sb.AppendLine($"{pad}[{Number(l, "tap")}] {(string.IsNullOrWhiteSpace(text) ? "(icon)" : text)}");
                     else if (!string.IsNullOrWhiteSpace(text) && interactiveOnly == 0) sb.AppendLine($"{pad}{text}");
                     return;
                 case ImageButton ib:
-                    sb.AppendLine($"{pad}[{Number(ib, "tap")}] image button {(ib.Source as UriImageSource)?.Uri?.ToString() ?? (ib.Source as FileImageSource)?.File}");
+                    sb.AppendLine($"{pad}[{Number(ib, "tap")}] image button {Shown(ib.Source)}");
                     return;
                 case Image img:
-                    string src = (img.Source as UriImageSource)?.Uri?.ToString() ?? (img.Source as FileImageSource)?.File;
+                    string src = Shown(img.Source);
                     if (Tappable(img)) sb.AppendLine($"{pad}[{Number(img, "tap")}] image {src}");
                     else if (!string.IsNullOrEmpty(src) && interactiveOnly == 0) sb.AppendLine($"{pad}image {src}");
                     return;
@@ -272,7 +272,7 @@ namespace ObneVan.Host
             void Collect(Element x)
             {
                 if (x is VisualElement v && !v.IsVisible) return;
-                if (x is Label l && !string.IsNullOrWhiteSpace(Clean(l.FormattedText?.ToString() ?? l.Text))) parts.Add(Clean(l.FormattedText?.ToString() ?? l.Text).Trim());
+                if (x is Label l && !string.IsNullOrWhiteSpace(Shown(l))) parts.Add(Shown(l).Trim());
                 else if (x is SfButton b && !string.IsNullOrWhiteSpace(b.Text)) parts.Add(b.Text.Trim());
                 else if (x is Entry en && !string.IsNullOrWhiteSpace(en.Text)) parts.Add(en.Text.Trim());
                 foreach (var c in Children(x)) Collect(c);
@@ -299,8 +299,15 @@ namespace ObneVan.Host
             return row?.GetType().GetProperty(name)?.GetValue(row)?.ToString();
         }
 
-        /// <summary>Drops icon-font glyphs (the private use area), which a text screen can't show.</summary>
-        static string Clean(string text) => text == null ? null : new string(text.Where(c => c < '\ue000' || c > '\uf8ff').ToArray());
+        /// <summary>A label's text without icon-font glyphs (the private use area), which a text screen can't show.</summary>
+        static string Shown(Label l)
+        {
+            string text = l.FormattedText?.ToString() ?? l.Text;
+            return text == null ? null : new string(text.Where(c => c < '\ue000' || c > '\uf8ff').ToArray());
+        }
+
+        /// <summary>Where a picture comes from: its address or file.</summary>
+        static string Shown(ImageSource source) => (source as UriImageSource)?.Uri?.ToString() ?? (source as FileImageSource)?.File;
 
         static string Describe(object o)
         {

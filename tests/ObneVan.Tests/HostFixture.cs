@@ -80,15 +80,18 @@ namespace ObneVan.Tests
         public static void TapItem(this Screen screen, SfListView list, Func<RenrelorDataRow, bool> which) =>
             screen.Act(() => Screen.Tap(list.Children.First(c => c.BindingContext is RenrelorDataRow r && which(r)), "item", list));
 
-        /// <summary>Taps the numbered element whose line on the screen shows this text (the shortest such line, the first of equals), as the user reads and taps it.</summary>
-        public static void TapOn(this Screen screen, string text, bool inPopup = false)
+        /// <summary>The number of the element whose line on the screen shows this text (the shortest such line, the first of equals), as the user reads it.</summary>
+        public static string NumberOf(this Screen screen, string text, bool inPopup = false)
         {
             string shown = screen.Render();
             if (inPopup) shown = shown.Substring(shown.LastIndexOf("-- popup"));
             var line = shown.Split('\n').Where(l => l.Contains(text) && System.Text.RegularExpressions.Regex.IsMatch(l, @"\[\d+\]"))
                 .OrderBy(l => l.Trim().Length).First();
-            screen.Execute("tap " + System.Text.RegularExpressions.Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
+            return System.Text.RegularExpressions.Regex.Match(line, @"\[(\d+)\]").Groups[1].Value;
         }
+
+        /// <summary>Taps the element whose line shows this text.</summary>
+        public static void TapOn(this Screen screen, string text, bool inPopup = false) => screen.Execute("tap " + screen.NumberOf(text, inPopup));
 
         /// <summary>The first element of this type in the popup on top.</summary>
         public static T InPopup<T>() => Run(() => Screen.Descendants(SfPopupLayout.OpenPopups.Last().ShownContent).OfType<T>().First());

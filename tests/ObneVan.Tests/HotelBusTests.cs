@@ -66,7 +66,7 @@ namespace ObneVan.Tests
             Assert.Contains("item: Bến xe Trung tâm", route);
             screen.TapOn("tab Đánh giá");
             screen.TapOn("rating");
-            screen.Execute("pick " + System.Text.RegularExpressions.Regex.Match(screen.Render(), @"\[(\d+)\] rating").Groups[1].Value + " 4");
+            screen.Execute("pick " + screen.NumberOf("] rating") + " 4");
             screen.TapOn("Gửi yêu cầu");
             Assert.Contains("CẢM ƠN BẠN ĐÃ ĐÁNH GIÁ.", screen.Render());
         }

@@ -31,12 +31,12 @@ namespace ObneVan.Tests
             screen.TapOn("item: Chưa thanh toán");
             Assert.DoesNotContain("item: DC0002", screen.Render());
             screen.TapOn("item: Tất cả");
-            screen.Execute("hold " + System.Text.RegularExpressions.Regex.Match(screen.Render(), @"\[(\d+)\] item: DC0001").Groups[1].Value);
+            screen.Execute("hold " + screen.NumberOf("item: DC0001"));
             screen.TapOn("item: Lịch sử", inPopup: true);
             Assert.Equal("CP_MobiSysHistory#####DC0001", screen.Alert());
             Assert.Contains("item: Sửa | Đổi ghế A02", screen.Render());
             screen.Execute("back");
-            screen.Execute("hold " + System.Text.RegularExpressions.Regex.Match(screen.Render(), @"\[(\d+)\] item: DC0001").Groups[1].Value);
+            screen.Execute("hold " + screen.NumberOf("item: DC0001"));
             screen.TapOn("item: Bảng điều khiển", inPopup: true);
             screen.TapOn("item: Báo cáo doanh thu");
             Assert.Equal("SmReport", screen.CurrentPage.GetType().Name);
@@ -47,10 +47,10 @@ namespace ObneVan.Tests
         {
             var screen = Phone.StartSignedIn();
             screen.TapOn("item: Danh sách");
-            string hold = "hold " + System.Text.RegularExpressions.Regex.Match(screen.Render(), @"\[(\d+)\] item: DC0001").Groups[1].Value;
+            string hold = "hold " + screen.NumberOf("item: DC0001");
             screen.Execute(hold);
             screen.TapOn("item: Ghi chú", inPopup: true);
-            screen.Execute("type " + System.Text.RegularExpressions.Regex.Match(screen.Render(), @"\[(\d+)\] field \(Ghi chú\)").Groups[1].Value + " Gọi lại lúc 9 giờ");
+            screen.Execute("type " + screen.NumberOf("field (Ghi chú)") + " Gọi lại lúc 9 giờ");
             screen.TapOn("button: Lưu");
             Assert.Contains("item: Ghi chú mới", screen.Render());
             screen.Execute("back");
