@@ -39,6 +39,13 @@ namespace ObneVan.Host
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             // The phone has a documents folder, where the app keeps the files it downloads.
             Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
+            // The phone trusts the certificate whose SHA-256 hash OBNEVAN_MAIL_CERT names (the stand-in mail server's) as if
+            // it were installed on it; mail is sent with SmtpClient, which asks this callback.
+#pragma warning disable SYSLIB0014
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) =>
+                errors == System.Net.Security.SslPolicyErrors.None
+                || certificate?.GetCertHashString(HashAlgorithmName.SHA256) == Environment.GetEnvironmentVariable("OBNEVAN_MAIL_CERT");
+#pragma warning restore SYSLIB0014
             return Current;
         }
 

@@ -2,11 +2,17 @@
 // the app's wire protocol and answers each procedure from its data file data/<procedure>.json, an
 // ordered list of answers, each with an optional regular expression ("match") over strParametter;
 // the first that matches answers. It also hosts the image upload of the image host and the SignalR
-// hub. Run: dotnet run --project stubs/server -- --urls http://127.0.0.1:5080
+// hub, and a mail receiver (SmtpServer) that prints each mail it gets. Run: dotnet run --project stubs/server -- --urls http://127.0.0.1:5080
 using System;
+using System.Buffers;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using framewordv2.Module;
@@ -25,12 +31,20 @@ namespace ObneVan.Server
         public static void Main(string[] args)
         {
             var app = Build(args);
-            app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine("[server] listening on " + string.Join(", ", app.Urls)));
+            app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine("[server] listening on " + string.Join(", ", app.Urls)
+                + $"; mail on port {MailPort}, certificate {MailCertificate}"));
             app.Run();
         }
 
         /// <summary>Payments that a test has marked paid (by the procedure's strParametter); none otherwise.</summary>
         public static ConcurrentDictionary<string, bool> Paid { get; } = new ConcurrentDictionary<string, bool>();
+
+        /// <summary>The mails the receiver got, as their text.</summary>
+        public static ConcurrentQueue<string> Mails { get; } = new ConcurrentQueue<string>();
+
+        /// <summary>The mail receiver's port, and the SHA-256 hash of the certificate it offers for STARTTLS.</summary>
+        public static int MailPort { get; private set; }
+        public static string MailCertificate { get; private set; }
 
         static readonly ConcurrentDictionary<string, byte[]> images = new ConcurrentDictionary<string, byte[]>();
 
@@ -76,6 +90,7 @@ namespace ObneVan.Server
                 RequestPath = "/files",
             });
             app.MapHub<Hub>("/hubservice");
+            StartMail(app.Lifetime.ApplicationStopping);
             return app;
         }
 
@@ -105,9 +120,44 @@ namespace ObneVan.Server
             return Failure($"The server has no answer of {procedure} for these parameters.");
         }
 
-        /// <summary>Links in the data are written "{server}/files/...": they point at this server as the app reaches it.</summary>
+        /// <summary>Links in the data are written "{server}/files/...": they point at this server as the app reaches it;
+        /// the mail server is "{mailhost}" and "{mailport}".</summary>
         static string Links(JObject answer, HttpContext http) =>
-            answer.ToString(Formatting.None).Replace("{server}", http.Request.Scheme + "://" + http.Request.Host);
+            answer.ToString(Formatting.None).Replace("{server}", http.Request.Scheme + "://" + http.Request.Host)
+                .Replace("{mailhost}", http.Request.Host.Host).Replace("{mailport}", MailPort.ToString());
+
+        /// <summary>Receives mail on the loopback interface, STARTTLS with a certificate made for this run. The port is the
+        /// first free one from 2525: the app reads it as a 16-bit number.</summary>
+        static void StartMail(System.Threading.CancellationToken stop)
+        {
+            using var key = RSA.Create(2048);
+            var request = new CertificateRequest("CN=127.0.0.1", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            var made = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
+            var certificate = X509CertificateLoader.LoadPkcs12(made.Export(X509ContentType.Pfx), null);
+            MailCertificate = certificate.GetCertHashString(HashAlgorithmName.SHA256);
+            for (MailPort = 2525; ; MailPort++)
+            {
+                try { var probe = new TcpListener(IPAddress.Loopback, MailPort); probe.Start(); probe.Stop(); break; }
+                catch (SocketException) { }
+            }
+            var options = new SmtpServer.SmtpServerOptionsBuilder().ServerName("127.0.0.1")
+                .Endpoint(e => e.Endpoint(new IPEndPoint(IPAddress.Loopback, MailPort)).Certificate(certificate)).Build();
+            var services = new SmtpServer.ComponentModel.ServiceProvider();
+            services.Add(new MailStore());
+            _ = new SmtpServer.SmtpServer(options, services).StartAsync(stop);
+        }
+
+        sealed class MailStore : SmtpServer.Storage.MessageStore
+        {
+            public override Task<SmtpServer.Protocol.SmtpResponse> SaveAsync(SmtpServer.ISessionContext context, SmtpServer.IMessageTransaction transaction,
+                ReadOnlySequence<byte> buffer, System.Threading.CancellationToken cancellationToken)
+            {
+                string mail = Encoding.UTF8.GetString(buffer.ToArray());
+                Mails.Enqueue(mail);
+                Console.WriteLine(string.Join(Environment.NewLine, mail.Split("\r\n").Select(line => "[mail] " + line)));
+                return Task.FromResult(SmtpServer.Protocol.SmtpResponse.Ok);
+            }
+        }
 
         static JObject Failure(string message)
         {

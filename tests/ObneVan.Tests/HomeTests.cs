@@ -68,7 +68,7 @@ namespace ObneVan.Tests
             Assert.Contains("Vé của bạn đã được xác nhận", text);
             var attachment = Phone.Run(() => Screen.Descendants(screen.CurrentPage).OfType<RenrelorListView>().Last(l => l.DisplayItems.Count > 0 && l.DisplayItems[0] is RenrelorDataRow r && r.ContainsKey("File_name")));
             string saved = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "WelbeNix", "the-le.txt");
-            System.IO.File.Delete(saved);
+            if (System.IO.File.Exists(saved)) System.IO.File.Delete(saved);
             screen.TapItem(attachment, r => (string)r["File_name"] == "the-le.txt");
             Assert.StartsWith("Thể lệ", System.IO.File.ReadAllText(saved));
         }

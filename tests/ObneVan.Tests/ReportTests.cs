@@ -1,4 +1,6 @@
+extern alias server;
 using ObneVan.Host;
+using server::ObneVan.Server;
 using Xunit;
 
 namespace ObneVan.Tests
@@ -65,6 +67,18 @@ namespace ObneVan.Tests
             screen.TapOn("Xem bản in");
             Assert.Equal("RenrelorFrmViewPDF", screen.CurrentPage.GetType().Name);
             Assert.Contains("pdf: 1 page(s)", screen.Render());
+        }
+
+        [Fact]
+        public void ARecordsMenuSendsItsMailThroughTheMailServer()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.TapOn("item: Danh sách");
+            screen.Execute("hold " + screen.NumberOf("item: DC0001"));
+            screen.TapOn("item: Gửi email", inPopup: true);
+            screen.TapOn("Gửi", inPopup: true);
+            Assert.Equal("Email gửi thành công/Send email successfully", screen.Alert());
+            Assert.Contains(ServerApp.Mails, mail => mail.Contains("To: an@example.com") && mail.Contains("Cc: ketoan@bus-operator.example"));
         }
     }
 }

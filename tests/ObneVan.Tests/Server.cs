@@ -20,6 +20,7 @@ namespace ObneVan.Tests
             Environment.SetEnvironmentVariable("OBNEVAN_API", address + "/");
             Environment.SetEnvironmentVariable("OBNEVAN_HUB", address + "/hubservice");
             Environment.SetEnvironmentVariable("OBNEVAN_IMGUR", address);
+            Environment.SetEnvironmentVariable("OBNEVAN_MAIL_CERT", ServerApp.MailCertificate);
             new framewordv2.UserInfo().ServerName = address + "/";
             return address;
         });
