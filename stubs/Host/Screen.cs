@@ -159,7 +159,7 @@ namespace ObneVan.Host
                     if (tabs.Content != null) Walk(tabs.Content, sb, depth + 1);
                     return;
                 case SfListView list:
-                    sb.AppendLine($"{pad}list ({list.DisplayItems.Count} items)");
+                    sb.AppendLine($"{pad}list ({list.DisplayItems.Count} items{(list.LayoutManager is GridLayout layout && layout.SpanCount > 1 ? $", {layout.SpanCount} columns" : "")})");
                     foreach (View child in list.Children)
                     {
                         list.ItemTypes.TryGetValue(child, out var type);

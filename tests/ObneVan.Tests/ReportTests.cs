@@ -80,5 +80,45 @@ namespace ObneVan.Tests
             Assert.Equal("Email gửi thành công/Send email successfully", screen.Alert());
             Assert.Contains(ServerApp.Mails, mail => mail.Contains("To: an@example.com") && mail.Contains("Cc: ketoan@bus-operator.example"));
         }
+
+        [Fact]
+        public void AListSwitchesBetweenListAndGridSearchesFiltersThroughALookupAddsAndOpensARecord()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.TapOn("item: Danh sách");
+            var list = (framewordv2.View.RenrelorList)screen.CurrentPage;
+            Assert.Contains("list (2 items, 2 columns)", screen.Render());
+            screen.TapOn("List");
+            Assert.DoesNotContain("2 columns", screen.Render());
+            screen.Act(() => list.txtsearch.Text = "DC0002");
+            Assert.DoesNotContain("item: DC0001", screen.Render());
+            screen.Act(() => list.txtsearch.Text = "");
+            screen.Execute("tap 3"); // the bar's filter icon
+            screen.TapOn("button: ", inPopup: true);
+            screen.TapOn("item: Đặt chỗ đã thanh toán", inPopup: true);
+            screen.TapOn("button: Xác nhận", inPopup: true);
+            string shown = screen.Render();
+            Assert.Contains("item: DC0002", shown);
+            Assert.DoesNotContain("item: DC0001", shown);
+            screen.TapOn("button: Thêm mới");
+            Assert.Equal("LoTrinh", screen.CurrentPage.GetType().Name);
+            screen.Execute("back");
+            screen.TapOn("item: DC0002");
+            Assert.Equal("FrmCTVe", screen.CurrentPage.GetType().Name);
+        }
+
+        [Fact]
+        public void AListInLookupModeKeepsOneCheckedRecordAndClosesOnConfirm()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.TapOn("item: Xử lý");
+            screen.TapOn("item: Chọn: False | DC0001");
+            screen.TapOn("item: Chọn: False | DC0002");
+            string shown = screen.Render();
+            Assert.Contains("Chọn: False | DC0001", shown);
+            Assert.Contains("Chọn: True | DC0002", shown);
+            screen.TapOn("button: Xác nhận");
+            Assert.Equal("RenrelorFrmMain", screen.CurrentPage.GetType().Name);
+        }
     }
 }

@@ -38,14 +38,14 @@ namespace framewordv2.View.ContentView
                     {
                         case "D":
                             RenrelorDate _date = new RenrelorDate();
-                            // Each control binds to "dataRow[name]" on the item, so the value the
-                            // user enters is written straight into that column of the dtClone row.
-                            _date.SetBinding(RenrelorDate.ValueProperty, new Binding("dataRow[" + item["Field_Name"].ToString().Trim() + "]"));
+                            // Each control binds to "[name]" on the item, so the value the user
+                            // enters is written straight into that column of the dtClone row.
+                            _date.SetBinding(RenrelorDate.ValueProperty, new Binding("[" + item["Field_Name"].ToString().Trim() + "]"));
                             _stackType.Children.Add(new RenrelorFram { Content = _date, Padding = new Thickness(5, 0), BorderColor = renrelorDefault.borderColor, HeightRequest = 35 });
                             break;
                         case "N":
                             RenrelorNumeric _number = new RenrelorNumeric();
-                            _number.SetBinding(Syncfusion.SfNumericTextBox.XForms.SfNumericTextBox.ValueProperty, new Binding("dataRow[" + item["Field_Name"].ToString().Trim() + "]"));
+                            _number.SetBinding(Syncfusion.SfNumericTextBox.XForms.SfNumericTextBox.ValueProperty, new Binding("[" + item["Field_Name"].ToString().Trim() + "]"));
                             _stackType.Children.Add(new RenrelorFram { Content = _number, Padding = new Thickness(5, 0), BorderColor = renrelorDefault.borderColor, HeightRequest = 35 });
                             break;
                         case "L":
@@ -65,13 +65,13 @@ namespace framewordv2.View.ContentView
                                 if (dsLookup != null && dsLookup.ContainsKey(_button.TabelName) ) { _button.DtLookup = dsLookup.Tables(_button.TabelName); }
                                 if (procString.Split("#").Length >= 4) { _button.DataField = procString.Split("#")[3].ToString(); }
                                 if (procString.Split("#").Length >= 5) { _button.DisplayField = procString.Split("#")[4].ToString(); }
-                                _button.SetBinding(RenrelorButtonLookup.ValueProperty, new Binding("dataRow[" + item["Field_Name"].ToString().Trim() + "]"));
+                                _button.SetBinding(RenrelorButtonLookup.ValueProperty, new Binding("[" + item["Field_Name"].ToString().Trim() + "]"));
                             }
                             _stackType.Children.Add(new RenrelorFram { Content = _button, Padding = 5, BorderColor = renrelorDefault.borderColor, HeightRequest = 30 });
                             break;
                         default:
                             RenrelorEntry _entry = new RenrelorEntry();
-                            _entry.SetBinding(Entry.TextProperty, new Binding("dataRow[" + item["Field_Name"].ToString().Trim() + "]"));
+                            _entry.SetBinding(Entry.TextProperty, new Binding("[" + item["Field_Name"].ToString().Trim() + "]"));
                             _stackType.Children.Add(new RenrelorFram { Content = _entry, Padding = new Thickness(0), BorderColor = renrelorDefault.borderColor, HeightRequest = 35 });
                             break;
                     }
