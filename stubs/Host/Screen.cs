@@ -74,11 +74,14 @@ namespace ObneVan.Host
         static readonly System.Reflection.PropertyInfo platformEnabled =
             typeof(VisualElement).GetProperty("IsPlatformEnabled", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
 
-        /// <summary>A page on the screen has its platform part, as a renderer gives it: its alerts can show.</summary>
+        /// <summary>A page on the screen has its platform part, as a renderer gives it: its alerts can show; it fills the screen.</summary>
         static void Enable(Page page)
         {
             for (; page != null; page = (page as IPageContainer<Page>)?.CurrentPage)
+            {
                 if (!(bool)platformEnabled.GetValue(page)) platformEnabled.SetValue(page, true);
+                if (page.Width <= 0) page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
+            }
         }
 
         /// <summary>Lets the app settle (and pages appear) after a step.</summary>

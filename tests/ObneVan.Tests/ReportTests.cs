@@ -120,5 +120,27 @@ namespace ObneVan.Tests
             screen.TapOn("button: Xác nhận");
             Assert.Equal("RenrelorFrmMain", screen.CurrentPage.GetType().Name);
         }
+
+        [Fact]
+        public void TheRecordMenusDashboardsShowTheirChartsListsAndFigures()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.TapOn("item: Danh sách");
+            string hold = "hold " + screen.NumberOf("item: DC0001");
+            foreach (var (entry, shown) in new[]
+            {
+                ("Tài chính", "chart RenrelorPieSeries Số dư: xSeries=Tiền mặt, ySeries=120000000"),
+                ("Kinh doanh", "Chưa giao"),
+                ("Dịch vụ", "item: 43B-123.45 | 08:00 | Nguyễn Văn An"),
+                ("Màn hình tổng hợp", "item: DC0001 | Đà Nẵng - Huế | 300,000"),
+                ("Quản trị", "Chức năng này bạn chưa được phân quyền"),
+            })
+            {
+                screen.Execute(hold);
+                screen.TapOn("item: " + entry, inPopup: true);
+                Assert.Contains(shown, screen.Render());
+                screen.Execute("back");
+            }
+        }
     }
 }

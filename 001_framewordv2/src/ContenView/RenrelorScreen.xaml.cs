@@ -299,20 +299,20 @@ namespace framewordv2.ContenView
                             _itemlabel.HorizontalTextAlignment = TextAlignment.End;
                             // Items of this list are bound through their dataRow member. The plain
                             // list below binds the row indexer directly.
-                            _itemlabel.SetBinding(Label.TextProperty, "dataRow[" + _Field + "]", stringFormat: _Format);
+                            _itemlabel.SetBinding(Label.TextProperty, "[" + _Field + "]", stringFormat: _Format);
                             break;
                         case "D":
                             _itemlabel.HorizontalTextAlignment = TextAlignment.End;
                             _itemlabel.Padding = new Thickness(0, 0, 2, 0);
-                            _itemlabel.SetBinding(Label.TextProperty, "dataRow[" + _Field + "]", stringFormat: "{0:dd/MM/yyyy}");
+                            _itemlabel.SetBinding(Label.TextProperty, "[" + _Field + "]", stringFormat: "{0:dd/MM/yyyy}");
                             break;
                         case "DT":
                             _itemlabel.HorizontalTextAlignment = TextAlignment.End;
-                            _itemlabel.SetBinding(Label.TextProperty, "dataRow[" + _Field + "]", stringFormat: "{0:dd/MM/yyyy HH:mm}");
+                            _itemlabel.SetBinding(Label.TextProperty, "[" + _Field + "]", stringFormat: "{0:dd/MM/yyyy HH:mm}");
                             break;
                         default:
                             _itemlabel.HorizontalTextAlignment = TextAlignment.Start;
-                            _itemlabel.SetBinding(Label.TextProperty, "dataRow[" + _Field + "]");
+                            _itemlabel.SetBinding(Label.TextProperty, "[" + _Field + "]");
                             break;
                     }
 

@@ -170,6 +170,7 @@ namespace framewordv2.View.ContentView
                     }
                     mobiContentview.cp_name = itemenu["cp_name"].ToString();
                     mobiContentview.strParameter = itemenu["strparameter"].ToString();
+                    mobiContentview.ReturnPageName = itemenu["PageName"].ToString();
                     mobiContentview.thisParent = cybernewPopup;
                     mobiContentview.ItemData = this.ItemData;
                     mobiContentview.V_LoadData();
