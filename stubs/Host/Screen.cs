@@ -225,6 +225,9 @@ namespace ObneVan.Host
                     foreach (var row in grid.Rows)
                         sb.AppendLine($"{pad}  {string.Join(" | ", grid.Columns.Select(c => Cell(row, c)))}");
                     return;
+                case Syncfusion.SfDataGrid.XForms.DataPager.SfDataPager pager:
+                    sb.AppendLine($"{pad}[{Number(pager, "pick")}] pager: page {pager.PageIndex + 1} of {pager.Pages}");
+                    return;
                 case Syncfusion.SfPdfViewer.XForms.SfPdfViewer pdf:
                     sb.AppendLine($"{pad}pdf: {pdf.PageCount} page(s)");
                     return;
@@ -439,6 +442,7 @@ namespace ObneVan.Host
                 case SfRating r: r.Pick(double.Parse(value, CultureInfo.InvariantCulture)); break;
                 case Syncfusion.SfNumericTextBox.XForms.SfNumericTextBox num: num.Pick(double.Parse(value, CultureInfo.InvariantCulture)); break;
                 case Syncfusion.XForms.Pickers.SfDatePicker date: date.Pick(DateTime.Parse(value, CultureInfo.InvariantCulture)); break;
+                case Syncfusion.SfDataGrid.XForms.DataPager.SfDataPager pager: pager.MoveToPage(int.Parse(value) - 1); break;
                 case Syncfusion.SfCalendar.XForms.SfCalendar cal: cal.Tap(DateTime.Parse(value, CultureInfo.InvariantCulture)); break;
                 case Syncfusion.SfPicker.XForms.SfPicker picker:
                     picker.Pick(new System.Collections.ObjectModel.ObservableCollection<object>(value.Split(':', ' ').Cast<object>()));

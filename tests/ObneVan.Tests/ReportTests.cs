@@ -25,6 +25,27 @@ namespace ObneVan.Tests
         }
 
         [Fact]
+        public void AReportWithItsRequiredFilterEmptyWarnsAndItsRowsRunOverTwoPages()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.TapOn("item: Báo cáo");
+            screen.TapOn("item: Báo cáo vé");
+            screen.TapOn("item: Vé bán theo ngày");
+            screen.TapOn("button: Xác nhận", inPopup: true);
+            Assert.Equal("Chọn tuyến trước khi xem báo cáo/Choose a route first", screen.Alert());
+            screen.Execute("back");
+            screen.TapOn("item: Vé bán theo ngày");
+            screen.TapOn("button: ", inPopup: true);
+            screen.TapOn("item: Đà Nẵng - Huế", inPopup: true);
+            screen.TapOn("button: Xác nhận", inPopup: true);
+            Assert.Contains("grid (150 rows): Ngày | Số vé", screen.Render());
+            screen.Execute("pick " + screen.NumberOf("pager: page 1 of 2") + " 2");
+            string shown = screen.Render();
+            Assert.Contains("grid (10 rows)", shown);
+            Assert.Contains("28/11/2026", shown);
+        }
+
+        [Fact]
         public void AListFiltersByItsTabsAndARecordsMenuShowsItsHistoryAndADashboard()
         {
             var screen = Phone.StartSignedIn();
@@ -122,13 +143,14 @@ namespace ObneVan.Tests
         }
 
         [Fact]
-        public void TheRecordMenusDashboardsShowTheirChartsListsAndFigures()
+        public void TheRecordMenuOpensAPageAndDashboardsWithTheirChartsListsAndFigures()
         {
             var screen = Phone.StartSignedIn();
             screen.TapOn("item: Danh sách");
             string hold = "hold " + screen.NumberOf("item: DC0001");
             foreach (var (entry, shown) in new[]
             {
+                ("Chi tiết vé", "item: Mã vé | VE0001"),
                 ("Tài chính", "chart RenrelorPieSeries Số dư: xSeries=Tiền mặt, ySeries=120000000"),
                 ("Kinh doanh", "Chưa giao"),
                 ("Dịch vụ", "item: 43B-123.45 | 08:00 | Nguyễn Văn An"),

@@ -34,24 +34,19 @@ namespace Syncfusion.SfDataGrid.XForms
         public Color HeaderForegroundColor { get; set; }
     }
 
-    /// <summary>The grid's view of its rows: a filter over ItemsSource.</summary>
+    /// <summary>The grid's view of its rows: a filter over ItemsSource, read live.</summary>
     public class GridCollectionView
     {
-        readonly SfDataGrid grid;
-        internal GridCollectionView(SfDataGrid grid) { this.grid = grid; }
         public Predicate<object> Filter { get; set; }
-        public void RefreshFilter(bool refreshView = true) => grid.OnViewChanged();
+        public void RefreshFilter(bool refreshView = true) { }
     }
 
     public class SfDataGrid : View
     {
-        public SfDataGrid() { View = new GridCollectionView(this); }
-
-        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(object), typeof(SfDataGrid), null,
-            propertyChanged: (b, o, n) => ((SfDataGrid)b).OnViewChanged());
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(object), typeof(SfDataGrid), null);
         public object ItemsSource { get => GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public ObservableCollection<GridColumn> Columns { get; } = new ObservableCollection<GridColumn>();
-        public GridCollectionView View { get; }
+        public GridCollectionView View { get; } = new GridCollectionView();
         public bool AutoGenerateColumns { get; set; }
         public bool AllowSorting { get; set; }
         public bool AllowDraggingColumn { get; set; }
@@ -66,14 +61,8 @@ namespace Syncfusion.SfDataGrid.XForms
         public int FrozenColumnsCount { get; set; }
 
         /// <summary>The rows shown now.</summary>
-        public IReadOnlyList<object> Rows { get; private set; } = new object[0];
-
-        internal void OnViewChanged()
-        {
-            IEnumerable<object> rows = (ItemsSource as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>();
-            if (View?.Filter != null) rows = rows.Where(r => View.Filter(r));
-            Rows = rows.ToList();
-        }
+        public IReadOnlyList<object> Rows =>
+            ((ItemsSource as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>()).Where(r => View.Filter == null || View.Filter(r)).ToList();
     }
 }
 
@@ -88,12 +77,13 @@ namespace Syncfusion.SfDataGrid.XForms.DataPager
 
     public class SfDataPager : View
     {
-        public static readonly BindableProperty PagedSourceProperty = BindableProperty.Create(nameof(PagedSource), typeof(object), typeof(SfDataPager), null);
         object source;
         int pageIndex;
+        readonly ObservableCollection<object> paged = new ObservableCollection<object>();
 
         public object Source { get => source; set { source = value; MoveToPage(0); } }
-        public object PagedSource { get => GetValue(PagedSourceProperty); private set => SetValue(PagedSourceProperty, value); }
+        /// <summary>The rows of the page shown: one collection, refilled when the page changes.</summary>
+        public object PagedSource => paged;
         public int PageSize { get; set; } = 10;
         public int PageCount { get; set; }
         public int PageIndex => pageIndex;
@@ -111,7 +101,8 @@ namespace Syncfusion.SfDataGrid.XForms.DataPager
         {
             pageIndex = Math.Max(0, Math.Min(index, Pages - 1));
             var rows = (source as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>();
-            PagedSource = new ObservableCollection<object>(rows.Skip(pageIndex * PageSize).Take(PageSize));
+            paged.Clear();
+            foreach (var row in rows.Skip(pageIndex * PageSize).Take(PageSize)) paged.Add(row);
         }
     }
 }
