@@ -8,7 +8,7 @@ namespace ObneVan.Tests
     public class ReportTests
     {
         [Fact]
-        public void AReportFolderOpensItsReportsAndAReportRunsFromItsFilterIntoTheGrid()
+        public void AReportFolderOpensItsReportsAndAReportRunsFromItsFilterIntoTheGridThatItsSearchNarrows()
         {
             var screen = Phone.StartSignedIn();
             screen.TapOn("item: Báo cáo");
@@ -22,6 +22,9 @@ namespace ObneVan.Tests
             string grid = screen.Render();
             Assert.Contains("grid (3 rows): Tuyến | Số vé | Doanh thu", grid);
             Assert.Contains("Tổng cộng | 200 | 30,000,000", grid);
+            screen.Execute("tap 4"); // the bar's search icon
+            screen.Execute("type " + screen.NumberOf("field (Tìm kiếm)") + " huế");
+            Assert.Contains("grid (1 rows)", screen.Render());
         }
 
         [Fact]

@@ -54,7 +54,7 @@ namespace mobiapv2.View.Customer.Report
             if (ReturnDatarow != null)
                 if (ReturnDatarow.ContainsKey("Bar"))
                     s = ReturnDatarow["Bar"].ToString();
-            AddBarControl(s);
+            AddBarControl(s, true, true);
             cvreport = (framewordv2.View.ContentView.Cvreport)RenrelorSmodb.GetObject(cp_name);
             // Falls back to the default filter view when no custom one is registered under
             // cp_name.
