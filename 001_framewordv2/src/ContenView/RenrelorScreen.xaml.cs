@@ -297,8 +297,8 @@ namespace framewordv2.ContenView
                     {
                         case "N":
                             _itemlabel.HorizontalTextAlignment = TextAlignment.End;
-                            // Items of this list are bound through their dataRow member. The plain
-                            // list below binds the row indexer directly.
+                            // Items of this list are rows, bound through the row indexer like the
+                            // plain list below.
                             _itemlabel.SetBinding(Label.TextProperty, "[" + _Field + "]", stringFormat: _Format);
                             break;
                         case "D":
