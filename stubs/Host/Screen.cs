@@ -221,8 +221,9 @@ namespace ObneVan.Host
                     sb.AppendLine($"{pad}progress {bar.Progress:0}%");
                     return;
                 case Syncfusion.SfDataGrid.XForms.SfDataGrid grid:
-                    sb.AppendLine($"{pad}grid ({grid.Rows.Count} rows): {string.Join(" | ", grid.Columns.Select(c => c.HeaderText ?? c.MappingName))}");
-                    foreach (var row in grid.Rows)
+                    var rows = grid.Rows;
+                    sb.AppendLine($"{pad}grid ({rows.Count} rows): {string.Join(" | ", grid.Columns.Select(c => c.HeaderText ?? c.MappingName))}");
+                    foreach (var row in rows)
                         sb.AppendLine($"{pad}  {string.Join(" | ", grid.Columns.Select(c => Cell(row, c)))}");
                     return;
                 case Syncfusion.SfDataGrid.XForms.DataPager.SfDataPager pager:
