@@ -133,12 +133,13 @@ namespace framewordv2
         }
         /// <summary>
         /// Wraps the page in its own NavigationPage before pushing it modally, so its title view
-        /// and bar show. homePage is not used.
+        /// and bar show, over thisPage or, when none is handed in, over the main page. homePage is
+        /// not used.
         /// </summary>
         public async Task Show(Page thisPage, Page homePage = null)
         {
             NavigationPage navigation = new NavigationPage(this);
-            await thisPage.Navigation.PushModalAsync(navigation);
+            await (thisPage ?? Application.Current.MainPage).Navigation.PushModalAsync(navigation);
         }
         /// <summary>
         /// async void, so callers cannot await the pop. isClose must be set before the pop, because

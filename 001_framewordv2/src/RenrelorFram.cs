@@ -18,14 +18,17 @@ namespace framewordv2
             CornerRadius = (float)renrelorDefault.FrameStyle.Corner_Radius;
             Padding = 0;
         }
+        TapGestureRecognizer tapGestureRecognizer;
         /// <summary>
-        /// Any assignment, even false, adds a recognizer, and repeated sets add duplicates.
+        /// Any assignment, even false, makes the frame tappable; it gets one recognizer however
+        /// often it is set.
         /// </summary>
         public bool ActivClick
         {
             set
             {
-                var tapGestureRecognizer = new TapGestureRecognizer();
+                if (tapGestureRecognizer != null) return;
+                tapGestureRecognizer = new TapGestureRecognizer();
                 tapGestureRecognizer.Tapped += V_FrameClick;
                 GestureRecognizers.Add(tapGestureRecognizer);
             }

@@ -104,6 +104,7 @@ namespace framewordv2
         {
             // Only the token is removed; the other stored fields stay.
             Xamarin.Essentials.SecureStorage.Remove(MD5.CreateMD5("strTokenId"));
+            renrelorDefault.isLogin = false;
             try
             {
                 OneSignal.Default.RemoveExternalUserId();

@@ -3,6 +3,8 @@
 // to it, StartTimer), and the application's start. There is no renderer: the screen is text (Screen.cs).
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
@@ -20,6 +22,10 @@ namespace ObneVan.Host
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         readonly Thread mainThread;
         int busy;
+        /// <summary>HTTP requests sent and not yet answered (System.Net.Http's diagnostic events).</summary>
+        int requests;
+        /// <summary>The app's async void methods (event handlers, OnAppearing...) begun on the main thread and not yet ended.</summary>
+        int operations;
 
         public static HostPlatform Current { get; private set; }
 
@@ -37,6 +43,15 @@ namespace ObneVan.Host
             Device.PlatformServices = Current;
             Device.Info = new ScreenInfo();
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
+                    {
+                        if (e.Key == "System.Net.Http.Request") Interlocked.Increment(ref Current.requests);
+                        else if (e.Key == "System.Net.Http.Response") Interlocked.Decrement(ref Current.requests);
+                    }), name => name == "System.Net.Http.Request" || name == "System.Net.Http.Response");
+            }));
             // The phone has a documents folder, where the app keeps the files it downloads.
             Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
             // The phone trusts the certificate whose SHA-256 hash OBNEVAN_MAIL_CERT names (the stand-in mail server's) as if
@@ -67,6 +82,8 @@ namespace ObneVan.Host
             public override void Post(SendOrPostCallback d, object state) => platform.BeginInvokeOnMainThread(() => d(state));
             public override void Send(SendOrPostCallback d, object state) => platform.Invoke(() => d(state));
             public override SynchronizationContext CreateCopy() => this;
+            public override void OperationStarted() => Interlocked.Increment(ref platform.operations);
+            public override void OperationCompleted() => Interlocked.Decrement(ref platform.operations);
         }
 
         public bool IsInvokeRequired => Thread.CurrentThread != mainThread;
@@ -90,14 +107,26 @@ namespace ObneVan.Host
             done.Task.GetAwaiter().GetResult();
         }
 
-        /// <summary>Waits until the main thread has had nothing to do for a while (the app has settled).</summary>
-        public void Settle(int quietMilliseconds = 300, int timeoutMilliseconds = 20000)
+        sealed class Observer<T> : IObserver<T>
+        {
+            readonly Action<T> next;
+            public Observer(Action<T> next) { this.next = next; }
+            public void OnNext(T value) => next(value);
+            public void OnError(Exception error) { }
+            public void OnCompleted() { }
+        }
+
+        /// <summary>Waits until, for a while, the main thread has had nothing to do, no server call has been on its way and
+        /// no handler of the app has been running (the app has settled). A handler that waits for the user's answer
+        /// (<paramref name="userToAnswer"/>) has settled.</summary>
+        public void Settle(int quietMilliseconds = 300, int timeoutMilliseconds = 20000, Func<bool> userToAnswer = null)
         {
             var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMilliseconds);
             var quietSince = DateTime.UtcNow;
             while (DateTime.UtcNow < deadline)
             {
-                if (Volatile.Read(ref busy) > 0) quietSince = DateTime.UtcNow;
+                if (Volatile.Read(ref busy) > 0 || Volatile.Read(ref requests) > 0
+                    || (Volatile.Read(ref operations) > 0 && userToAnswer?.Invoke() != true)) quietSince = DateTime.UtcNow;
                 else if ((DateTime.UtcNow - quietSince).TotalMilliseconds >= quietMilliseconds) return;
                 Thread.Sleep(20);
             }

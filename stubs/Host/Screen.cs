@@ -84,18 +84,17 @@ namespace ObneVan.Host
             }
         }
 
-        /// <summary>Lets the app settle (and pages appear) after a step.</summary>
+        /// <summary>Lets the app settle after a step; the page on top has had Appearing and has settled since.</summary>
         public void Settle()
         {
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < 20; i++)
             {
-                platform.Settle();
+                platform.Settle(userToAnswer: () => OpenAlert != null);
                 var before = shown;
                 Update();
-                if (ReferenceEquals(before, shown)) break;
+                if (ReferenceEquals(before, shown)) return;
                 passed.Add((shown, Render()));
             }
-            platform.Settle();
         }
 
         /// <summary>Pages shown while the app settled, as they looked when they appeared.</summary>
@@ -225,6 +224,12 @@ namespace ObneVan.Host
                     sb.AppendLine($"{pad}grid ({rows.Count} rows): {string.Join(" | ", grid.Columns.Select(c => c.HeaderText ?? c.MappingName))}");
                     foreach (var row in rows)
                         sb.AppendLine($"{pad}  {string.Join(" | ", grid.Columns.Select(c => Cell(row, c)))}");
+                    return;
+                case Syncfusion.XForms.Pickers.SfDatePicker date:
+                    sb.AppendLine($"{pad}[{Number(date, "pick")}] date {date.Date:yyyy-MM-dd}");
+                    return;
+                case Syncfusion.SfCalendar.XForms.SfCalendar calendar:
+                    sb.AppendLine($"{pad}[{Number(calendar, "pick")}] calendar {calendar.SelectedDate:yyyy-MM-dd}");
                     return;
                 case Syncfusion.SfDataGrid.XForms.DataPager.SfDataPager pager:
                     sb.AppendLine($"{pad}[{Number(pager, "pick")}] pager: page {pager.PageIndex + 1} of {pager.Pages}");

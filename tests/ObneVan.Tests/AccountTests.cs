@@ -34,18 +34,29 @@ namespace ObneVan.Tests
         }
 
         [Fact]
-        public void ProfileDetailsAreEditedAndANewAvatarIsUploadedToTheImageHost()
+        public void ProfileInvoiceDetailsAndANewAvatarAreSavedAndReadBack()
         {
             var screen = Account();
             screen.TapOn("RenrelorFram");
-            Assert.IsType<InfoDetail>(screen.CurrentPage);
+            var info = Assert.IsType<InfoDetail>(screen.CurrentPage);
             screen.TapOn("Chỉnh sửa");
             Assert.IsType<framewordv2.View.ContentView.TaiKhoan.EditUserInfo>(screen.CurrentPage);
             Assert.Contains("button: Kinh doanh", screen.Render());
+            screen.Execute("type " + screen.NumberOf("field \"Đà Nẵng\"") + " Hội An");
+            screen.Execute("pick " + screen.NumberOf("] date ") + " 1991-02-03");
             screen.TapOn("Lưu");
             Assert.Contains("ĐÃ LƯU THÔNG TIN CÁ NHÂN.", screen.Render());
+            screen.TapOn("Đóng");
+            screen.TapOn("Chỉnh sửa");
+            Assert.Contains("field \"Hội An\"", screen.Render());
+            Assert.Contains("date 1991-02-03", screen.Render());
             screen.Execute("back");
-            screen.Execute("back");
+
+            screen.Act(() => Screen.Tap(info.Named<RenrelorLabel>("cmdEditInvoice")));
+            screen.Execute("type " + screen.NumberOf("field \"Công ty An Bình\"") + " Công ty Hội An");
+            screen.TapOn("Lưu");
+            screen.TapOn("Đóng");
+            Assert.Contains("item: Tên công ty | Công ty Hội An", screen.Render());
 
             System.Environment.SetEnvironmentVariable("OBNEVAN_PHOTO", System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "files", "avatar.png"));
             try
@@ -55,6 +66,22 @@ namespace ObneVan.Tests
             }
             finally { System.Environment.SetEnvironmentVariable("OBNEVAN_PHOTO", null); }
             Assert.Matches(@"image button http://127\.0\.0\.1:\d+/i/\w+\.jpg", screen.Render());
+            screen.Execute("back");
+            screen.TapOn("RenrelorFram");
+            Assert.Matches(@"image button http://127\.0\.0\.1:\d+/i/\w+\.jpg", screen.Render());
+        }
+
+        [Fact]
+        public void EachCustomerSeesTheirOwnNameTierAndAccount()
+        {
+            var screen = Phone.StartSignedIn(second: true);
+            string home = screen.Render();
+            Assert.Contains("Trần Thị Bình", home);
+            Assert.Contains("Vàng | 3.500", home);
+            Assert.DoesNotContain("Nguyễn Văn An", home);
+            screen.TapOn("tab Tài khoản");
+            Assert.Contains("0987654321", screen.Render());
+            Assert.Contains("1 mã", screen.Render());
         }
 
         [Fact]
@@ -82,6 +109,12 @@ namespace ObneVan.Tests
             var screen = Account();
             screen.TapOn("Đăng xuất");
             Assert.IsType<RenrelorLogin>(screen.CurrentPage);
+            // Signed out, a tapped notification starts the app again rather than opening its page.
+            var shown = new System.Collections.Generic.List<System.Type>();
+            Phone.Run(() => { Application.Current.PropertyChanged += (s, e) => { if (e.PropertyName == "MainPage") shown.Add(Application.Current.MainPage.GetType()); }; return 0; });
+            screen.Execute("notify FrmCTVe CP_Mobi_VTHK_CTVe A#DC0001");
+            Assert.Equal(typeof(FlashScreen), shown.First());
+            Assert.IsNotType<framewordv2.View.ContentView.VeCuaToi.FrmCTVe>(screen.CurrentPage);
             screen = Account();
             screen.TapOn("Xóa tài khoản");
             screen.TapOn("Chấp nhận");

@@ -74,6 +74,24 @@ namespace ObneVan.Tests
         }
 
         [Fact]
+        public void ADatePickedOnTheHomePageGoesIntoTheSearchAndAReturnBeforeTheDepartureIsRefused()
+        {
+            var (screen, _, _) = Home();
+            System.DateTime departure = System.DateTime.Today.AddDays(10);
+            screen.TapOn(System.DateTime.Today.ToString("dd/MM/yyyy"));
+            screen.Execute("pick " + screen.NumberOf("] calendar", inPopup: true) + " " + departure.ToString("yyyy-MM-dd"));
+            screen.PickDaNangToHue();
+            screen.TapOn("Tìm chuyến");
+            Assert.Contains("#" + departure.ToString("yyyyMMdd") + "#", Assert.IsAssignableFrom<RenrelorForm>(screen.CurrentPage).strParameter);
+            screen.Execute("back");
+            screen.TapOn("Khứ hồi");
+            screen.TapOn(System.DateTime.Today.ToString("dd/MM/yyyy")); // the return date
+            screen.Execute("pick " + screen.NumberOf("] calendar", inPopup: true) + " " + departure.AddDays(-5).ToString("yyyy-MM-dd"));
+            screen.TapOn("Tìm chuyến");
+            Assert.Equal("Ngày về phải lớn hơn hoặc bằng ngày đi", screen.Alert());
+        }
+
+        [Fact]
         public void APromotionShowsItsTermsAndItsDetailsPage()
         {
             var (screen, _, home) = Home();

@@ -27,32 +27,38 @@ namespace ObneVan.Tests
             }
         }
 
+        /// <summary>The screen of the app the last test started.</summary>
+        static Screen shown;
+
         /// <summary>Starts the app as the head does: the application on the platform, then its screen.</summary>
         public static Screen StartApp()
         {
             _ = LocalServer.Url;
             var platform = Platform;
+            // The alerts a test left open are answered, so that the handlers waiting for them end.
+            while (shown?.OpenAlert != null) shown.Execute("no");
             // A phone runs one app: the one a test started before no longer gets the notifications.
             typeof(OneSignalSDK.Xamarin.OneSignalClient).GetField("NotificationOpened", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .SetValue(OneSignalSDK.Xamarin.OneSignal.Default, null);
             Run(() => { foreach (var popup in SfPopupLayout.OpenPopups.ToList()) popup.IsOpen = false; return 0; });
             platform.LoadApplication(() => new mobiapv2.App());
-            return new Screen(platform);
+            return shown = new Screen(platform);
         }
 
         /// <summary>Starts the app with no customer signed in.</summary>
         public static Screen StartLoggedOut()
         {
             _ = LocalServer.Url;
-            Run(() => { var user = new UserInfo { UserName = "", Email = "" }; user.logout(); renrelorDefault.isLogin = false; return 0; });
+            Run(() => { var user = new UserInfo { UserName = "", Email = "" }; user.logout(); return 0; });
             return StartApp();
         }
 
-        /// <summary>Starts the app with the first customer of the server's data remembered: it opens on the main page.</summary>
-        public static Screen StartSignedIn()
+        /// <summary>Starts the app with a customer of the server's data remembered (the first, or the second): it opens on the main page.</summary>
+        public static Screen StartSignedIn(bool second = false)
         {
             _ = LocalServer.Url;
-            Run(() => new UserInfo { strTokenId = "TK-AN", UserName = "0912345678", Email = "an@example.com" });
+            Run(() => second ? new UserInfo { strTokenId = "TK-BINH", UserName = "0987654321", Email = "binh@example.com" }
+                : new UserInfo { strTokenId = "TK-AN", UserName = "0912345678", Email = "an@example.com" });
             var screen = StartApp();
             screen.Settle();
             return screen;
@@ -90,6 +96,17 @@ namespace ObneVan.Tests
             return System.Text.RegularExpressions.Regex.Match(line, @"\[(\d+)\]").Groups[1].Value;
         }
 
+        /// <summary>On the home page, the places of a search from Đà Nẵng to Huế.</summary>
+        public static void PickDaNangToHue(this Screen screen)
+        {
+            foreach (var (field, place) in new[] { ("Điểm khởi hành", "item: Đà Nẵng"), ("Chọn điểm đến", "item: Huế") })
+            {
+                screen.TapOn(field);
+                screen.TapOn("GroupHeader: Miền Trung");
+                screen.TapOn(place);
+            }
+        }
+
         /// <summary>Taps the element whose line shows this text.</summary>
         public static void TapOn(this Screen screen, string text, bool inPopup = false) => screen.Execute("tap " + screen.NumberOf(text, inPopup));
 
@@ -101,7 +118,7 @@ namespace ObneVan.Tests
             if (!Platform.IsInvokeRequired) return work();
             T result = default;
             Platform.Invoke(() => result = work());
-            Platform.Settle(100);
+            Platform.Settle(100, userToAnswer: () => shown?.OpenAlert != null);
             return result;
         }
     }

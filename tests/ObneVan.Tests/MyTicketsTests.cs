@@ -58,6 +58,28 @@ namespace ObneVan.Tests
         }
 
         [Fact]
+        public void EachBookingShowsItsOwnTicketsOneIsExchangedAndAnExchangedOneIsStamped()
+        {
+            var (screen, tickets) = Tickets();
+            screen.TapOn("item: DC0002");
+            Assert.Contains("item: Mã vé | VE0003", screen.Render());
+            Assert.DoesNotContain("VE0001", screen.Render());
+            Assert.False(Stamped(screen));
+            screen.TapOn("button: Đổi vé");
+            screen.TapOn("Chấp nhận");
+            Assert.Contains("ĐÃ GỬI YÊU CẦU ĐỔI VÉ VE0003.", screen.Render());
+            screen.TapOn("Đóng");
+            screen.Execute("back");
+            screen.Act(() => Screen.Tap(tickets.Named<SfTabView>("TableMain"), "tab", 2));
+            screen.TapOn("item: DC0901");
+            Assert.True(Stamped(screen));
+        }
+
+        /// <summary>Whether a ticket card on screen shows the "exchanged" stamp.</summary>
+        static bool Stamped(Screen screen) => Phone.Run(() => Screen.Descendants(screen.CurrentPage).OfType<Image>()
+            .Any(i => i.IsVisible && (i.Source as FileImageSource)?.File == "stampe.png"));
+
+        [Fact]
         public void ATicketShowsTheBusPositionAndTakesARating()
         {
             var (screen, _) = Tickets();
@@ -83,6 +105,18 @@ namespace ObneVan.Tests
             screen.TapOn("RenrelorFram");
             screen.TapOn("Hợp đồng");
             Assert.Equal(1, Phone.Run(() => Screen.Descendants(screen.CurrentPage).OfType<SfPdfViewer>().Single().PageCount));
+            screen.Execute("back");
+            screen.TapOn("Đánh giá");
+            screen.TapOn("Gửi đánh giá");
+            Assert.Equal("Bạn chưa chọn số sao đánh giá", screen.Alert());
+
+            (screen, tickets) = Tickets();
+            screen.Act(() => Screen.Tap(tickets.Named<SfTabView>("TableMain"), "tab", 1));
+            screen.TapOn("item: HD0002");
+            Assert.Contains("43B-678.12", screen.Render());
+            screen.TapOn("RenrelorFram");
+            screen.TapOn("Hợp đồng");
+            Assert.Equal(2, Phone.Run(() => Screen.Descendants(screen.CurrentPage).OfType<SfPdfViewer>().Single().PageCount));
         }
     }
 }

@@ -26,6 +26,8 @@ namespace ObneVan.Tests
             Assert.Contains("item: Hyundai | Universe 45 chỗ", screen.Render());
             screen.TapOn("Gửi yêu cầu");
             Assert.Contains("ĐÃ GỬI YÊU CẦU THUÊ XE.", screen.Render());
+            screen.TapOn("Đóng");
+            Assert.DoesNotContain("item: Hyundai | Universe 45 chỗ", screen.Render()); // the form starts afresh
         }
 
         [Fact]
@@ -34,6 +36,7 @@ namespace ObneVan.Tests
             var screen = Phone.StartSignedIn();
             screen.TapOn("item: Gửi hàng");
             screen.Execute("back");
+            Assert.Contains("banner: UrlImage=" + LocalServer.Url + "/files/banner1.png", screen.Render()); // from the default data
             var page = screen.CurrentPage;
             var type = page.Named<RenrelorButtonLookup>("Ma_LoaiHH");
             screen.Act(() => Screen.Tap(type));

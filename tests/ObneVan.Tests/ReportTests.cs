@@ -16,6 +16,9 @@ namespace ObneVan.Tests
             screen.TapOn("item: Báo cáo vé");
             Assert.Contains("item: Vé hủy theo ngày", screen.Render());
             screen.Execute("back");
+            screen.TapOn("item: Vé"); // the category bar
+            Assert.Contains("item: Vé bán theo ngày", screen.Render());
+            screen.Execute("back");
             screen.TapOn("item: Doanh thu theo tuyến");
             Assert.Contains("Điều kiện lọc", screen.Render());
             screen.TapOn("Xác nhận");
@@ -41,6 +44,10 @@ namespace ObneVan.Tests
             screen.TapOn("button: ", inPopup: true);
             screen.TapOn("item: Đà Nẵng - Huế", inPopup: true);
             screen.TapOn("button: Xác nhận", inPopup: true);
+            Assert.Contains("grid (7 rows): Ngày | Số vé", screen.Render()); // the days of December the data holds
+            screen.Execute("tap 3"); // the bar's filter icon
+            screen.Execute("pick " + screen.NumberOf("date 2026-12-01", inPopup: true) + " 2026-07-01");
+            screen.TapOn("button: Xác nhận", inPopup: true);
             Assert.Contains("grid (150 rows): Ngày | Số vé", screen.Render());
             screen.Execute("pick " + screen.NumberOf("pager: page 1 of 2") + " 2");
             string shown = screen.Render();
@@ -62,6 +69,11 @@ namespace ObneVan.Tests
             Assert.Equal("CP_MobiSysHistory#####DC0001", screen.Alert());
             Assert.Contains("item: Sửa | Đổi ghế A02", screen.Render());
             screen.Execute("back");
+            screen.Execute("hold " + screen.NumberOf("item: DC0002"));
+            screen.TapOn("item: Lịch sử", inPopup: true);
+            screen.Execute("yes");
+            Assert.Contains("item: Sửa | Thanh toán chuyển khoản", screen.Render());
+            screen.Execute("back");
             screen.Execute("hold " + screen.NumberOf("item: DC0001"));
             screen.TapOn("item: Bảng điều khiển", inPopup: true);
             screen.TapOn("item: Báo cáo doanh thu");
@@ -78,7 +90,15 @@ namespace ObneVan.Tests
             screen.TapOn("item: Ghi chú", inPopup: true);
             screen.Execute("type " + screen.NumberOf("field (Ghi chú)") + " Gọi lại lúc 9 giờ");
             screen.TapOn("button: Lưu");
-            Assert.Contains("item: Ghi chú mới", screen.Render());
+            Assert.Contains("item: Gọi lại lúc 9 giờ", screen.Render());
+            string saved = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "WelbeNix", "ve-DC0001.txt");
+            if (System.IO.File.Exists(saved)) System.IO.File.Delete(saved);
+            screen.TapOn("item: ve-DC0001.txt");
+            Assert.StartsWith("Đặt chỗ DC0001", System.IO.File.ReadAllText(saved));
+            System.Environment.SetEnvironmentVariable("OBNEVAN_PHOTO", System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "files", "avatar.png"));
+            try { screen.TapOn("Đính kèm"); }
+            finally { System.Environment.SetEnvironmentVariable("OBNEVAN_PHOTO", null); }
+            Assert.Contains("item: avatar.png", screen.Render());
             screen.Execute("back");
             screen.Execute(hold);
             screen.TapOn("item: Đổi trạng thái", inPopup: true);
@@ -87,10 +107,25 @@ namespace ObneVan.Tests
             Assert.Contains("item: DC0001 | Đà Nẵng - Huế | Đã xác nhận", screen.Render());
             screen.Execute(hold);
             screen.TapOn("item: In phiếu", inPopup: true);
+            screen.TapOn("(icon)", inPopup: true);
+            Assert.DoesNotContain("Xem bản in", screen.Render());
+            screen.Execute(hold);
+            screen.TapOn("item: In phiếu", inPopup: true);
             screen.TapOn("[ ] Phiếu đặt chỗ");
             screen.TapOn("Xem bản in");
             Assert.Equal("RenrelorFrmViewPDF", screen.CurrentPage.GetType().Name);
             Assert.Contains("pdf: 1 page(s)", screen.Render());
+        }
+
+        [Fact]
+        public void ARecordConfirmedFromItsMenuLeavesTheList()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.TapOn("item: Danh sách");
+            screen.Execute("hold " + screen.NumberOf("item: DC0001"));
+            screen.TapOn("item: Xác nhận", inPopup: true);
+            Assert.DoesNotContain("item: DC0001", screen.Render());
+            Assert.Contains("item: DC0002", screen.Render());
         }
 
         [Fact]
@@ -141,8 +176,10 @@ namespace ObneVan.Tests
             string shown = screen.Render();
             Assert.Contains("Chọn: False | DC0001", shown);
             Assert.Contains("Chọn: True | DC0002", shown);
+            var lookup = Assert.IsType<framewordv2.View.RenrelorListExecute>(screen.CurrentPage);
             screen.TapOn("button: Xác nhận");
             Assert.Equal("RenrelorFrmMain", screen.CurrentPage.GetType().Name);
+            Assert.Equal("DC0002", Assert.Single(lookup.ReturnDatatable)["Ma_Dat_Cho"]);
         }
 
         [Fact]
@@ -159,6 +196,8 @@ namespace ObneVan.Tests
                 ("Dịch vụ", "item: 43B-123.45 | 08:00 | Nguyễn Văn An"),
                 ("Màn hình tổng hợp", "item: DC0001 | Đà Nẵng - Huế | 300,000"),
                 ("Quản trị", "Chức năng này bạn chưa được phân quyền"),
+                ("Chăm sóc khách hàng", "Danh sách khách đặt chỗ"),
+                ("Tổng hợp", "Báo cáo tổng hợp"),
             })
             {
                 screen.Execute(hold);

@@ -38,6 +38,17 @@ namespace ObneVan.Tests
         }
 
         [Fact]
+        public async Task AnUnknownCustomerIsNotFound()
+        {
+            _ = LocalServer.Url;
+            _ = Phone.Platform;
+            Phone.Run(() => { new UserInfo().logout(); return 0; }); // no customer's token either
+            var answer = await new RenrelorSmlib().SQLExecute("CP_Mobi_LoadDataUser", "DV01#0900000000");
+            Assert.False(answer.status);
+            Assert.Contains("0900000000", answer.message);
+        }
+
+        [Fact]
         public async Task HubCarriesAMessageFromOneListenerToAnother()
         {
             string hub = LocalServer.Url + "/hubservice";

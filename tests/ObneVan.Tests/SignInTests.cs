@@ -38,6 +38,9 @@ namespace ObneVan.Tests
             var countdown = Assert.IsType<FrmSaveLogin>(screen.CurrentPage);
             screen.Act(() => Screen.Tap(Assert.Single(Screen.Descendants(countdown), e => e is RenrelorButton)));
             Assert.IsType<RenrelorFrmMain>(screen.CurrentPage);
+            // The countdown goes on after the skip and sets the main page once more at its end.
+            var count = countdown.Named<Label>("txtCount");
+            for (int i = 0; i < 100 && !Phone.Run(() => count.Text ?? "").StartsWith("Sau 0"); i++) System.Threading.Thread.Sleep(100);
 
             screen = Phone.StartApp();
             screen.Settle();

@@ -19,6 +19,7 @@ namespace ObneVan.Tests
             screen.Settle();
             Assert.Contains(Screen.Descendants(splash).OfType<Label>(), l => l.Text.StartsWith("©" + DateTime.Now.Year));
             Assert.IsType<RenrelorLogin>(screen.CurrentPage);
+            Assert.Contains("button: +84", screen.Render()); // set as the page appeared
 
             var shown = new List<Type>();
             Phone.Run(() => { Application.Current.PropertyChanged += (s, e) => { if (e.PropertyName == "MainPage") shown.Add(Application.Current.MainPage.GetType()); }; return 0; });

@@ -1,4 +1,5 @@
 extern alias server;
+using System.Linq;
 using framewordv2.View;
 using framewordv2.View.ContentView.ThanhToan;
 using mobiapv2.View.Customer.ThanhToan;
@@ -20,27 +21,35 @@ namespace ObneVan.Tests
         }
 
         [Fact]
-        public void ARouteSearchListsTheTripsAndAChosenSeatIsHeldInTheCart()
+        public void ARouteSearchListsTheTripsAndAChosenSeatIsHeldInTheCartUntilItIsDeleted()
         {
             var screen = Phone.StartSignedIn();
             screen.TapOn("Tìm chuyến");
             Assert.Contains("Bạn chưa nhập điểm xuất phát", screen.Alert());
-            screen.TapOn("Điểm khởi hành");
-            screen.TapOn("GroupHeader: Miền Trung");
-            screen.TapOn("item: Đà Nẵng");
-            screen.TapOn("Chọn điểm đến");
-            screen.TapOn("GroupHeader: Miền Trung");
-            screen.TapOn("item: Huế");
+            screen.PickDaNangToHue();
             screen.TapOn("Tìm chuyến");
             Assert.Equal("LoTrinh", screen.CurrentPage.GetType().Name);
+            Assert.Contains("item: 1\n", screen.Render()); // the route's bubble
             screen.TapOn("Khởi hành 07:00");
             Assert.Contains("Tầng 2", screen.Render());
-            screen.TapOn("item: A02");
+            screen.TapOn("A02 |"); // held in the cart already: taken
+            screen.TapOn("A05 |");
             screen.TapOn("Xác nhận");
-            Assert.Contains("Đã chọn 1 chỗ", screen.Render());
+            string trips = screen.Render();
+            Assert.Contains("Đã chọn 3 chỗ", trips);
+            Assert.DoesNotContain("item: 1\n", trips); // the bubble shows its tick instead
             screen.TapOn("Đi đến giỏ hàng");
-            Assert.IsType<FrmThanhToan>(screen.CurrentPage);
+            var cart = Assert.IsType<FrmThanhToan>(screen.CurrentPage);
             Assert.Contains("Chiều đi 20/12/2026", screen.Render());
+            Assert.Contains("Tổng thanh toán\n  450,000 đ", screen.Render());
+
+            var delete = Phone.Run(() => Screen.Descendants(cart).OfType<framewordv2.RenrelorLabel>()
+                .Single(l => l.Text == "Xóa" && l.BindingContext is framewordv2.RenrelorDataRow r && (string)r["ViTri"] == "A05"));
+            screen.Act(() => Screen.Tap(delete));
+            screen.TapOn("Chấp nhận");
+            screen.TapOn("Đóng");
+            Assert.Contains("Tổng thanh toán\n  300,000 đ", screen.Render());
+            Assert.DoesNotContain("A05", screen.Render());
         }
 
         [Fact]
@@ -53,8 +62,13 @@ namespace ObneVan.Tests
             screen.TapOn("Xác nhận");
             Assert.Contains("285,000 đ", screen.Render());
             screen.TapOn("Đổi điểm");
+            screen.TapOn("[x] A03"); // no points on the second seat
             screen.TapOn("Xác nhận");
             Assert.Contains("Đổi điểm\n  20,000 đ", screen.Render());
+            screen.TapOn("KM01");
+            screen.TapOn("Bỏ chọn");
+            screen.TapOn("Xác nhận");
+            Assert.Contains("Khuyến mại\n  0 đ", screen.Render());
         }
 
         [Fact]
@@ -62,7 +76,17 @@ namespace ObneVan.Tests
         {
             var screen = Cart();
             screen.TapOn("Cập nhật thông tin hành khách");
-            Assert.IsType<FrmTTKhachHang>(screen.CurrentPage);
+            var passengers = Assert.IsType<FrmTTKhachHang>(screen.CurrentPage);
+            // A second contact's pickup is its own, not its drop-off.
+            screen.TapOn("Thêm thông tin liên hệ");
+            var lines = screen.Render().Split('\n').ToList();
+            string pickup = lines[lines.FindIndex(l => l.Contains("field (Số điện thoại người liên hệ)")) + 1];
+            screen.Execute("tap " + System.Text.RegularExpressions.Regex.Match(pickup, @"\[(\d+)\]").Groups[1].Value);
+            screen.TapOn("GroupHeader: Miền Trung");
+            screen.TapOn("item: Huế");
+            var contact = Phone.Run(() => ((TTKhachHang)passengers.Named<framewordv2.RenrelorListView>("ListData").DisplayItems[0]).dataKH);
+            Assert.Equal("Huế", contact["DIA_CHI_DON2"]);
+            Assert.Equal("", contact["DIA_CHI_TRA2"]);
             screen.TapOn("Lưu");
             screen.TapOn("Đóng");
             Assert.Contains("Đã cập nhật 2 hành khách", screen.Render());
@@ -79,6 +103,12 @@ namespace ObneVan.Tests
             var screen = Cart();
             screen.TapOn("button: Thanh toán");
             Assert.IsType<Success>(screen.CurrentPage);
+            // From the success page the cart opens again, and a card payment goes on to its page.
+            screen.TapOn("Giỏ vé");
+            screen.TapOn("Thanh toán khi lên xe");
+            screen.TapOn("Thẻ ATM");
+            screen.TapOn("button: Thanh toán");
+            Assert.IsType<WebThanhToan>(screen.CurrentPage);
 
             screen = Cart();
             screen.TapOn("Thanh toán khi lên xe");

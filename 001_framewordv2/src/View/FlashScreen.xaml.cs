@@ -22,6 +22,9 @@ namespace framewordv2.View
             // automatic sign-in. Because it runs before any await, the page cannot repaint during
             // the wait.
             System.Threading.Thread.Sleep(2000);
+            // The default data (CP_MobiSysGetdataDefault), which pages such as the parcel page's
+            // banner read, is loaded once when the app starts.
+            await RenrelorSmodb.V_SetDataDefaultAsync(null);
             UserInfo user = new UserInfo();
             // A failed sign-in falls back to the login screen; a successful one opens the main
             // form.

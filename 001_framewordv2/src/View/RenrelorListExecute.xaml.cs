@@ -341,7 +341,7 @@ namespace framewordv2.View
                     }
                 }
             }
-            dtData.Clone("isCheck = true");
+            ReturnDatatable = dtData.Clone("isCheck = true");
             this.Close();
         }
 

@@ -58,7 +58,8 @@ namespace mobiapv2.View.Customer.Report
         }
 
         /// <summary>
-        /// A category tap opens a new SmReport for that menu id with an empty Procedure.
+        /// A category tap opens a new SmReport for that menu id with an empty Procedure; it loads
+        /// with this page's cp_name and the parameters a group row hands on (see V_ShowReport).
         /// </summary>
         private void V_lsListMenuItemTap(System.Object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
         {
@@ -70,6 +71,9 @@ namespace mobiapv2.View.Customer.Report
             SmReport objframRpt = new SmReport();
             objframRpt.Menu_id = item["menu_id"].ToString();
             objframRpt.Menu_id0 = item["menu_id"].ToString();
+            objframRpt.LsMenu_Id0 = item["LsMenu_Id0"].ToString();
+            objframRpt.strParameter = item["menu_id"].ToString() + "#" + item["menu_id"].ToString() + "#" + item["LsMenu_Id0"].ToString() + "#" + user.Ma_Dvcs.ToString().Trim() + "#" + user.UserName.ToString().Trim();
+            objframRpt.cp_name = cp_name;
             objframRpt.Procedure = "";
             objframRpt.Show(this);
         }

@@ -33,7 +33,7 @@ namespace mobiapv2.View.Customer.XeBus
             // The rows of the stops, times and fares are built in code ([Dia_Diem], [Gio_XB],
             // [Ten_Ve]/[strDon_Gia]): in the XAML these templates are empty or bind paths that the
             // route's rows don't have.
-            listLoTrinhDi.ItemTemplate = new DataTemplate(LoadDataTemplate);
+            listLoTrinhDi.ItemTemplate = listLoTrinhVe.ItemTemplate = new DataTemplate(LoadDataTemplate);
             listGioDi.ItemTemplate = listGioVe.ItemTemplate = new DataTemplate(CreateDepartureTimeItem);
             lsDataGiaVeA.ItemTemplate = lsDataGiaVeB.ItemTemplate = new DataTemplate(CreateTicketPriceItem);
             V_Addhandler();

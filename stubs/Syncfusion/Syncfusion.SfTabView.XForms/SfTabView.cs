@@ -1,5 +1,6 @@
 // Stand-in for Syncfusion's SfTabView (assembly Syncfusion.SfTabView.XForms): a tab strip whose
-// selected item's Content is shown; setting SelectedIndex raises SelectionChanged.
+// selected item's Content is shown; every item's Content gets the tab view's binding context;
+// setting SelectedIndex raises SelectionChanged.
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -79,8 +80,17 @@ namespace Syncfusion.XForms.TabView
             }
         }
 
+        /// <summary>Every item's content gets the tab view's binding context, the shown one as the others.</summary>
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            ShowSelected();
+        }
+
         void ShowSelected()
         {
+            foreach (var item in items)
+                if (item.Content != null) SetInheritedBindingContext(item.Content, BindingContext);
             var content = selectedIndex >= 0 && selectedIndex < items.Count ? items[selectedIndex].Content : null;
             if (!ReferenceEquals(Content, content)) Content = content;
         }

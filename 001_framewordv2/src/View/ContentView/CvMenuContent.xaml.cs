@@ -137,7 +137,7 @@ namespace framewordv2.View.ContentView
                     }
                     if (_lsDataReturn!=null )
                     {
-                        ((RenrelorDataTable)_lsDataReturn.ItemsSource).Remove(ItemData);
+                        ((System.Collections.ObjectModel.ObservableCollection<RenrelorDataRow>)_lsDataReturn.ItemsSource).Remove(ItemData);
                     } else 
                     {
                         if (ItemData == null)

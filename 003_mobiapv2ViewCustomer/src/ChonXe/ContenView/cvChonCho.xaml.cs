@@ -205,7 +205,7 @@ namespace mobiapv2.View.Customer.ChonXe.ContenView
 			}
 			RenrelorDataRow drRe = returnData.data.Tables(0).Rows(0);
 			drLotrinh["StrSo_Ghe"] = drRe["StrSL_Ghe_Da_Chon"];
-			sl_Ghe_Da_Chon  = Convert.ToInt32(drRe["SL_Ghe_Da_Chon"]);
+			drLotrinh["Sl_Ghe_Da_Chon"] = sl_Ghe_Da_Chon = Convert.ToInt32(drRe["SL_Ghe_Da_Chon"]);
 
 			// Free seats are total minus sold minus those just saved. For example, 40 - 10 - 3
 			// gives "27/40 chỗ trống".

@@ -88,7 +88,8 @@ namespace framewordv2.View.ContentView.VeCuaToi
 
         /// <summary>
         /// One ticket card: code, status, route, time, seat, vehicle, prices (promotion and points
-        /// links), pickup and drop-off, the QR code of the ticket and its row buttons.
+        /// links), pickup and drop-off, the "exchanged" stamp, the QR code of the ticket and its row
+        /// buttons.
         /// </summary>
         private object LoadItemTemplate()
         {
@@ -140,6 +141,9 @@ namespace framewordv2.View.ContentView.VeCuaToi
             var places = new StackLayout { Padding = new Thickness(12, 4, 0, 12) };
             foreach (var path in new[] { "[Ten_DD_TC_Di]", "[Gio_di]", "[Gio_den]", "[Ten_DD_TC_Den]" })
                 places.Children.Add(BoundCaptionLabel(path));
+            var stamp = new Image { Source = "stampe.png", HeightRequest = 24, VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.End };
+            stamp.SetBinding(IsVisibleProperty, "[Da_Doi_Ve]");
+            places.Children.Add(stamp);
             var qr = new Syncfusion.SfBarcode.XForms.SfBarcode { ShowText = false, Symbology = Syncfusion.SfBarcode.XForms.BarcodeSymbolType.QRCode, WidthRequest = 100, HeightRequest = 100 };
             qr.SetBinding(Syncfusion.SfBarcode.XForms.SfBarcode.TextProperty, "[Ma_ve]");
             places.Children.Add(qr);
@@ -154,6 +158,7 @@ namespace framewordv2.View.ContentView.VeCuaToi
                 return button;
             }
             Button("Hủy vé", "[HuyVe]", V_HoanTien);
+            Button("Đổi vé", "[DoiVe]", V_DoiVe);
             Button("Thanh toán", "[ThanhToan]", V_ThanhToan_MotVe);
             Button("Vị trí xe", "[ViTriXe]", V_ViTriXe);
             Button("Đánh giá chuyến đi", "[DanhGia]", V_DanhGia);

@@ -82,7 +82,7 @@ namespace mobiapv2.View.Customer.ThanhToan
             String stt_rec = dt.dataKH["stt_rec"].ToString();
             String ma_tuyen = dt.dataKH["ma_tuyen"].ToString();
             String ma_sp = dt.dataKH["ma_sp"].ToString();
-            String ma_dd = dt.dataKH["ma_dd_a"].ToString();
+            String ma_dd = dt.dataKH["ma_dd_b"].ToString();
             ChonDiaDiem frm = new ChonDiaDiem();
             frm.chieuDi = "DEN";
             frm.Show(Application.Current.MainPage as ContentPage);
@@ -99,7 +99,7 @@ namespace mobiapv2.View.Customer.ThanhToan
                         LastDi = location[0];
                         LongDi = location[1];
                     }
-                    dt.dataKH["DIA_CHI_DON2"] = dia_diem.ToString();
+                    dt.dataKH["DIA_CHI_TRA2"] = dia_diem.ToString();
                     var dataTrungChuyen = await RenrelorSmlib.SQLExecute("CP_Mobi_VTHK_GetTrungChuyen", dia_diem + "#" + LastDi.ToString(culture) + "#" + LongDi.ToString(culture) + "#" + ma_tuyen + "#" + ma_sp + "#" + stt_rec + "#" + ma_dd + "#" + user.Ma_Dvcs + "#" + user.UserName);
                     if (!(await this.RenrelorSmodb.V_CheckDataReturnAsync(dataTrungChuyen))) return;
                     dt.dataKH["Is_TC_tra2"] = dataTrungChuyen.data[0].Rows(0)["Trung_Chuyen"].ToString();
@@ -117,7 +117,7 @@ namespace mobiapv2.View.Customer.ThanhToan
             String stt_rec = dt.dataKH["stt_rec"].ToString();
             String ma_tuyen = dt.dataKH["ma_tuyen"].ToString();
             String ma_sp = dt.dataKH["ma_sp"].ToString();
-            String ma_dd = dt.dataKH["ma_dd_b"].ToString();
+            String ma_dd = dt.dataKH["ma_dd_a"].ToString();
             ChonDiaDiem frm = new ChonDiaDiem();
             frm.chieuDi = "DI";
             frm.Show(Application.Current.MainPage as ContentPage);
@@ -134,7 +134,7 @@ namespace mobiapv2.View.Customer.ThanhToan
                         LastDi = location[0];
                         LongDi = location[1];
                     }
-                    dt.dataKH["DIA_CHI_TRA2"] = dia_diem.ToString();
+                    dt.dataKH["DIA_CHI_DON2"] = dia_diem.ToString();
                     var dataTrungChuyen = await RenrelorSmlib.SQLExecute("CP_Mobi_VTHK_GetTrungChuyen", dia_diem + "#" + LastDi.ToString(culture) + "#" + LongDi.ToString(culture) + "#" + ma_tuyen + "#" + ma_sp + "#" + stt_rec + "#" + ma_dd + "#" + user.Ma_Dvcs + "#" + user.UserName);
                     if (!(await this.RenrelorSmodb.V_CheckDataReturnAsync(dataTrungChuyen))) return;
                     dt.dataKH["Is_TC_don2"] = dataTrungChuyen.data[0].Rows(0)["Trung_Chuyen"].ToString();
