@@ -19,6 +19,8 @@ namespace ObneVan.Tests
             screen.TapOn("Chọn khách sạn lưu trú");
             Assert.DoesNotContain("Khách sạn Kinh Thành", screen.Render());
             screen.TapOn("item: Khách sạn Sông Hàn", inPopup: true);
+            screen.TapOn("button: Khách sạn Sông Hàn"); // picked again
+            screen.TapOn("item: Khách sạn Sông Hàn", inPopup: true);
             screen.TapOn("Thông tin");
             Assert.Single(Phone.Run(() => Syncfusion.XForms.PopupLayout.SfPopupLayout.OpenPopups.ToList()));
             Assert.Contains("rating 4/5", screen.Render());

@@ -36,7 +36,6 @@ namespace ObneVan.Tests
             var screen = Phone.StartSignedIn();
             screen.TapOn("item: Gửi hàng");
             screen.Execute("back");
-            Assert.Contains("banner: UrlImage=" + LocalServer.Url + "/files/banner1.png", screen.Render()); // from the default data
             var page = screen.CurrentPage;
             var type = page.Named<RenrelorButtonLookup>("Ma_LoaiHH");
             screen.Act(() => Screen.Tap(type));

@@ -53,6 +53,22 @@ namespace ObneVan.Tests
         }
 
         [Fact]
+        public void APopularRouteListsItsOwnTripsAndTheFilterKeepsTheChosenOnes()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.TapOn("item: Đà Nẵng - Quảng Ngãi");
+            string trips = screen.Render();
+            Assert.Contains("Bến xe Quảng Ngãi | Còn", trips);
+            Assert.DoesNotContain("Bến xe Huế", trips);
+            Assert.Contains("Khởi hành 13:30", trips);
+            screen.Execute("tap 4"); // the bar's filter icon
+            screen.TapOn("item: Buổi sáng", inPopup: true);
+            screen.TapOn("button: Tìm kiếm", inPopup: true);
+            Assert.Contains("Khởi hành 07:30", screen.Render());
+            Assert.DoesNotContain("Khởi hành 13:30", screen.Render());
+        }
+
+        [Fact]
         public void APromotionAndPointsLowerTheTotal()
         {
             var screen = Cart();
