@@ -119,7 +119,7 @@ namespace ObneVan.Host
         /// <summary>Waits until, for a while, the main thread has had nothing to do, no server call has been on its way and
         /// no handler of the app has been running (the app has settled). A handler that waits for the user's answer
         /// (<paramref name="userToAnswer"/>) has settled.</summary>
-        public void Settle(int quietMilliseconds = 300, int timeoutMilliseconds = 20000, Func<bool> userToAnswer = null)
+        public void Settle(int quietMilliseconds = 150, int timeoutMilliseconds = 20000, Func<bool> userToAnswer = null)
         {
             var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMilliseconds);
             var quietSince = DateTime.UtcNow;
