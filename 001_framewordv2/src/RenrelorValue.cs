@@ -83,8 +83,9 @@ namespace framewordv2
                 this.FrozenColumnsCount = colFrozen;
             }
 
-            // Header rows naming a field absent from dtData are skipped silently, so they produce
-            // no empty column.
+            // The columns of an earlier run are cleared first. Header rows naming a field absent
+            // from dtData are skipped silently, so they produce no empty column.
+            Columns.Clear();
             foreach (RenrelorDataRow dr in dtHeader)
             {
                 if (dtData.ContainColumn(dr["Field_Name"].ToString()) == true)

@@ -28,7 +28,9 @@ namespace ObneVan.Tests
             screen.TapOn("Chọn hạng phòng");
             screen.TapOn("item: Phòng tiêu chuẩn", inPopup: true);
             screen.TapOn("Số phòng, số khách");
+            screen.Execute("tap " + (int.Parse(screen.NumberOf("number 1", inPopup: true)) + 1)); // one room more
             screen.Execute("back");
+            Assert.Contains("  2 phòng\n  2 người lớn", screen.Render());
             Assert.Equal("900,000 đ", page.Named<RenrelorLabel>("lblSoTien").Text);
             screen.TapOn("button: Đặt phòng");
             Assert.Contains("ĐÃ GỬI YÊU CẦU ĐẶT PHÒNG.", screen.Render());
@@ -61,6 +63,9 @@ namespace ObneVan.Tests
                 screen.Execute("pick " + screen.NumberOf("] calendar", inPopup: true) + " " + day.ToString("yyyy-MM-dd"));
             }
             Assert.Contains("3 đêm", screen.Render());
+            screen.Act(() => Screen.Tap(Screen.Descendants(page.Named<RenrelorDateCalendar>("Ngay_nhan")).OfType<RenrelorLabel>().First()));
+            screen.Execute("pick " + screen.NumberOf("] calendar", inPopup: true) + " " + arrival.AddDays(1).ToString("yyyy-MM-dd"));
+            Assert.Contains("2 đêm", screen.Render());
         }
 
         [Fact]

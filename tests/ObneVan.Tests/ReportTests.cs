@@ -25,6 +25,9 @@ namespace ObneVan.Tests
             string grid = screen.Render();
             Assert.Contains("grid (3 rows): Tuyến | Số vé | Doanh thu", grid);
             Assert.Contains("Tổng cộng | 200 | 30,000,000", grid);
+            screen.Execute("tap 3"); // the bar's filter icon: the report runs again
+            screen.TapOn("button: Xác nhận", inPopup: true);
+            Assert.Contains("grid (3 rows): Tuyến | Số vé | Doanh thu\n", screen.Render());
             screen.Execute("tap 4"); // the bar's search icon
             screen.Execute("type " + screen.NumberOf("field (Tìm kiếm)") + " huế");
             Assert.Contains("grid (1 rows)", screen.Render());
@@ -99,6 +102,12 @@ namespace ObneVan.Tests
             try { screen.TapOn("Đính kèm"); }
             finally { System.Environment.SetEnvironmentVariable("OBNEVAN_PHOTO", null); }
             Assert.Contains("item: avatar.png", screen.Render());
+            var shown = new System.IO.StringWriter();
+            var console = System.Console.Out;
+            System.Console.SetOut(shown);
+            try { screen.TapOn("item: avatar.png"); }
+            finally { System.Console.SetOut(console); }
+            Assert.Contains("[launcher] " + System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "files", "avatar.png"), shown.ToString());
             screen.Execute("back");
             screen.Execute(hold);
             screen.TapOn("item: Đổi trạng thái", inPopup: true);

@@ -69,6 +69,29 @@ namespace ObneVan.Tests
         }
 
         [Fact]
+        public void ARouteChangedFromTheSecondOneOpensWithItsOwnPlacesAndDate()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.PickDaNangToHue();
+            screen.TapOn("Tìm chuyến");
+            screen.TapOn("Thêm lộ trình");
+            foreach (var (field, place) in new[] { ("Điểm khởi hành", "item: Đà Nẵng"), ("Chọn điểm đến", "item: Quảng Ngãi") })
+            {
+                screen.TapOn(field);
+                screen.TapOn("GroupHeader: Miền Trung");
+                screen.TapOn(place);
+            }
+            var day = System.DateTime.Today.AddDays(7);
+            screen.TapOn(System.DateTime.Today.ToString("dd/MM/yyyy"));
+            screen.Execute("pick " + screen.NumberOf("] calendar", inPopup: true) + " " + day.ToString("yyyy-MM-dd"));
+            screen.TapOn("Tìm chuyến");
+            screen.TapOn("Thay đổi");
+            string form = screen.Render();
+            Assert.Contains("] Quảng Ngãi", form);
+            Assert.Contains(day.ToString("dd/MM/yyyy"), form);
+        }
+
+        [Fact]
         public void APromotionAndPointsLowerTheTotal()
         {
             var screen = Cart();

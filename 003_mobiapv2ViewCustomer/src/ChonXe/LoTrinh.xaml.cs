@@ -180,8 +180,8 @@ namespace mobiapv2.View.Customer.ChonXe
             }
 
             this.dtDanhSachLoTrinh = dataReturn.data.Tables(0);
-            // drPH is the first route's header. It is passed to every trip view and to the
-            // change-route form, even when another route is selected.
+            // drPH is the header of the route on screen (V_LoadLoTrinh). It is passed to the
+            // route's trip view and to the change-route form.
             this.drPH = dataReturn.data.Tables(0).Rows(0);
             DataLT.ItemsSource = this.dtDanhSachLoTrinh;
             // Table 4 row 0 holds the route bubble colours used by V_UpdateStt.
@@ -373,6 +373,7 @@ namespace mobiapv2.View.Customer.ChonXe
         void V_LoadLoTrinh(int indexlotrinh)
         {
             indexcurrenLotrinh = indexlotrinh;
+            drPH = dtDanhSachLoTrinh.Rows(indexlotrinh);
 
             this.BindingContext = this.dtDanhSachLoTrinh.Rows(indexlotrinh);
             // Only one trip view is kept at a time.

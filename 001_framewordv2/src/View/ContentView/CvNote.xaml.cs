@@ -86,7 +86,7 @@ namespace framewordv2.View.ContentView
             RenrelorDataTable tbdata = (RenrelorDataTable)this.lsData.ItemsSource;
             RenrelorDataRow unit = tbdata.NewRow();
             unit["file_type"] = fileInfo.Extension.Replace(".","");
-            unit["is_download"] = "true";
+            unit["is_download"] = true;
             unit["is_notcurrentUser"] ="false";
             unit["gridColumn"] = "3";
             unit["Datetime"] = DateTime.Now;

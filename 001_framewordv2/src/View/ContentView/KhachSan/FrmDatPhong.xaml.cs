@@ -86,6 +86,7 @@ namespace framewordv2.View.ContentView.KhachSan
 
 
             frmCTPhong.Clicked += V_FrmCTPhong;
+            Ngay_nhan.ValueChange += V_NgayTra;
             Ngay_tra.ValueChange += V_NgayTra;
             checkDat_Ho.StateChanged += V_CheckDat_Ho;
 
