@@ -18,6 +18,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Threading.Tasks;
 using framewordv2.Module;
 using Microsoft.AspNetCore.Builder;
@@ -55,15 +56,24 @@ namespace ObneVan.Server
         /// <summary>The known customers by phone (data/customers.json), as this run has changed them.</summary>
         static ConcurrentDictionary<string, JObject> customers = new ConcurrentDictionary<string, JObject>();
 
+        static string dataDir;
+
+        /// <summary>Reads the customers of data/customers.json afresh, as at the start of a run.</summary>
+        public static void LoadCustomers() => customers = new ConcurrentDictionary<string, JObject>(JObject.Parse(File.ReadAllText(Path.Combine(dataDir, "customers.json")))
+            .Properties().ToDictionary(p => p.Name, p => (JObject)p.Value));
+
+        /// <summary>Every row of every table of a procedure's data file.</summary>
+        public static IEnumerable<JObject> Rows(string procedure) => JArray.Parse(File.ReadAllText(Path.Combine(dataDir, procedure + ".json")))
+            .SelectMany(answer => (answer["data"] as JObject)?.Properties().SelectMany(table => table.Value.OfType<JObject>()) ?? Enumerable.Empty<JObject>());
+
         public static WebApplication Build(string[] args)
         {
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ContentRootPath = AppContext.BaseDirectory });
             builder.Logging.ClearProviders();
             builder.Services.AddSignalR();
             var app = builder.Build();
-            string dataDir = Path.Combine(AppContext.BaseDirectory, "data");
-            customers = new ConcurrentDictionary<string, JObject>(JObject.Parse(File.ReadAllText(Path.Combine(dataDir, "customers.json")))
-                .Properties().ToDictionary(p => p.Name, p => (JObject)p.Value));
+            dataDir = Path.Combine(AppContext.BaseDirectory, "data");
+            LoadCustomers();
 
             app.MapPost("/api/cyberapi", async (HttpContext http) =>
             {
@@ -107,7 +117,9 @@ namespace ObneVan.Server
         /// the parameters' n-th field (fields are joined with '#'), "{date#n}" that field's yyyyMMdd date (today when it
         /// has none), "{customer.X}" the field X of the customer whose phone is the last field, or else whose token the
         /// request carries. An answer that names a customer field or "saves" needs a known customer. "saves" writes the
-        /// request into the customer: "xml" the fields of the XML sent (those the customer has), or {"X": n} field n into X.</summary>
+        /// request into the customer: "xml" the fields of the XML sent (those the customer has), or {"X": n} field n into X.
+        /// "record": [procedure, column, n] names the row of that procedure's data whose column is field n, which
+        /// "{record.X}" reads; an unknown code is not found.</summary>
         public static JObject Answer(string dataDir, string procedure, string parameters, string token = null)
         {
             Console.WriteLine($"[server] {procedure} {parameters}");
@@ -126,6 +138,13 @@ namespace ObneVan.Server
                 if ((bool?)answer["paid"] == true && !Paid.ContainsKey(parameters)) continue;
                 if (customer == null && (answer["saves"] != null || answer.ToString().Contains("{customer.")))
                     return Failure($"The server has no customer {fields[^1]}.");
+                JObject record = null;
+                if (answer["record"] is JArray of)
+                {
+                    string code = fields.ElementAtOrDefault((int)of[2]) ?? "";
+                    record = Rows((string)of[0]).FirstOrDefault(r => (string)r[(string)of[1]] == code);
+                    if (record == null) return Failure($"The server has no record {code}.");
+                }
                 lock (customers)
                 {
                     Save(answer["saves"], customer, parameters, fields);
@@ -133,24 +152,25 @@ namespace ObneVan.Server
                     {
                         ["status"] = answer["status"] ?? true,
                         ["message"] = answer["message"] ?? "",
-                        ["data"] = Fill(answer["data"]?.DeepClone() ?? JValue.CreateNull(), fields, customer),
+                        ["data"] = Fill(answer["data"]?.DeepClone() ?? JValue.CreateNull(), fields, customer, record),
                         ["noRow"] = answer["noRow"] ?? JValue.CreateNull(),
                     };
-                    Procedures.Answer(procedure, answer, result, fields, customer, customers.Values);
+                    Procedures.Answer(procedure, answer, result, fields, customer, customers.Values, record);
                     return result;
                 }
             }
             return Failure($"The server has no answer of {procedure} for these parameters.");
         }
 
-        static readonly Regex placeholder = new Regex(@"\{(#\d+|date#\d+|customer\.\w+)\}");
+        static readonly Regex placeholder = new Regex(@"\{(#\d+|date#\d+|customer\.\w+|record\.\w+)\}");
 
         /// <summary>Fills the placeholders of the answer's strings; a string that is one placeholder takes the value's type.</summary>
-        static JToken Fill(JToken token, string[] fields, JObject customer)
+        static JToken Fill(JToken token, string[] fields, JObject customer, JObject record)
         {
             JToken Value(string name)
             {
                 if (name.StartsWith("customer.")) return customer[name.Substring(9)] ?? "";
+                if (name.StartsWith("record.")) return record[name.Substring(7)] ?? "";
                 string field = fields.ElementAtOrDefault(int.Parse(name.Substring(name.IndexOf('#') + 1))) ?? "";
                 if (!name.StartsWith("date")) return field;
                 return (DateTime.TryParseExact(field, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : DateTime.Today)
@@ -160,8 +180,8 @@ namespace ObneVan.Server
             {
                 case JContainer container:
                     foreach (var child in container.Children().ToList())
-                        if (child is JProperty property) property.Value = Fill(property.Value, fields, customer);
-                        else child.Replace(Fill(child, fields, customer));
+                        if (child is JProperty property) property.Value = Fill(property.Value, fields, customer, record);
+                        else child.Replace(Fill(child, fields, customer, record));
                     return token;
                 case JValue value when value.Type == JTokenType.String:
                     string text = (string)value;
@@ -264,22 +284,41 @@ namespace ObneVan.Server
     }
 
     /// <summary>The back end's own rules for some procedures, applied to the answer of the data file: each customer's cart
-    /// ("cart" of data/customers.json: seats held, by trip Stt_Rec, priced from the trip's seat map) and the seats that hold,
-    /// the trip filter, and a report's dates.</summary>
+    /// ("cart" of data/customers.json: seats held, by trip Stt_Rec, priced from the trip's seat map, with the passengers
+    /// saved for them) and the seats that hold, purchases and what they cost, the trip filter and day, quotes and prices
+    /// from the request, and the rows within the dates asked for.</summary>
     static class Procedures
     {
-        public static void Answer(string procedure, JObject answer, JObject result, string[] fields, JObject customer, IEnumerable<JObject> everyone)
+        /// <summary>The bookings bought in this run (by Id_ve), with their amount.</summary>
+        static readonly ConcurrentDictionary<string, long> orders = new ConcurrentDictionary<string, long>();
+        static int payments;
+
+        public static void Answer(string procedure, JObject answer, JObject result, string[] fields, JObject customer, IEnumerable<JObject> everyone, JObject record)
         {
             var data = result["data"] as JObject;
             var cart = customer?["cart"] as JArray;
             var empty = result["noRow"] as JArray ?? new JArray();
-            if (answer["between"] is JArray between) // [table, date column, field of the first day, field of the last]
+            DateTime? Day(int field) => DateTime.TryParseExact(fields.ElementAtOrDefault(field), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var day)
+                && day.Year > 1900 ? day : (DateTime?)null; // 19000101 is the app's unset date
+            if (answer["between"] is JArray between) // [table or tables, date column, field of the first day, field of the last, field of the on/off flag]
             {
-                DateTime Day(int field) => DateTime.ParseExact(fields[field], "yyyyMMdd", CultureInfo.InvariantCulture);
-                string table = (string)between[0];
-                var rows = data[table].Where(r => (DateTime)r[(string)between[1]] >= Day((int)between[2]) && (DateTime)r[(string)between[1]] <= Day((int)between[3])).ToList();
-                if (rows.Count == 0) { rows.Add(data[table][0]); empty.Add(data.Properties().ToList().FindIndex(t => t.Name == table)); }
-                data[table] = new JArray(rows);
+                DateTime? first = Day((int)between[2]), last = Day((int)between[3]);
+                if (first != null && last != null && (between.Count < 5 || fields.ElementAtOrDefault((int)between[4]) == "1"))
+                    foreach (string table in between[0] is JArray tables ? tables.Values<string>() : new[] { (string)between[0] })
+                    {
+                        int index = data.Properties().ToList().FindIndex(t => t.Name == table);
+                        if (empty.Values<int>().Contains(index)) continue;
+                        var rows = data[table].Where(r => (DateTime)r[(string)between[1]] >= first && (DateTime)r[(string)between[1]] < last.Value.AddDays(1)).ToList();
+                        if (rows.Count == 0) { rows.Add(data[table][0]); empty.Add(index); }
+                        data[table] = new JArray(rows);
+                    }
+                // The header of the filter shows the dates asked for.
+                foreach (var header in data.Properties().SelectMany(t => t.Value).OfType<JObject>().Where(r => r["Ngay_CT1"] != null && first != null && last != null))
+                {
+                    header["Ngay_CT1"] = first;
+                    header["Ngay_CT2"] = last;
+                    if (header["Is_Loc_Ngay"] != null && between.Count > 4) header["Is_Loc_Ngay"] = fields[(int)between[4]];
+                }
             }
             switch (procedure.ToUpperInvariant())
             {
@@ -303,8 +342,18 @@ namespace ObneVan.Server
                     foreach (var seat in cart.Where(s => (string)s["Stt_Rec"] == fields[2] && (string)s["ViTri"] == fields[3]).ToList())
                         seat.Remove();
                     break;
-                case "CP_MOBI_VTHK_SODOGHE": // a seat in anyone's cart is taken
-                    string trip = (string)data["Table"][0]["stt_rec"];
+                case "CP_MOBIKH_TINH_SO_LUONG": // unit#user: the seats in the cart
+                    data["Table"][0]["SL_Ve"] = cart.Count;
+                    break;
+                case "CP_MOBI_VTHK_SODOGHE": // trip#day: the trip on the day searched (on another day than the data's, another trip); a seat in anyone's cart is taken
+                    var head = data["Table"][0];
+                    var departure = (DateTime)head["Ngay"];
+                    if (Day(1) is DateTime on && on != departure.Date)
+                    {
+                        head["Ngay"] = on + departure.TimeOfDay;
+                        head["stt_rec"] = head["stt_rec"] + "-" + fields[1];
+                    }
+                    string trip = (string)head["stt_rec"];
                     var taken = everyone.SelectMany(c => c["cart"] ?? new JArray()).Where(s => (string)s["Stt_Rec"] == trip).Select(s => (string)s["ViTri"]).ToList();
                     foreach (var seat in data["Table1"].Concat(data["Table2"]).Where(s => taken.Contains((string)s["ViTri"])))
                     {
@@ -312,17 +361,45 @@ namespace ObneVan.Server
                         seat["BackColor_vitri"] = "#EAEAEA";
                     }
                     break;
-                case "CP_MOBI_VTHK_DSDATCHO": // Table2 holds a row for each trip, Table3 a seat row for each: those of the cart's seats show
-                    var trips = data["Table2"].Where(t => cart.Any(s => (string)s["Stt_Rec"] == (string)t["Stt_Rec"])).ToList();
+                case "CP_MOBI_VTHK_DSDATCHO": // Table2 holds a row for each trip, Table3 a seat row for each: those of the cart's seats show, on their trip's day
+                    var trips = cart.Select(s => (string)s["Stt_Rec"]).Distinct().Select(rec =>
+                    {
+                        var row = data["Table2"].First(t => (string)t["Stt_Rec"] == rec.Split('-')[0]).DeepClone();
+                        row["Stt_Rec"] = rec;
+                        if (rec.Contains('-'))
+                            row["displayGroup"] = Regex.Replace((string)row["displayGroup"], @"\d\d/\d\d/\d{4}", DateTime.ParseExact(rec.Split('-')[1], "yyyyMMdd", CultureInfo.InvariantCulture).ToString("dd/MM/yyyy"));
+                        return row;
+                    }).ToList();
                     var seats = cart.Select(s =>
                     {
-                        var row = data["Table3"].First(r => (string)r["Stt_Rec"] == (string)s["Stt_Rec"]).DeepClone();
-                        foreach (var column in new[] { "Id_Cart", "ViTri", "Ten_ViTri", "Gia_ve" }) row[column] = s[column];
+                        var row = data["Table3"].First(r => (string)r["Stt_Rec"] == ((string)s["Stt_Rec"]).Split('-')[0]).DeepClone();
+                        foreach (var column in new[] { "Id_Cart", "Stt_Rec", "ViTri", "Ten_ViTri", "Gia_ve" }) row[column] = s[column];
+                        if (s["passenger"] is JObject passenger)
+                            row["Tieu_De_People"] = passenger.GetValue("Ten_KH", StringComparison.OrdinalIgnoreCase) + " - " + passenger.GetValue("Dien_Thoai", StringComparison.OrdinalIgnoreCase);
                         return row;
                     }).ToList();
                     if (trips.Count == 0) { trips.Add(data["Table2"][0]); seats.Add(data["Table3"][0]); empty.Add(2); empty.Add(3); }
                     data["Table2"] = new JArray(trips);
                     data["Table3"] = new JArray(seats);
+                    break;
+                case "CP_MOBI_VTHK_BANVE_SAVE": // Id_Cart list#payment type#IP#A##seats as XML#unit#user: the seats sent are bought and leave the cart
+                    var bought = cart.Where(s => fields[0].Split(',').Contains((string)s["Id_Cart"])).ToList();
+                    bought.ForEach(s => s.Remove());
+                    string booking = "VE" + (101 + orders.Count);
+                    orders[booking] = bought.Sum(s => (long)s["Gia_ve"]);
+                    Pay(data, booking, orders[booking]);
+                    break;
+                case "CP_MOBI_VTHK_THANHTOAN": // 02#IP#A#booking#ticket (none: all of the booking)#unit#user
+                    Pay(data, fields[3], Amount(fields[3], fields[4]));
+                    break;
+                case "CP_MOBI_VTHK_THANHTOANCK": // booking#ticket#bank account#unit#user: what it costs (the note names the booking and the customer)
+                    data["Table"][0]["So_Tien"] = Money(Amount(fields[0], fields[1]));
+                    break;
+                case "CP_WEB_VTHK_BANVE_GETDOIDIEM": // A#1#ticket#value so far#points#unit#user: the points' value (the data's rate a point) off the ticket's price
+                    long value = (long)(decimal.Parse(fields[4], CultureInfo.InvariantCulture) * (long)answer["rate"]);
+                    data["Table"][0]["Doi_Diem"] = value;
+                    data["Table"][0]["strDoi_Diem"] = Money(value);
+                    data["Table"][0]["strCon_Lai"] = Money((long)record["Thanh_Tien"] - value);
                     break;
                 case "CP_MOBI_VTHK_DOIDIEM": // A#seats as XML#unit#user: a row for each seat sent
                     data["Table1"] = Each(data["Table1"][0], ServerApp.XmlRows(fields[1]));
@@ -334,12 +411,25 @@ namespace ObneVan.Server
                         ? new JObject { ["Id_Cart"] = Column(row, "Id_Cart"), ["Doi_Diem"] = points["Doi_Diem"], ["So_Diem"] = points["So_Diem"] }
                         : new JObject { ["Id_Cart"] = Column(row, "Id_Cart"), ["Doi_Diem"] = 0, ["So_Diem"] = 0 }));
                     break;
-                case "CP_MOBI_VTHK_INFOCUS": // seats as XML#A#unit#user: a passenger row for each seat sent, by its cart line
+                case "CP_MOBI_VTHK_INFOCUS": // seats as XML#A#unit#user: a passenger row for each seat sent, by its cart line, as last saved
                     var passengers = ServerApp.XmlRows(fields[0]);
                     data["Table1"] = Each(data["Table1"][0], passengers);
                     for (int i = 0; i < passengers.Count; i++)
-                        data["Table1"][i]["id_cart"] = cart.FirstOrDefault(s => (string)s["Stt_Rec"] == Column(passengers[i], "Stt_Rec")
-                            && (string)s["ViTri"] == Column(passengers[i], "ViTri"))?["Id_Cart"] ?? "";
+                    {
+                        var seat = cart.FirstOrDefault(s => (string)s["Stt_Rec"] == Column(passengers[i], "Stt_Rec") && (string)s["ViTri"] == Column(passengers[i], "ViTri"));
+                        data["Table1"][i]["id_cart"] = seat?["Id_Cart"] ?? "";
+                        if (seat?["passenger"] is JObject saved)
+                            foreach (var column in ((JObject)data["Table1"][i]).Properties().Where(p => p.Name != "id_cart"))
+                                if (saved.GetValue(column.Name, StringComparison.OrdinalIgnoreCase) is JToken text) column.Value = ServerApp.Typed((string)text, column.Value);
+                    }
+                    break;
+                case "CP_MOBI_VTHK_INFOCUS_SAVE": // passengers as XML#unit#user: each kept with its cart line, which shows it
+                    var sent = ServerApp.XmlRows(fields[0]);
+                    foreach (var row in sent)
+                        if (cart.FirstOrDefault(s => (string)s["Id_Cart"] == Column(row, "id_cart")) is JObject seat)
+                            seat["passenger"] = new JObject(row.GroupBy(c => c.tag).Select(c => new JProperty(c.Key, c.First().text)));
+                    data["Table"][0]["Ghi_Chu_ThongTin"] = $"Đã cập nhật {sent.Count} hành khách";
+                    data["Table1"] = new JArray(sent.Select(row => new JObject { ["id_cart"] = Column(row, "id_cart"), ["Tieu_De_People"] = Column(row, "Ten_KH") + " - " + Column(row, "Dien_Thoai") }));
                     break;
                 case "CP_MOBI_VTHK_DSCHUYEN": // the trips of the groups ticked in the filter (XML in the first field), by their column of the group's code
                     var ticked = ServerApp.XmlRows(fields[0]).Where(r => Column(r, "Is_Chon") == "1").ToList();
@@ -352,9 +442,48 @@ namespace ObneVan.Server
                         data[table] = new JArray(shown);
                     }
                     break;
+                case "CP_MOBI_VTHH_GETGIACUOC": // request XML#unit#user: charged by the greater of the converted and the actual weight, at the data's rate a kg
+                    var parcel = ServerApp.XmlRows(fields[0])[0];
+                    decimal weight = Math.Max(Number(parcel, "Khoi_luong"), Number(parcel, "Khoi_luong_Thuc"));
+                    data["Table"][0]["Khoi_luongTinhCuoc"] = weight;
+                    data["Table"][0]["Gia_Cuoc"] = weight * (long)answer["rate"];
+                    data["Table"][0]["strGia_Cuoc"] = Money(weight * (long)answer["rate"]);
+                    break;
+                case "CP_MOBI_KS_TIENPHONG": // hotel#class#request XML#unit#user: the class's nightly rate for each room and night
+                    var stay = ServerApp.XmlRows(fields[2])[0];
+                    data["Table"][0]["Tien_NT"] = Money((long)answer["rate"] * Number(stay, "SL_Phong") * Number(stay, "SL_Dem"));
+                    break;
+                case "CP_RPT_DOANHTHU": // first day#last day#route (none: all): the days within, summed by route, and their total
+                    var days = data["Table"].Where(r => (DateTime)r["Ngay"] >= Day(0) && (DateTime)r["Ngay"] <= Day(1) && (fields[2] == "" || (string)r["Ma_Tuyen"] == fields[2])).ToList();
+                    JObject Sum(IEnumerable<JToken> rows, string name, string bold, string color) => new JObject
+                    {
+                        ["Ten_Tuyen"] = name, ["So_Ve"] = rows.Sum(r => (long)r["So_Ve"]), ["Doanh_Thu"] = rows.Sum(r => (long)r["Doanh_Thu"]), ["Bold"] = bold, ["backcolor"] = color,
+                    };
+                    data["Table"] = new JArray(days.GroupBy(r => (string)r["Ten_Tuyen"]).Select(g => Sum(g, g.Key, "0", "#FFFFFF")).Append(Sum(days, "Tổng cộng", "1", "#FFF6E9")));
+                    break;
             }
             if (empty.Count > 0) result["noRow"] = empty;
         }
+
+        /// <summary>What a booking (or one ticket of it) costs: a purchase of this run, or the tickets left to pay in the data.</summary>
+        static long Amount(string booking, string ticket) => orders.TryGetValue(booking, out long amount) ? amount
+            : ServerApp.Rows("CP_Mobi_VTHK_CTVe").Where(r => (string)r["Id_Ve"] == booking && r["Ma_Ve"] != null && (ticket == "" || (string)r["Ma_Ve"] == ticket))
+                .GroupBy(r => (string)r["Ma_Ve"]).Sum(g => (long)g.First()["Con_Lai"]);
+
+        /// <summary>The payment's booking and the card gateway's amount (in hundredths) and new transaction.</summary>
+        static void Pay(JObject data, string booking, long amount)
+        {
+            data["Table"][0]["Id_ve"] = booking;
+            string transaction = "TXN" + Interlocked.Increment(ref payments).ToString("0000");
+            var values = new Dictionary<string, string> { ["vnp_Amount"] = (amount * 100).ToString(), ["vnp_TxnRef"] = transaction, ["vnp_OrderInfo"] = "Thanh toan ve " + transaction };
+            foreach (var pair in data["Table2"].Where(p => p["key"] != null && values.ContainsKey((string)p["key"])))
+                pair["value"] = values[(string)pair["key"]];
+        }
+
+        static string Money(decimal amount) => amount.ToString("#,0", CultureInfo.InvariantCulture) + " đ";
+
+        static decimal Number(List<(string tag, string text)> row, string name) =>
+            decimal.TryParse(Column(row, name), NumberStyles.Number, CultureInfo.InvariantCulture, out var number) ? number : 0;
 
         static string Column(List<(string tag, string text)> row, string name) =>
             row.FirstOrDefault(c => string.Equals(c.tag, name, StringComparison.OrdinalIgnoreCase)).text ?? "";

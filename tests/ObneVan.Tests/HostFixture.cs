@@ -1,3 +1,4 @@
+extern alias server;
 using System;
 using System.Linq;
 using framewordv2;
@@ -34,6 +35,7 @@ namespace ObneVan.Tests
         public static Screen StartApp()
         {
             _ = LocalServer.Url;
+            server::ObneVan.Server.ServerApp.LoadCustomers(); // each test starts from the server's data
             var platform = Platform;
             // The alerts a test left open are answered, so that the handlers waiting for them end.
             while (shown?.OpenAlert != null) shown.Execute("no");

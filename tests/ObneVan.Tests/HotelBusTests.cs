@@ -31,7 +31,7 @@ namespace ObneVan.Tests
             screen.Execute("tap " + (int.Parse(screen.NumberOf("number 1", inPopup: true)) + 1)); // one room more
             screen.Execute("back");
             Assert.Contains("  2 phòng\n  2 người lớn", screen.Render());
-            Assert.Equal("900,000 đ", page.Named<RenrelorLabel>("lblSoTien").Text);
+            Assert.Equal("1,800,000 đ", page.Named<RenrelorLabel>("lblSoTien").Text); // 2 rooms, 1 night
             screen.TapOn("button: Đặt phòng");
             Assert.Contains("ĐÃ GỬI YÊU CẦU ĐẶT PHÒNG.", screen.Render());
         }

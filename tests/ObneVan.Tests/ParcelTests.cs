@@ -45,8 +45,9 @@ namespace ObneVan.Tests
             screen.TapOn("item: Hàng hóa");
             var length = page.Named<RenrelorNumeric>("Chieu_Dai");
             Assert.True(length.IsEnabled);
+            screen.Act(() => Screen.Pick(page.Named<RenrelorNumeric>("Khoi_luong_Thuc"), "3"));
             screen.Act(() => Screen.Pick(length, "30"));
-            Assert.Equal("45,000 đ", page.Named<RenrelorLabel>("Gia_Cuoc").Text);
+            Assert.Equal("45,000 đ", page.Named<RenrelorLabel>("Gia_Cuoc").Text); // 3 kg, the greater weight
             screen.TapOn("Tính cước");
             Assert.Contains("ĐÃ GỬI YÊU CẦU GỬI HÀNG.", screen.Render());
         }

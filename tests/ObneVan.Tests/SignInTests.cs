@@ -38,9 +38,11 @@ namespace ObneVan.Tests
             var countdown = Assert.IsType<FrmSaveLogin>(screen.CurrentPage);
             screen.Act(() => Screen.Tap(Assert.Single(Screen.Descendants(countdown), e => e is RenrelorButton)));
             Assert.IsType<RenrelorFrmMain>(screen.CurrentPage);
-            // The countdown goes on after the skip and sets the main page once more at its end.
+            // The countdown stops once its page is left: it neither counts on nor sets the main page again.
             var count = countdown.Named<Label>("txtCount");
-            for (int i = 0; i < 100 && !Phone.Run(() => count.Text ?? "").StartsWith("Sau 0"); i++) System.Threading.Thread.Sleep(100);
+            var (main, left) = Phone.Run(() => (Application.Current.MainPage, count.Text));
+            System.Threading.Thread.Sleep(1500);
+            Assert.Equal((main, left), Phone.Run(() => (Application.Current.MainPage, count.Text)));
 
             screen = Phone.StartApp();
             screen.Settle();

@@ -27,6 +27,8 @@ namespace ObneVan.Tests
             screen.TapOn("Tìm chuyến");
             Assert.Contains("Bạn chưa nhập điểm xuất phát", screen.Alert());
             screen.PickDaNangToHue();
+            screen.TapOn(System.DateTime.Today.ToString("dd/MM/yyyy"));
+            screen.Execute("pick " + screen.NumberOf("] calendar", inPopup: true) + " 2026-12-20"); // the day of the cart's trip
             screen.TapOn("Tìm chuyến");
             Assert.Equal("LoTrinh", screen.CurrentPage.GetType().Name);
             Assert.Contains("item: 1\n", screen.Render()); // the route's bubble
@@ -142,8 +144,11 @@ namespace ObneVan.Tests
             var screen = Cart();
             screen.TapOn("button: Thanh toán");
             Assert.IsType<Success>(screen.CurrentPage);
-            // From the success page the cart opens again, and a card payment goes on to its page.
+            // From the success page the cart opens again, without the seats bought.
             screen.TapOn("Giỏ vé");
+            Assert.DoesNotContain("A02", screen.Render());
+
+            screen = Cart();
             screen.TapOn("Thanh toán khi lên xe");
             screen.TapOn("Thẻ ATM");
             screen.TapOn("button: Thanh toán");
@@ -166,16 +171,19 @@ namespace ObneVan.Tests
             screen.TapOn("button: Thanh toán");
             var web = Assert.IsType<WebThanhToan>(screen.CurrentPage);
             Assert.Contains("vnp_SecureHash=", screen.Render());
-            screen.Execute("go 3 https://bus-operator.example/vnpay_return?vnp_TxnRef=TXN0001");
+            Assert.Contains("vnp_Amount=30000000", screen.Render());
+            string transaction = System.Text.RegularExpressions.Regex.Match(screen.Render(), "vnp_TxnRef=(TXN\\d+)").Groups[1].Value;
+            screen.Execute("go 3 https://bus-operator.example/vnpay_return?vnp_TxnRef=" + transaction);
             Assert.Contains("Giao dịch chưa được thanh toán.", screen.Render());
 
             screen = Cart();
             screen.TapOn("Thanh toán khi lên xe");
             screen.TapOn("Thẻ ATM");
             screen.TapOn("button: Thanh toán");
-            ServerApp.Paid["TXN0001"] = true;
-            try { screen.Execute("go 3 https://bus-operator.example/vnpay_return?vnp_TxnRef=TXN0001"); }
-            finally { ServerApp.Paid.TryRemove("TXN0001", out _); }
+            transaction = System.Text.RegularExpressions.Regex.Match(screen.Render(), "vnp_TxnRef=(TXN\\d+)").Groups[1].Value;
+            ServerApp.Paid[transaction] = true;
+            try { screen.Execute("go 3 https://bus-operator.example/vnpay_return?vnp_TxnRef=" + transaction); }
+            finally { ServerApp.Paid.TryRemove(transaction, out _); }
             Assert.IsType<Success>(screen.CurrentPage);
         }
     }
