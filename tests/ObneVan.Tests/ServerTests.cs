@@ -92,6 +92,7 @@ namespace ObneVan.Tests
             Assert.Equal("5,400,000 đ", room.data.Tables(0)[0]["Tien_NT"]);
             var points = await Ask("CP_Web_VTHK_BanVe_GetDoiDiem", "A#1#VE0001#0#300#DV01#0912345678");
             Assert.Equal(("30,000 đ", "120,000 đ"), ((string)points.data.Tables(0)[0]["strDoi_Diem"], (string)points.data.Tables(0)[0]["strCon_Lai"]));
+            Assert.Equal("Hạng Vàng", (await Ask("CP_Mobi_VTHK_DoiDiem", "A#<DMCART><ID_CART>C01</ID_CART><VITRI>A02</VITRI></DMCART>#DV01#0987654321")).data.Tables(0)[0]["Ten_Hang"]);
         }
 
         [Fact]
