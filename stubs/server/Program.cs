@@ -313,12 +313,13 @@ namespace ObneVan.Server
                         data[table] = new JArray(rows);
                     }
                 // The header of the filter shows the dates asked for.
-                foreach (var header in data.Properties().SelectMany(t => t.Value).OfType<JObject>().Where(r => r["Ngay_CT1"] != null && first != null && last != null))
-                {
-                    header["Ngay_CT1"] = first;
-                    header["Ngay_CT2"] = last;
-                    if (header["Is_Loc_Ngay"] != null && between.Count > 4) header["Is_Loc_Ngay"] = fields[(int)between[4]];
-                }
+                if (first != null && last != null)
+                    foreach (var header in data.Properties().SelectMany(t => t.Value).OfType<JObject>().Where(r => r["Ngay_CT1"] != null))
+                    {
+                        header["Ngay_CT1"] = first;
+                        header["Ngay_CT2"] = last;
+                        if (header["Is_Loc_Ngay"] != null && between.Count > 4) header["Is_Loc_Ngay"] = fields[(int)between[4]];
+                    }
             }
             switch (procedure.ToUpperInvariant())
             {
@@ -373,9 +374,7 @@ namespace ObneVan.Server
                     var seats = cart.Select(s =>
                     {
                         var row = data["Table3"].First(r => (string)r["Stt_Rec"] == ((string)s["Stt_Rec"]).Split('-')[0]).DeepClone();
-                        foreach (var column in new[] { "Id_Cart", "Stt_Rec", "ViTri", "Ten_ViTri", "Gia_ve" }) row[column] = s[column];
-                        if (s["passenger"] is JObject passenger)
-                            row["Tieu_De_People"] = passenger.GetValue("Ten_KH", StringComparison.OrdinalIgnoreCase) + " - " + passenger.GetValue("Dien_Thoai", StringComparison.OrdinalIgnoreCase);
+                        foreach (var column in new[] { "Id_Cart", "Stt_Rec", "ViTri", "Ten_ViTri", "Gia_ve", "Tieu_De_People" }) row[column] = s[column] ?? row[column];
                         return row;
                     }).ToList();
                     if (trips.Count == 0) { trips.Add(data["Table2"][0]); seats.Add(data["Table3"][0]); empty.Add(2); empty.Add(3); }
@@ -425,11 +424,18 @@ namespace ObneVan.Server
                     break;
                 case "CP_MOBI_VTHK_INFOCUS_SAVE": // passengers as XML#unit#user: each kept with its cart line, which shows it
                     var sent = ServerApp.XmlRows(fields[0]);
+                    data["Table1"] = new JArray();
                     foreach (var row in sent)
+                    {
+                        var line = new JObject { ["id_cart"] = Column(row, "id_cart"), ["Tieu_De_People"] = Column(row, "Ten_KH") + " - " + Column(row, "Dien_Thoai") };
                         if (cart.FirstOrDefault(s => (string)s["Id_Cart"] == Column(row, "id_cart")) is JObject seat)
+                        {
                             seat["passenger"] = new JObject(row.GroupBy(c => c.tag).Select(c => new JProperty(c.Key, c.First().text)));
+                            seat["Tieu_De_People"] = line["Tieu_De_People"];
+                        }
+                        ((JArray)data["Table1"]).Add(line);
+                    }
                     data["Table"][0]["Ghi_Chu_ThongTin"] = $"Đã cập nhật {sent.Count} hành khách";
-                    data["Table1"] = new JArray(sent.Select(row => new JObject { ["id_cart"] = Column(row, "id_cart"), ["Tieu_De_People"] = Column(row, "Ten_KH") + " - " + Column(row, "Dien_Thoai") }));
                     break;
                 case "CP_MOBI_VTHK_DSCHUYEN": // the trips of the groups ticked in the filter (XML in the first field), by their column of the group's code
                     var ticked = ServerApp.XmlRows(fields[0]).Where(r => Column(r, "Is_Chon") == "1").ToList();
@@ -468,7 +474,7 @@ namespace ObneVan.Server
         /// <summary>What a booking (or one ticket of it) costs: a purchase of this run, or the tickets left to pay in the data.</summary>
         static long Amount(string booking, string ticket) => orders.TryGetValue(booking, out long amount) ? amount
             : ServerApp.Rows("CP_Mobi_VTHK_CTVe").Where(r => (string)r["Id_Ve"] == booking && r["Ma_Ve"] != null && (ticket == "" || (string)r["Ma_Ve"] == ticket))
-                .GroupBy(r => (string)r["Ma_Ve"]).Sum(g => (long)g.First()["Con_Lai"]);
+                .Sum(r => (long)r["Con_Lai"]);
 
         /// <summary>The payment's booking and the card gateway's amount (in hundredths) and new transaction.</summary>
         static void Pay(JObject data, string booking, long amount)

@@ -68,7 +68,7 @@ namespace ObneVan.Tests
             await Ask("CP_Mobi_VTHK_SaveCart", "SR02-20261221#LT01#<DMCART><VITRI>B01</VITRI><TEN_VITRI>B01</TEN_VITRI><GIA_VE>200000</GIA_VE></DMCART>#DV01#0987654321");
             Assert.Equal(1L, (await Ask("CP_MobiKH_Tinh_So_Luong", "DV01#0987654321")).data.Tables(0)[0]["SL_Ve"]);
             Assert.Equal("Chiều đi 21/12/2026", (await Ask("CP_MoBi_VTHK_DsDatCho", "A#DV01#0987654321")).data.Tables(2)[0]["displayGroup"]);
-            Assert.Equal("Is_ban=1", "Is_ban=" + (await Ask("CP_Mobi_VTHK_SoDoGhe", "CH02#20261221")).data.Tables(2).First(r => (string)r["ViTri"] == "B01")["Is_ban"]);
+            Assert.Equal("1", (await Ask("CP_Mobi_VTHK_SoDoGhe", "CH02#20261221")).data.Tables(2).First(r => (string)r["ViTri"] == "B01")["Is_ban"]);
             Assert.Equal("0", (await Ask("CP_Mobi_VTHK_SoDoGhe", "CH02#20261220")).data.Tables(2).First(r => (string)r["ViTri"] == "B01")["Is_ban"]);
 
             var bought = await Ask("CP_Mobi_VTHK_BanVe_Save", "C01#01.03#127.0.0.1#A##<VTHK_CTVE></VTHK_CTVE>#DV01#0987654321");
