@@ -58,9 +58,13 @@ namespace ObneVan.Server
 
         static string dataDir;
 
-        /// <summary>Reads the customers of data/customers.json afresh, as at the start of a run.</summary>
-        public static void LoadCustomers() => customers = new ConcurrentDictionary<string, JObject>(JObject.Parse(File.ReadAllText(Path.Combine(dataDir, "customers.json")))
-            .Properties().ToDictionary(p => p.Name, p => (JObject)p.Value));
+        /// <summary>Reads the customers of data/customers.json afresh, as at the start of a run: the seats in their carts are held from now.</summary>
+        public static void LoadCustomers()
+        {
+            customers = new ConcurrentDictionary<string, JObject>(JObject.Parse(File.ReadAllText(Path.Combine(dataDir, "customers.json")))
+                .Properties().ToDictionary(p => p.Name, p => (JObject)p.Value));
+            foreach (var seat in customers.Values.SelectMany(c => c["cart"] ?? new JArray())) seat["Held"] = DateTime.Now;
+        }
 
         /// <summary>Every row of every table of a procedure's data file.</summary>
         public static IEnumerable<JObject> Rows(string procedure) => JArray.Parse(File.ReadAllText(Path.Combine(dataDir, procedure + ".json")))
@@ -285,8 +289,8 @@ namespace ObneVan.Server
 
     /// <summary>The back end's own rules for some procedures, applied to the answer of the data file: each customer's cart
     /// ("cart" of data/customers.json: seats held, by trip Stt_Rec, priced from the trip's seat map, with the passengers
-    /// saved for them) and the seats that hold, purchases and what they cost, the trip filter and day, quotes and prices
-    /// from the request, and the rows within the dates asked for.</summary>
+    /// saved for them, and the time each has been held) and the seats that hold, purchases and what they cost, refunds, the
+    /// trip filter and day, quotes and prices from the request, the list filter's rows, and the rows within the dates asked for.</summary>
     static class Procedures
     {
         /// <summary>The bookings bought in this run (by Id_ve), with their amount.</summary>
@@ -332,7 +336,7 @@ namespace ObneVan.Server
                         {
                             ["Id_Cart"] = "C" + next.ToString("00"), ["Stt_Rec"] = fields[0], ["ID_LoTrinh"] = fields[1],
                             ["ViTri"] = Column(row, "ViTri"), ["Ten_ViTri"] = Column(row, "Ten_Vitri"),
-                            ["Gia_ve"] = (long)decimal.Parse(Column(row, "Gia_ve"), CultureInfo.InvariantCulture),
+                            ["Gia_ve"] = (long)decimal.Parse(Column(row, "Gia_ve"), CultureInfo.InvariantCulture), ["Held"] = DateTime.Now,
                         });
                     }
                     int held = cart.Count(s => (string)s["Stt_Rec"] == fields[0]);
@@ -362,7 +366,8 @@ namespace ObneVan.Server
                         seat["BackColor_vitri"] = "#EAEAEA";
                     }
                     break;
-                case "CP_MOBI_VTHK_DSDATCHO": // Table2 holds a row for each trip, Table3 a seat row for each: those of the cart's seats show, on their trip's day
+                case "CP_MOBI_VTHK_DSDATCHO": // Table2 holds a row for each trip, Table3 a seat row for each: those of the cart's seats show, on their trip's day,
+                                              // with what is left of the data's hold (So_Giay_CL) since the seat was put into the cart
                     var trips = cart.Select(s => (string)s["Stt_Rec"]).Distinct().Select(rec =>
                     {
                         var row = data["Table2"].First(t => (string)t["Stt_Rec"] == rec.Split('-')[0]).DeepClone();
@@ -375,17 +380,21 @@ namespace ObneVan.Server
                     {
                         var row = data["Table3"].First(r => (string)r["Stt_Rec"] == ((string)s["Stt_Rec"]).Split('-')[0]).DeepClone();
                         foreach (var column in new[] { "Id_Cart", "Stt_Rec", "ViTri", "Ten_ViTri", "Gia_ve", "Tieu_De_People" }) row[column] = s[column] ?? row[column];
+                        long left = Math.Max(0, (long)row["So_Giay_CL"] - (long)(DateTime.Now - (DateTime)s["Held"]).TotalSeconds);
+                        row["So_Giay_CL"] = left;
+                        row["strSo_Giay_CL"] = TimeSpan.FromSeconds(left).ToString(@"mm\:ss");
                         return row;
                     }).ToList();
                     if (trips.Count == 0) { trips.Add(data["Table2"][0]); seats.Add(data["Table3"][0]); empty.Add(2); empty.Add(3); }
                     data["Table2"] = new JArray(trips);
                     data["Table3"] = new JArray(seats);
                     break;
-                case "CP_MOBI_VTHK_BANVE_SAVE": // Id_Cart list#payment type#IP#A##seats as XML#unit#user: the seats sent are bought and leave the cart
+                case "CP_MOBI_VTHK_BANVE_SAVE": // Id_Cart list#payment type#IP#A##seats as XML#unit#user: the seats sent are bought and leave the cart;
+                                                // the booking costs their fares less promotion, points and discount (not below 0), as the cart totals them
                     var bought = cart.Where(s => fields[0].Split(',').Contains((string)s["Id_Cart"])).ToList();
                     bought.ForEach(s => s.Remove());
                     string booking = "VE" + (101 + orders.Count);
-                    orders[booking] = bought.Sum(s => (long)s["Gia_ve"]);
+                    orders[booking] = (long)Math.Max(0, ServerApp.XmlRows(fields[5]).Sum(r => Number(r, "Gia_ve") - Number(r, "Khuyen_Mai") - Number(r, "Doi_Diem") - Number(r, "Giam_Gia")));
                     Pay(data, booking, orders[booking]);
                     break;
                 case "CP_MOBI_VTHK_THANHTOAN": // 02#IP#A#booking#ticket (none: all of the booking)#unit#user
@@ -458,6 +467,23 @@ namespace ObneVan.Server
                 case "CP_MOBI_KS_TIENPHONG": // hotel#class#request XML#unit#user: the class's nightly rate for each room and night
                     var stay = ServerApp.XmlRows(fields[2])[0];
                     data["Table"][0]["Tien_NT"] = Money((long)answer["rate"] * Number(stay, "SL_Phong") * Number(stay, "SL_Dem"));
+                    break;
+                case "CP_MOBI_VTHK_HOANTIEN": // A#booking#ticket: what the ticket was paid comes back, less the data's fee
+                    long fee = (long)answer["fee"];
+                    data["Table1"][0]["strPhi_Hoan_Tien"] = Money(fee);
+                    data["Table"][0]["StrTien_Hoan"] = data["Table1"][0]["StrTien_Hoan"] = Money(Math.Max(0, (long)record["Da_TT"] - fee));
+                    break;
+                case "CP_MOBISYSLISTKHACHHANG": // the filter's expression: the rows that its Column='value' terms, joined by "and", name (1=1 is true)
+                    var terms = Regex.Matches(fields[0], @"(\w+)\s*=\s*'([^']*)'").Select(m => (column: m.Groups[1].Value, value: m.Groups[2].Value)).ToList();
+                    var named = data["Table"].Where(r => terms.All(t => (string)r[t.column] == t.value)).ToList();
+                    if (named.Count == 0) { named.Add(data["Table"][0]); empty.Add(0); }
+                    data["Table"] = new JArray(named);
+                    break;
+                case "CP_MOBI_KS_DANHGIA": // the request's day of booking
+                    data["Table"][0]["strNgay_dat"] = ((DateTime)record["Ngay_Dat"]).ToString("dd/MM/yyyy");
+                    break;
+                case "CP_MOBISYSGETDATEATTACH_SAVE": // a note is dated when it is saved
+                    data["Table"][0]["Datetime"] = DateTime.Now;
                     break;
                 case "CP_RPT_DOANHTHU": // first day#last day#route (none: all): the days within, summed by route, and their total
                     var days = data["Table"].Where(r => (DateTime)r["Ngay"] >= Day(0) && (DateTime)r["Ngay"] <= Day(1) && (fields[2] == "" || (string)r["Ma_Tuyen"] == fields[2])).ToList();

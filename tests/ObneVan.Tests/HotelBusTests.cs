@@ -78,9 +78,10 @@ namespace ObneVan.Tests
             screen.TapOn("Chấp nhận");
             Assert.Contains("ĐÃ HỦY ĐẶT PHÒNG.", screen.Render());
             screen.TapOn("Đóng");
-            screen.Execute("notify FrmCtKhachSan CP_Mobi_Ks_CTYeuCau YC01");
+            screen.Execute("notify FrmCtKhachSan CP_Mobi_Ks_CTYeuCau YC02");
             screen.TapOn("Đánh giá");
             Assert.Equal("FrmDanhGiaKS", screen.CurrentPage.GetType().Name);
+            Assert.Contains("Khách sạn Bãi Biển", screen.Render()); // the stay asked for
         }
 
         [Fact]

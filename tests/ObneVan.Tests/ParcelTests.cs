@@ -45,9 +45,11 @@ namespace ObneVan.Tests
             screen.TapOn("item: Hàng hóa");
             var length = page.Named<RenrelorNumeric>("Chieu_Dai");
             Assert.True(length.IsEnabled);
-            screen.Act(() => Screen.Pick(page.Named<RenrelorNumeric>("Khoi_luong_Thuc"), "3"));
+            // Filled top to bottom: the actual weight, left last, is quoted too.
             screen.Act(() => Screen.Pick(length, "30"));
-            Assert.Equal("45,000 đ", page.Named<RenrelorLabel>("Gia_Cuoc").Text); // 3 kg, the greater weight
+            screen.Act(() => Screen.Pick(page.Named<RenrelorNumeric>("Khoi_luong"), "4"));
+            screen.Act(() => Screen.Pick(page.Named<RenrelorNumeric>("Khoi_luong_Thuc"), "7"));
+            Assert.Equal("105,000 đ", page.Named<RenrelorLabel>("Gia_Cuoc").Text); // 7 kg, the greater weight
             screen.TapOn("Tính cước");
             Assert.Contains("ĐÃ GỬI YÊU CẦU GỬI HÀNG.", screen.Render());
         }

@@ -93,7 +93,7 @@ namespace ObneVan.Tests
             screen.TapOn("item: Ghi chú", inPopup: true);
             screen.Execute("type " + screen.NumberOf("field (Ghi chú)") + " Gọi lại lúc 9 giờ");
             screen.TapOn("button: Lưu");
-            Assert.Contains("item: Gọi lại lúc 9 giờ", screen.Render());
+            Assert.Contains("item: Gọi lại lúc 9 giờ | " + System.DateTime.Now.ToString("dd/MM/yyyy"), screen.Render()); // dated when saved
             string saved = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "WelbeNix", "ve-DC0001.txt");
             if (System.IO.File.Exists(saved)) System.IO.File.Delete(saved);
             screen.TapOn("item: ve-DC0001.txt");
@@ -163,15 +163,15 @@ namespace ObneVan.Tests
             screen.Act(() => list.txtsearch.Text = "");
             screen.Execute("tap 3"); // the bar's filter icon
             screen.TapOn("button: ", inPopup: true);
-            screen.TapOn("item: Đặt chỗ đã thanh toán", inPopup: true);
+            screen.TapOn("item: Đặt chỗ chưa thanh toán", inPopup: true);
             screen.TapOn("button: Xác nhận", inPopup: true);
             string shown = screen.Render();
-            Assert.Contains("item: DC0002", shown);
-            Assert.DoesNotContain("item: DC0001", shown);
+            Assert.Contains("item: DC0001", shown);
+            Assert.DoesNotContain("item: DC0002", shown);
             screen.TapOn("button: Thêm mới");
             Assert.Equal("LoTrinh", screen.CurrentPage.GetType().Name);
             screen.Execute("back");
-            screen.TapOn("item: DC0002");
+            screen.TapOn("item: DC0001");
             Assert.Equal("FrmCTVe", screen.CurrentPage.GetType().Name);
         }
 

@@ -33,11 +33,12 @@ namespace ObneVan.Tests
 
             EnterCode(screen, otp, "123456");
             var profile = Assert.IsType<EditUserInfo>(screen.CurrentPage);
-            screen.Act(() => Screen.Type(profile.Named<RenrelorEntry>("ten_kh"), "Nguyễn Văn An"));
+            screen.Act(() => Screen.Type(profile.Named<RenrelorEntry>("ten_kh"), "Lê Văn Cường"));
             screen.Act(() => Screen.Tap(profile.Named<RenrelorButton>("cmdSave")));
             var countdown = Assert.IsType<FrmSaveLogin>(screen.CurrentPage);
             screen.Act(() => Screen.Tap(Assert.Single(Screen.Descendants(countdown), e => e is RenrelorButton)));
             Assert.IsType<RenrelorFrmMain>(screen.CurrentPage);
+            Assert.Contains("Lê Văn Cường", screen.Render()); // the profile is kept
             // The countdown stops once its page is left: it neither counts on nor sets the main page again.
             var count = countdown.Named<Label>("txtCount");
             var (main, left) = Phone.Run(() => (Application.Current.MainPage, count.Text));

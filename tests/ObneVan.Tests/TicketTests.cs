@@ -110,6 +110,12 @@ namespace ObneVan.Tests
             screen.TapOn("Bỏ chọn");
             screen.TapOn("Xác nhận");
             Assert.Contains("Khuyến mại\n  0 đ", screen.Render());
+            // The bank transfer asks for the cart's total, the points off.
+            Assert.Contains("Tổng thanh toán\n  280,000 đ", screen.Render());
+            screen.TapOn("Thanh toán khi lên xe");
+            screen.TapOn("Chuyển khoản ngân hàng");
+            screen.TapOn("button: Thanh toán");
+            Assert.Contains("Số tiền:\n  280,000 đ", screen.Render());
         }
 
         [Fact]

@@ -81,6 +81,7 @@ namespace mobiapv2.View.Customer.GuiHang
             cmdDieuKhoan.Clicked += V_DieuKhoanClicked;
             //tính lại khối lượng
             Khoi_luong_Thuc.Unfocused += V_Khoi_luongTinhCuoc;
+            Khoi_luong_Thuc.Unfocused += V_TinhGiaCuoc;
             //check điều kiên
             Ma_LoaiHH.ValueChange += V_Ma_LoaiHH;
 
@@ -284,8 +285,8 @@ namespace mobiapv2.View.Customer.GuiHang
         //Tính toán giá cước
         private void V_TinhGiaCuoc(object sender, FocusEventArgs e)
         {
-            // This runs when any dimension or converted weight field loses focus. Leaving the
-            // actual-weight field only recomputes the chargeable weight and does not requote.
+            // This runs when any dimension or weight field loses focus; leaving the actual weight
+            // recomputes the chargeable weight first, then requotes.
             V_GiaCuoc();
         }
         //đổi chiều điểm gửi - điểm nhận
