@@ -289,8 +289,9 @@ namespace ObneVan.Server
 
     /// <summary>The back end's own rules for some procedures, applied to the answer of the data file: each customer's cart
     /// ("cart" of data/customers.json: seats held, by trip Stt_Rec, priced from the trip's seat map, with the passengers
-    /// saved for them, and the time each has been held) and the seats that hold, purchases and what they cost, refunds, the
-    /// trip filter and day, quotes and prices from the request, the list filter's rows, and the rows within the dates asked for.</summary>
+    /// saved for them, and the time each has been held), the seats that hold and those a cart seat merges with, purchases and
+    /// what they cost, refunds, the trip filter and day, quotes and prices from the request, the list filter's rows, and the
+    /// rows within the dates asked for.</summary>
     static class Procedures
     {
         /// <summary>The bookings bought in this run (by Id_ve), with their amount.</summary>
@@ -403,11 +404,26 @@ namespace ObneVan.Server
                 case "CP_MOBI_VTHK_THANHTOANCK": // booking#ticket#bank account#unit#user: what it costs (the note names the booking and the customer)
                     data["Table"][0]["So_Tien"] = Money(Amount(fields[0], fields[1]));
                     break;
-                case "CP_WEB_VTHK_BANVE_GETDOIDIEM": // A#1#ticket#value so far#points#unit#user: the points' value (the data's rate a point) off the ticket's price
+                case "CP_WEB_VTHK_BANVE_GETDOIDIEM": // A#1#ticket#value so far#points#unit#user: the points' value (the data's rate a point) off what is left to pay, not below 0
                     long value = (long)(decimal.Parse(fields[4], CultureInfo.InvariantCulture) * (long)answer["rate"]);
                     data["Table"][0]["Doi_Diem"] = value;
                     data["Table"][0]["strDoi_Diem"] = Money(value);
-                    data["Table"][0]["strCon_Lai"] = Money((long)record["Thanh_Tien"] - value);
+                    data["Table"][0]["strCon_Lai"] = Money(Math.Max(0, (long)record["Con_Lai"] - value));
+                    break;
+                case "CP_MOBI_VTHK_GHEP_GHE_LOAD": // cart's seats as XML#tapped seat as XML#unit#user: the cart's seats on another trip than the tapped seat's,
+                                                   // each with its trip's route (as the cart heads it) and vehicle, its price and what is left of its hold
+                    string tappedTrip = Column(ServerApp.XmlRows(fields[1])[0], "Stt_Rec");
+                    var mergeable = ServerApp.XmlRows(fields[0]).Where(r => Column(r, "Stt_Rec") != tappedTrip).ToList();
+                    if (mergeable.Count == 0) { empty.Add(0); break; }
+                    data["Table"] = Each(data["Table"][0], mergeable);
+                    for (int i = 0; i < mergeable.Count; i++)
+                    {
+                        string tripOf = Column(mergeable[i], "Stt_Rec").Split('-')[0];
+                        data["Table"][i]["is_chon"] = "0";
+                        data["Table"][i]["Ten_Tuyen"] = ServerApp.Rows("CP_MoBi_VTHK_DsDatCho").First(t => t["displayGroup"] != null && (string)t["Stt_Rec"] == tripOf)["Ten_Tuyen"];
+                        data["Table"][i]["Ten_SP"] = ServerApp.Rows("CP_Mobi_VTHK_SoDoGhe").First(t => (string)t["stt_rec"] == tripOf)["Ten_SP"];
+                        data["Table"][i]["StrGia_Ve"] = Money(Number(mergeable[i], "Gia_ve"));
+                    }
                     break;
                 case "CP_MOBI_VTHK_DOIDIEM": // A#seats as XML#unit#user: a row for each seat sent
                     data["Table1"] = Each(data["Table1"][0], ServerApp.XmlRows(fields[1]));

@@ -58,6 +58,18 @@ namespace ObneVan.Tests
         }
 
         [Fact]
+        public void APaidTicketsPointsLeaveNothingToPay()
+        {
+            var (screen, _) = Tickets();
+            screen.TapOn("item: DC0001");
+            screen.TapOn("Đổi điểm:"); // VE0001's: paid
+            screen.Execute("pick " + screen.NumberOf("] number") + " 300");
+            string page = screen.Render();
+            Assert.Contains("Đã TT\n  150,000 đ\n  Phải trả\n  0 đ", page);
+            Assert.Contains("GT đổi điểm\n  30,000 đ\n  Còn lại TT\n  0 đ", page);
+        }
+
+        [Fact]
         public void EachBookingShowsItsOwnTicketsOneIsExchangedAndAnExchangedOneIsStamped()
         {
             var (screen, tickets) = Tickets();

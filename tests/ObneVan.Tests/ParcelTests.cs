@@ -79,7 +79,7 @@ namespace ObneVan.Tests
             var screen = Phone.StartSignedIn();
             screen.TapOn("tab Hàng hóa");
             screen.TapOn("item: DH0002");
-            Assert.Contains("step (InProgress): Đang vận chuyển", screen.Render());
+            Assert.Contains("step (NotStarted): Đã nhận hàng", screen.Render()); // waiting to be picked up
             screen.TapOn("Hủy đơn hàng");
             screen.TapOn("Chọn lý do hủy");
             screen.TapOn("item: Sai thông tin người nhận");

@@ -71,6 +71,22 @@ namespace ObneVan.Tests
         }
 
         [Fact]
+        public void ASeatMergesWithTheCartsSeatsOfAnotherTrip()
+        {
+            var screen = Phone.StartSignedIn();
+            screen.TapOn("item: Đà Nẵng - Quảng Ngãi");
+            screen.TapOn("Khởi hành 07:30");
+            screen.TapOn("A01 |");
+            screen.TapOn("Xác nhận");
+            screen.TapOn("Đi đến giỏ hàng");
+            screen.TapOn("Ghép ghế"); // A02's, on the Huế trip
+            string popup = screen.Render().Split("-- popup").Last();
+            Assert.Contains("list (1 items)", popup);
+            Assert.Contains("item: Vị trí: | A01 |", popup);
+            Assert.Contains("Đà Nẵng - Quảng Ngãi 07:30 | Loại xe: | Giường nằm 34 chỗ | Giá vé: | 120,000 đ", popup);
+        }
+
+        [Fact]
         public void ARouteChangedFromTheSecondOneOpensWithItsOwnPlacesAndDate()
         {
             var screen = Phone.StartSignedIn();
