@@ -416,12 +416,14 @@ namespace ObneVan.Server
                     var mergeable = ServerApp.XmlRows(fields[0]).Where(r => Column(r, "Stt_Rec") != tappedTrip).ToList();
                     if (mergeable.Count == 0) { empty.Add(0); break; }
                     data["Table"] = Each(data["Table"][0], mergeable);
+                    var routes = ServerApp.Rows("CP_MoBi_VTHK_DsDatCho").Where(t => t["displayGroup"] != null).ToList();
+                    var vehicles = ServerApp.Rows("CP_Mobi_VTHK_SoDoGhe").ToList();
                     for (int i = 0; i < mergeable.Count; i++)
                     {
                         string tripOf = Column(mergeable[i], "Stt_Rec").Split('-')[0];
                         data["Table"][i]["is_chon"] = "0";
-                        data["Table"][i]["Ten_Tuyen"] = ServerApp.Rows("CP_MoBi_VTHK_DsDatCho").First(t => t["displayGroup"] != null && (string)t["Stt_Rec"] == tripOf)["Ten_Tuyen"];
-                        data["Table"][i]["Ten_SP"] = ServerApp.Rows("CP_Mobi_VTHK_SoDoGhe").First(t => (string)t["stt_rec"] == tripOf)["Ten_SP"];
+                        data["Table"][i]["Ten_Tuyen"] = routes.First(t => (string)t["Stt_Rec"] == tripOf)["Ten_Tuyen"];
+                        data["Table"][i]["Ten_SP"] = vehicles.First(t => (string)t["stt_rec"] == tripOf)["Ten_SP"];
                         data["Table"][i]["StrGia_Ve"] = Money(Number(mergeable[i], "Gia_ve"));
                     }
                     break;
