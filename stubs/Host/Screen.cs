@@ -149,6 +149,11 @@ namespace ObneVan.Host
 
         static bool Tappable(View v) => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
+        /// <summary>A view takes taps only when it and the views around it are enabled, as on a phone.</summary>
+        static bool Enabled(Element e) => e == null || (!(e is VisualElement v) || v.IsEnabled) && Enabled(e.Parent);
+
+        static string Off(Element e) => Enabled(e) ? "" : " (off)";
+
         void Walk(Element e, StringBuilder sb, int depth)
         {
             if (e is VisualElement ve && !ve.IsVisible) return;
@@ -178,10 +183,10 @@ namespace ObneVan.Host
                         sb.AppendLine($"{pad}[{Number(rotator, "banner", n++)}] banner: {Describe(item)}");
                     return;
                 case SfButton b:
-                    sb.AppendLine($"{pad}[{Number(b, "tap")}] button: {b.Text}{(b.IsEnabled ? "" : " (off)")}");
+                    sb.AppendLine($"{pad}[{Number(b, "tap")}] button: {b.Text}{Off(b)}");
                     return;
                 case Button b:
-                    sb.AppendLine($"{pad}[{Number(b, "tap")}] button: {b.Text}{(b.IsEnabled ? "" : " (off)")}");
+                    sb.AppendLine($"{pad}[{Number(b, "tap")}] button: {b.Text}{Off(b)}");
                     return;
                 case SfCheckBox c:
                     sb.AppendLine($"{pad}[{Number(c, "tap")}] [{(c.IsChecked == true ? "x" : " ")}] {c.Text}");
@@ -239,15 +244,15 @@ namespace ObneVan.Host
                     return;
                 case Label l:
                     string text = Shown(l);
-                    if (Tappable(l)) sb.AppendLine($"{pad}[{Number(l, "tap")}] {(string.IsNullOrWhiteSpace(text) ? "(icon)" : text)}");
+                    if (Tappable(l)) sb.AppendLine($"{pad}[{Number(l, "tap")}] {(string.IsNullOrWhiteSpace(text) ? "(icon)" : text)}{Off(l)}");
                     else if (!string.IsNullOrWhiteSpace(text) && interactiveOnly == 0) sb.AppendLine($"{pad}{text}");
                     return;
                 case ImageButton ib:
-                    sb.AppendLine($"{pad}[{Number(ib, "tap")}] image button {Shown(ib.Source)}");
+                    sb.AppendLine($"{pad}[{Number(ib, "tap")}] image button {Shown(ib.Source)}{Off(ib)}");
                     return;
                 case Image img:
                     string src = Shown(img.Source);
-                    if (Tappable(img)) sb.AppendLine($"{pad}[{Number(img, "tap")}] image {src}");
+                    if (Tappable(img)) sb.AppendLine($"{pad}[{Number(img, "tap")}] image {src}{Off(img)}");
                     else if (!string.IsNullOrEmpty(src) && interactiveOnly == 0) sb.AppendLine($"{pad}image {src}");
                     return;
             }
@@ -255,7 +260,7 @@ namespace ObneVan.Host
             {
                 // A tappable frame or layout shows its text on its own line; inside it only what can be used.
                 string text = Text(v);
-                sb.AppendLine($"{pad}[{Number(v, "tap")}] {(text.Length > 0 ? text : e.GetType().Name)}");
+                sb.AppendLine($"{pad}[{Number(v, "tap")}] {(text.Length > 0 ? text : e.GetType().Name)}{Off(v)}");
                 interactiveOnly++;
                 foreach (var child in Children(e)) Walk(child, sb, depth + 1);
                 interactiveOnly--;
@@ -393,6 +398,7 @@ namespace ObneVan.Host
 
         public static void Tap(Element element, string kind = "tap", object extra = null)
         {
+            if (!Enabled(element)) return;
             switch (element)
             {
                 case SfTabView tabs when kind == "tab": tabs.SelectedIndex = (int)extra; return;

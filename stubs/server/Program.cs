@@ -351,13 +351,14 @@ namespace ObneVan.Server
                 case "CP_MOBIKH_TINH_SO_LUONG": // unit#user: the seats in the cart
                     data["Table"][0]["SL_Ve"] = cart.Count;
                     break;
-                case "CP_MOBI_VTHK_SODOGHE": // trip#day: the trip on the day searched (on another day than the data's, another trip); a seat in anyone's cart is taken
+                case "CP_MOBI_VTHK_SODOGHE": // trip#day: the trip on the day searched (none: today, as the trip list heads it; on another day than the data's,
+                                             // another trip); a seat in anyone's cart is taken
                     var head = data["Table"][0];
                     var departure = (DateTime)head["Ngay"];
-                    if (Day(1) is DateTime on && on != departure.Date)
+                    if ((Day(1) ?? DateTime.Today) is DateTime on && on != departure.Date)
                     {
                         head["Ngay"] = on + departure.TimeOfDay;
-                        head["stt_rec"] = head["stt_rec"] + "-" + fields[1];
+                        head["stt_rec"] = head["stt_rec"] + "-" + on.ToString("yyyyMMdd");
                     }
                     string trip = (string)head["stt_rec"];
                     var taken = everyone.SelectMany(c => c["cart"] ?? new JArray()).Where(s => (string)s["Stt_Rec"] == trip).Select(s => (string)s["ViTri"]).ToList();
@@ -404,8 +405,19 @@ namespace ObneVan.Server
                 case "CP_MOBI_VTHK_THANHTOANCK": // booking#ticket#bank account#unit#user: what it costs (the note names the booking and the customer)
                     data["Table"][0]["So_Tien"] = Money(Amount(fields[0], fields[1]));
                     break;
-                case "CP_WEB_VTHK_BANVE_GETDOIDIEM": // A#1#ticket#value so far#points#unit#user: the points' value (the data's rate a point) off what is left to pay, not below 0
-                    long value = (long)(decimal.Parse(fields[4], CultureInfo.InvariantCulture) * (long)answer["rate"]);
+                case "CP_WEB_VTHK_BANVE_GETDOIDIEM": // A#1#ticket#value so far#points#unit#user: the points' value (the data's rate a point) off what is left to pay, not below 0;
+                                                     // refused (status "N", with a note) above the customer's points or worth more than half the ticket
+                    decimal asked = decimal.Parse(fields[4], CultureInfo.InvariantCulture);
+                    long value = (long)(asked * (long)answer["rate"]);
+                    string refused = asked > ((long?)customer?["Diem_TieuDung"] ?? 0) ? "Số điểm vượt quá điểm tích lũy hiện có."
+                        : value * 2 > (long)record["Thanh_Tien"] ? "Giá trị đổi điểm vượt quá 50% giá vé." : null;
+                    if (refused != null)
+                    {
+                        data["Table1"][0]["status"] = "N";
+                        data["Table1"][0]["msg"] = "Y";
+                        data["Table1"][0]["Note"] = refused;
+                        break;
+                    }
                     data["Table"][0]["Doi_Diem"] = value;
                     data["Table"][0]["strDoi_Diem"] = Money(value);
                     data["Table"][0]["strCon_Lai"] = Money(Math.Max(0, (long)record["Con_Lai"] - value));

@@ -58,7 +58,7 @@ namespace ObneVan.Tests
         }
 
         [Fact]
-        public void APaidTicketsPointsLeaveNothingToPay()
+        public void APaidTicketsPointsLeaveNothingToPayAndPointsOverHalfItsPriceAreRefused()
         {
             var (screen, _) = Tickets();
             screen.TapOn("item: DC0001");
@@ -66,6 +66,10 @@ namespace ObneVan.Tests
             screen.Execute("pick " + screen.NumberOf("] number") + " 300");
             string page = screen.Render();
             Assert.Contains("Đã TT\n  150,000 đ\n  Phải trả\n  0 đ", page);
+            Assert.Contains("GT đổi điểm\n  30,000 đ\n  Còn lại TT\n  0 đ", page);
+            screen.Execute("pick " + screen.NumberOf("] number") + " 1000"); // 100,000 đ: over half of 150,000 đ
+            page = screen.Render();
+            Assert.Contains("alert: Thông báo: Giá trị đổi điểm vượt quá 50% giá vé.", page);
             Assert.Contains("GT đổi điểm\n  30,000 đ\n  Còn lại TT\n  0 đ", page);
         }
 
