@@ -409,8 +409,8 @@ namespace ObneVan.Host
                     return;
                 case SfButton b: b.Tap(); return;
                 case SfCheckBox c: c.Tap(); return;
-                case Button b: if (b.IsEnabled) ((IButtonController)b).SendClicked(); return;
-                case ImageButton ib: if (ib.IsEnabled) ((IButtonController)ib).SendClicked(); return;
+                case Button b: ((IButtonController)b).SendClicked(); return;
+                case ImageButton ib: ((IButtonController)ib).SendClicked(); return;
                 case CheckBox c: c.IsChecked = !c.IsChecked; return;
                 case RadioButton rb: rb.IsChecked = true; return;
                 case Switch s: s.IsToggled = !s.IsToggled; return;
