@@ -45,7 +45,7 @@ namespace framewordv2.ContenView
 
             this.lsDataCommand_Report.ItemsSource = ReturnDataPage.Tables(1);
 
-            this.lsDataCommand_Report.ItemsSource = ReturnDataPage.Tables(2);
+            this.lsDataCommand_Report.ItemsSource = ReturnDataPage.Tables(1);
 
 
             // With no commands, the section is hidden and collapsed to zero height.
