@@ -100,7 +100,7 @@ namespace framewordv2
                 if (!RenrelorSmodb.IsPhoneNumber(this.Text)) return;
                 phone = this.Text;
             }
-            if (string.IsNullOrEmpty(this.Text))
+            else
             {
                 if (!RenrelorSmodb.IsPhoneNumber(_phone)) return;
                 phone = _phone;
