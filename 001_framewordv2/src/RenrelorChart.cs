@@ -67,6 +67,7 @@ namespace framewordv2
                         RenrelorDataRow rcs = new RenrelorDataRow();
                         rcs["seri"] = r["seri"].ToString();
                         datasourcetmp.Add(rcs);
+                        colors = new ChartColorCollection();
                         ObservableCollection<dataChartSeries> dataChartSeries = new ObservableCollection<dataChartSeries>();
                         foreach (RenrelorDataRow rDr2 in _DataSource)
                         {
@@ -82,9 +83,9 @@ namespace framewordv2
                                 }
                             }
                             dataChartSeries.Add(new dataChartSeries() { xSeries = rDr2["xSeries"], ySeries = rDr2["ySeries"], dataRow = rDr2 });
-                            // One colour is added per plotted point across all series. Pie and
-                            // doughnut series share this same collection, so a second pie's
-                            // palette also holds the earlier series' colours.
+                            // One colour is added per plotted point of this series. Each series
+                            // gets its own collection, so a pie or doughnut palette holds only
+                            // its own points' colours.
                             colors.Add(RenrelorSmodb.V_GetColor(rDr2["color"].ToString()));
                         }
                         // Type codes: P is pie, U is doughnut, L is line, T is stacked column, and
