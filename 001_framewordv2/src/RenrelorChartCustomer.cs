@@ -14,8 +14,7 @@ namespace framewordv2
         renrelorCharCustomerView renrelorCharCustomerView;
         Grid grid = new Grid();
         /// <summary>
-        /// One chart instance is reused, so every DataSource assignment adds the same child to the
-        /// grid again.
+        /// One chart instance is reused; every DataSource assignment rebuilds the grid around it.
         /// </summary>
         RenrelorChart chart = new RenrelorChart();
         RenrelorDataTable _datasource;
@@ -149,6 +148,8 @@ namespace framewordv2
                 chart.DataSource = value;
                 // The chart goes in row 0; the list goes in row 1 only when the first row asks for
                 // it.
+                grid.Children.Clear();
+                grid.RowDefinitions.Clear();
                 grid.Children.Add(chart, 0, 0);
 
                 //cap nhat lisview
@@ -179,6 +180,7 @@ namespace framewordv2
                 {
                     Height = k.HeightRequest
                 });
+                (listview.Parent as StackLayout)?.Children.Remove(listview);
                 k.Children.Add(listview);
                 grid.Children.Add(k, 0, 1);
                 listview.ItemsSource = value;
