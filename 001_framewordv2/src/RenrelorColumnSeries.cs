@@ -27,8 +27,7 @@ namespace framewordv2
         #region "Khai bao su kien va property"
 
         /// <summary>
-        /// ItemsSource of the series; rows are only ever appended here, so setting DataSource twice
-        /// shows both tables' points.
+        /// ItemsSource of the series; DataSource clears and refills it.
         /// </summary>
         public ObservableCollection<dataChartSeries> Data = new ObservableCollection<dataChartSeries>();
 
@@ -52,15 +51,23 @@ namespace framewordv2
         {
             set
             {
-                // A null table throws here, since the rows are read before SetValue is reached.
+                // A new table is stored first; the changed callback then calls this setter again
+                // and the rows are appended on that pass.
+                if (!Equals(GetValue(DataSourceProperty), value))
+                {
+                    SetValue(DataSourceProperty, value);
+                    return;
+                }
+                // A null table leaves the series empty.
+                Data.Clear();
+                if (value != null)
                 foreach (RenrelorDataRow R in value)
                 {
                     // Each row must have "xSeries" and "ySeries" columns; dataRow is not filled,
                     // so the point carries no link to its source row.
                     Data.Add(new dataChartSeries() { xSeries = R["xSeries"], ySeries = R["ySeries"] });
                 }
-                // When the value changed, SetValue raises the changed callback, which calls this
-                // setter again and adds the rows a second time.
+                // The value is already stored here, so SetValue raises no changed callback.
                 SetValue(DataSourceProperty, value);
             }
         }
