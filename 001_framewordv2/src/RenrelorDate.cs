@@ -65,6 +65,8 @@ namespace framewordv2
             // floor used as "no date".
             DatePicker.MinimumDate = new DateTime(1900, 1, 1);
             DatePicker.MaximumDate = new DateTime(2030, 12, 31);
+            DatePicker.Date = _Value;
+            V_SetTxt();
             DatePicker.OkButtonClicked += V_OKClick;
             DatePicker.CancelButtonClicked += V_Cancel;
             cmdClick.Clicked += V_ShowDate;
@@ -128,7 +130,7 @@ namespace framewordv2
         {
             ((RenrelorDate)bindable).Value = (DateTime)newValue;
         }
-        DateTime _Value;
+        DateTime _Value = new DateTime(1900, 1, 1);
         public DateTime Value
         {
             get
