@@ -71,6 +71,7 @@ namespace framewordv2
             // Runs with no date chosen yet, so the calendar starts on today and the label shows
             // today's date.
             V_SetTxt();
+            _Value = DateCalendar.SelectedDate.Value;
         }
 
         /// <summary>
