@@ -20,7 +20,7 @@ namespace framewordv2
 
         #region "Khai bao su kien va property"
         /// <summary>
-        /// Bound as ItemsSource; DataSource appends to it and nothing clears it.
+        /// Bound as ItemsSource; DataSource clears and refills it.
         /// </summary>
         public ObservableCollection<dataChartSeries> Data = new ObservableCollection<dataChartSeries>();
         public RenrelorDoughnutSeries()
@@ -43,15 +43,17 @@ namespace framewordv2
         {
             set
             {
-                // Iterating a null table throws; every row needs "xSeries" and "ySeries".
+                // A null table leaves the series empty; every row needs "xSeries" and "ySeries".
+                Data.Clear();
+                if (value != null)
                 foreach (RenrelorDataRow R in value)
                 {
                     // dataRow stays unset, so a tap on this point carries no row for page
                     // navigation.
                     Data.Add(new dataChartSeries() { xSeries = R["xSeries"], ySeries = R["ySeries"] });
                 }
-                // A changed value fires the callback, which runs this setter again and duplicates
-                // the points.
+                // A changed value fires the callback, which runs this setter again and rebuilds
+                // the same points.
                 SetValue(DataSourceProperty, value);
             }
         }
