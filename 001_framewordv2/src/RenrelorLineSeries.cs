@@ -42,15 +42,17 @@ namespace framewordv2
         {
             set
             {
-                // A null table throws; rows need "xSeries" and "ySeries" columns.
+                // A null table leaves the series empty; rows need "xSeries" and "ySeries" columns.
+                Data.Clear();
+                if (value != null)
                 foreach (RenrelorDataRow R in value)
                 {
                     // Points are appended without dataRow, so selection handlers find no linked
                     // row.
                     Data.Add(new dataChartSeries() { xSeries = R["xSeries"], ySeries = R["ySeries"] });
                 }
-                // A changed value reenters this setter through the callback and adds the rows
-                // again.
+                // A changed value reenters this setter through the callback, which rebuilds the
+                // points.
                 SetValue(DataSourceProperty, value);
             }
         }
