@@ -25,7 +25,7 @@ namespace framewordv2
         #region "Khai bao su kien va property"
 
         /// <summary>
-        /// Point collection bound as ItemsSource; rows are appended and never cleared.
+        /// Point collection bound as ItemsSource; rebuilt whenever the data source is set.
         /// </summary>
         public ObservableCollection<dataChartSeries> Data = new ObservableCollection<dataChartSeries>();
 
@@ -49,12 +49,14 @@ namespace framewordv2
         {
             set
             {
-                // A null table throws before SetValue; rows need "xSeries" and "ySeries" columns.
+                // A null table leaves the series empty; rows need "xSeries" and "ySeries" columns.
+                Data.Clear();
+                if (value != null)
                 foreach (RenrelorDataRow R in value)
                 {
                     Data.Add(new dataChartSeries() { xSeries = R["xSeries"], ySeries = R["ySeries"] });
                 }
-                // A changed value reenters this setter through the callback, adding the same rows
+                // A changed value reenters this setter through the callback, rebuilding the same rows
                 // again.
                 SetValue(DataSourceProperty, value);
             }
