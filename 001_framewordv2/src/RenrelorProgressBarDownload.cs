@@ -48,9 +48,9 @@ namespace framewordv2
             try
             {
                 var client = new HttpClient();
-                // GetAsync buffers the whole body before it returns, so the read loop below runs
-                // over data already in memory.
-                var response = await client.GetAsync(url);
+                // GetAsync returns once the headers arrive, so the read loop below streams the
+                // body from the network.
+                var response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
                 if (!response.IsSuccessStatusCode)
                 {
                     throw new Exception($"The request returned with HTTP status code {response.StatusCode}");
