@@ -117,6 +117,10 @@ namespace framewordv2
                 }
                 catch (Exception e)
                 {
+                    if (returnData == null)
+                    {
+                        returnData = new ReturnData();
+                    }
                     returnData.status = false;
                     returnData.data = null;
                     returnData.message = e.Message;
@@ -173,8 +177,8 @@ namespace framewordv2
                 var response = await _client.PostAsync("/api/RenrelorApiFile", contentData);
                 var contents = await response.Content.ReadAsStringAsync();
                 // A null or non-JSON reply makes returnData null, and the next line then throws
-                // into the catch. At that point returnData is null, so the catch throws too and
-                // the exception reaches the caller.
+                // into the catch. There a new ReturnData replaces the null before the failure is
+                // recorded.
                 returnData = Newtonsoft.Json.JsonConvert.DeserializeObject<ReturnData>(contents);
 
                 if (returnData.data != null && returnData.noRow != null)
@@ -190,6 +194,10 @@ namespace framewordv2
             }
             catch (Exception e)
             {
+                if (returnData == null)
+                {
+                    returnData = new ReturnData();
+                }
                 returnData.status = false;
                 returnData.data = null;
                 returnData.message = e.Message;
@@ -240,6 +248,10 @@ namespace framewordv2
             }
             catch (Exception e)
             {
+                if (returnData == null)
+                {
+                    returnData = new ReturnData();
+                }
                 returnData.status = false;
                 returnData.data = null;
                 returnData.message = e.Message;
