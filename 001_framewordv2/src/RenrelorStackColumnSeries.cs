@@ -30,11 +30,19 @@ namespace framewordv2
         {
             set
             {
-                // Rows are appended without clearing, so assigning another table adds its points
-                // after the existing ones. A null table throws here.
-                foreach (RenrelorDataRow r in value)
+                // Another table replaces the points. A null table leaves the series empty.
+                if (!ReferenceEquals(GetValue(DataSourceProperty), value))
                 {
-                    Data.Add(new dataChartSeries() { xSeries = r["xSeries"], ySeries = r["ySeries"] });
+                    SetValue(DataSourceProperty, value);
+                    return;
+                }
+                Data.Clear();
+                if (value != null)
+                {
+                    foreach (RenrelorDataRow r in value)
+                    {
+                        Data.Add(new dataChartSeries() { xSeries = r["xSeries"], ySeries = r["ySeries"] });
+                    }
                 }
                 SetValue(DataSourceProperty, value);
             }
