@@ -22,11 +22,9 @@ namespace framewordv2
 
 		public void Start()
 		{
-			// running becomes false again as soon as the timer is scheduled, not when it fires, so
-			// it is true only during the call.
+			// running stays true until the scheduled callback fires or is cancelled.
 			running = true;
 			start(false);
-			running = false;
 		}
 
 		void start(bool continuous)
@@ -42,6 +40,7 @@ namespace framewordv2
 						running = false;
 						return false;
 					}
+					running = continuous;
 					callback();
 					// Start passes false, so the callback runs at most once per Start.
 					return continuous;
