@@ -90,6 +90,7 @@ namespace framewordv2
             {
                 if (dtData.ContainColumn(dr["Field_Name"].ToString()) == true)
                 {
+                    intPosition++;
                     // The type code is upper-cased, so "n" and "N" both give a numeric column. Any
                     // code other than N or D falls to the text column.
                     switch (dr["Field_Type"].ToString().ToUpper())
