@@ -32,11 +32,24 @@ namespace framewordv2
         /// </summary>
         public async void StartListen(string url)
         {
-            hubConnection = new HubConnectionBuilder().WithUrl(url).Build();
-            hubConnection.On<string, string>("ReceiveMessage", (user, dataMsg) =>
+            try
             {
-                V_EventData(user, dataMsg);
-            });
+                hubConnection = new HubConnectionBuilder().WithUrl(url).Build();
+                hubConnection.On<string, string>("ReceiveMessage", (user, dataMsg) =>
+                {
+                    V_EventData(user, dataMsg);
+                });
+                startTask = StartAndRegisterAsync();
+                await startTask;
+            }
+            catch (Exception)
+            {
+                // The connection stays disconnected, and SendMsgAsync starts it again.
+            }
+        }
+        private Task startTask;
+        private async Task StartAndRegisterAsync()
+        {
             await hubConnection.StartAsync();
             await hubConnection.SendAsync("Register", token);
         }
@@ -56,6 +69,10 @@ namespace framewordv2
         }
         public async Task SendMsgAsync(string dataMsg)
         {
+            if (startTask != null && !startTask.IsFaulted)
+            {
+                await startTask;
+            }
             // A dropped connection is restarted and registered again before sending.
             if (hubConnection.State == HubConnectionState.Disconnected)
             {
