@@ -63,14 +63,14 @@ namespace framewordv2
         { get { return GetstrTokenId(); } set { this.setstrTokenId(value); } }
 
         /// <summary>
-        /// async void, so the property setter returns before the value is stored. Storage and
+        /// async void, so the property setter returns before OneSignal is updated. Storage and
         /// OneSignal errors are ignored.
         /// </summary>
         public async void setstrTokenId(string value)
         {
             try
             {
-                await Xamarin.Essentials.SecureStorage.SetAsync(MD5.CreateMD5("strTokenId"), value);
+                Xamarin.Essentials.SecureStorage.SetAsync(MD5.CreateMD5("strTokenId"), value).Wait();
                 try
                 {
                     await OneSignal.Default.SetExternalUserId(value);
