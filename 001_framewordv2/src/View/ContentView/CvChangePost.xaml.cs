@@ -49,7 +49,7 @@ namespace framewordv2.View.ContentView
         private async void V_Save(object sender, EventArgs e)
         {
             RenrelorDataTable x = (RenrelorDataTable)this.lsData.ItemsSource;
-            if (!x.ContainColumn("CP_name"))
+            if (x == null || !x.ContainColumn("CP_name"))
             {
                 return;
             }
