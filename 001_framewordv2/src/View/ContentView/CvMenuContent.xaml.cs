@@ -20,7 +20,7 @@ namespace framewordv2.View.ContentView
             cybernewPopup.PopupView.ShowHeader = false;
             cybernewPopup.PopupView.ShowFooter = false;
             cybernewPopup.PopupView.AutoSizeMode = Syncfusion.XForms.PopupLayout.AutoSizeMode.Height;
-            cybernewPopup.PopupView.WidthRequest = (Application.Current.MainPage).WidthRequest - 32;
+            cybernewPopup.PopupView.WidthRequest = Application.Current.MainPage.Width - 32;
             this.lsData.ItemTapped += new Syncfusion.ListView.XForms.ItemTappedEventHandler(this.V_itemtapp);
         }
         public async void V_LoadData(string TableName, RenrelorDataRow item, RenrelorPopup popup)
@@ -126,6 +126,7 @@ namespace framewordv2.View.ContentView
                     if (data.data.Tables(0).Rows(0)["status"].ToString().Trim().ToUpper() == "N")
                     {
                         Msgbox(data.data.Tables(0).Rows(0)["note"].ToString().Trim());
+                        break;
                     }
                     if (data.data.Count < 2)
                     {
