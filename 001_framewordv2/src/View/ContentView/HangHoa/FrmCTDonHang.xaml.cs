@@ -133,6 +133,7 @@ namespace framewordv2.View.ContentView.HangHoa
         private async void cmdcopy_Clicked(RenrelorLabel sender, EventArgs e)
         {
             // Copies Ma_DH, then shows it in a one-second toast.
+            if (drPH == null) { return; }
             await Xamarin.Essentials.Clipboard.SetTextAsync(drPH["Ma_DH"].ToString());
             await this.DisplayToastAsync("Đã sao chép \n" + drPH["Ma_DH"].ToString(), 1000);
         }
