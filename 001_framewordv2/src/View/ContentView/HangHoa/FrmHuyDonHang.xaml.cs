@@ -49,9 +49,9 @@ namespace framewordv2.View.ContentView.HangHoa
 
         private void V_DienGiaiFocused(object sender, FocusEventArgs e)
         {
-            // Clears the field on every focus, so any note typed earlier is erased when the user
-            // returns to it.
-            dien_giai.Text = "";
+            // Clears the placeholder prompt on focus, keeping any note typed earlier.
+            if (dien_giai.Text == "Nhập nội dung diễn giải")
+                dien_giai.Text = "";
         }
         async void V_XacNhan(object sender, EventArgs e)
         {
