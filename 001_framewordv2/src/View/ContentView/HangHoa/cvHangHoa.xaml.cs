@@ -126,8 +126,8 @@ namespace framewordv2.View.ContentView.HangHoa
             drPH["Is_COD"] = drPH["Is_COD"].ToString() == "1" ? "1" : "0";
             RenrelorDataTable dtCOD = new();
             // With COD on, only COD rows of the whole history are shown, with no split by order
-            // type. Turning it off reloads from the server, because the unfiltered lists were
-            // replaced here.
+            // type. Turning it off rebuilds the history list from dtLichSu, which still holds the
+            // current (possibly filtered) data.
             if (drPH["Is_COD"].ToString() == "1")
             {
                 foreach (RenrelorDataRow dr in dtLichSu.Select("Is_COD = '1'"))
@@ -138,9 +138,8 @@ namespace framewordv2.View.ContentView.HangHoa
             }
             else
             {
-                // A full reload restores the history list for the current sent/received choice
-                // through is_Gui.
-                V_Load();
+                // The history list is restored for the current sent/received choice through is_Gui.
+                if (is_Gui) V_Don_Gui(); else V_Don_Nhan();
             }
 
         }
@@ -438,6 +437,7 @@ namespace framewordv2.View.ContentView.HangHoa
                 // chosen before.
                 V_Don_Gui();
                 BindingContext = drPH;
+                stackLS.BindingContext = drPH;
             };
         }
     }
