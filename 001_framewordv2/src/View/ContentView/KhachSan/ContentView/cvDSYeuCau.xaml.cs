@@ -39,6 +39,7 @@ namespace framewordv2.View.ContentView.KhachSan.ContentView
             }else
             {
                 dataYeuCau.ItemsSource = dtDSYC;
+                dataYeuCau.IsVisible = true;
                 stackNoYC.IsVisible = false;
             }
           
