@@ -35,8 +35,9 @@ namespace framewordv2.View.ContentView.KhachSan.ContentView
             // Only the second table of the result (index 1) holds the request rows; it is also
             // what tapped items are cast back to, so each row must carry CP_Name and StrParameter.
             this.dtLSYC = obj.data.Tables(1);
-            // With no rows the list is hidden; otherwise only the empty state is hidden, so the
-            // list's visibility depends on its state before this call.
+            // With no rows the list is hidden; otherwise the empty state is hidden and the
+            // list is shown.
+            this.dataLichSu.ItemsSource = this.dtLSYC;
             if (this.dtLSYC.Count == 0)
             {
                 this.stackNoLS.IsVisible = true;
@@ -44,7 +45,7 @@ namespace framewordv2.View.ContentView.KhachSan.ContentView
             }
             else
             {
-                this.dataLichSu.ItemsSource = this.dtLSYC;
+                this.dataLichSu.IsVisible = true;
                 this.stackNoLS.IsVisible = false;
             }
         }
