@@ -77,6 +77,8 @@ namespace framewordv2.View.ContentView.KhachSan
         /// </summary>
         private void rate_ValueChanged(object sender, ValueEventArgs e)
         {
+            if (drPH == null)
+                return;
             if(e.Value < System.Convert.ToDouble(drPH["So_Sao_Tieu_Chuan"]))
             {
                 ShowListView.IsVisible = true;
