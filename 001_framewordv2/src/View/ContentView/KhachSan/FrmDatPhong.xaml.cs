@@ -282,10 +282,8 @@ namespace framewordv2.View.ContentView.KhachSan
                 }
             };
             
-            // SLTE1 and SLTE2 are read once when the popup opens and then live in the closures
-            // below; the child buttons change these copies, not the row. An edit typed into input3
-            // or input4 is not seen by them, so the next plus or minus writes the old copy plus or
-            // minus one back over it.
+            // SLTE1 and SLTE2 are read when the popup opens and re-read from the row on each
+            // child button click, so an edit typed into input3 or input4 is followed.
             decimal SLTE1 = decimal.Parse(drPh["SL_Tre_Em1"].ToString());
             decimal SLTE2 = decimal.Parse(drPh["SL_Tre_Em2"].ToString());
 
@@ -300,6 +298,8 @@ namespace framewordv2.View.ContentView.KhachSan
             RenrelorIcon iconTruTre1 = new RenrelorIcon { Icon = "e15c", ActivClick = true, VerticalOptions = LayoutOptions.Center };
             iconTruTre1.Clicked += (RenrelorLabel, EventArgs) =>
             {
+                SLTE1 = decimal.Parse(drPh["SL_Tre_Em1"].ToString());
+                SLTE2 = decimal.Parse(drPh["SL_Tre_Em2"].ToString());
                 if (SLTE1 > 0)
                 {
                     SLTE1 -= 1;
@@ -313,6 +313,8 @@ namespace framewordv2.View.ContentView.KhachSan
             RenrelorIcon iconCongTre1 = new RenrelorIcon { Icon = "e147", ActivClick = true, VerticalOptions = LayoutOptions.Center };
             iconCongTre1.Clicked += (RenrelorLabel, EventArgs) =>
             {
+                SLTE1 = decimal.Parse(drPh["SL_Tre_Em1"].ToString());
+                SLTE2 = decimal.Parse(drPh["SL_Tre_Em2"].ToString());
                 SLTE1 += 1;
                 drPh["SL_Tre_Em1"] = SLTE1;
                 drPh["SL_Tre_Em"] = SLTE1 + SLTE2;
@@ -322,6 +324,8 @@ namespace framewordv2.View.ContentView.KhachSan
             RenrelorIcon iconTruTre = new RenrelorIcon { Icon = "e15c", ActivClick = true, VerticalOptions = LayoutOptions.Center };
             iconTruTre.Clicked += (RenrelorLabel, EventArgs) =>
             {
+                SLTE1 = decimal.Parse(drPh["SL_Tre_Em1"].ToString());
+                SLTE2 = decimal.Parse(drPh["SL_Tre_Em2"].ToString());
                 if (SLTE2 > 0)
                 {
                     SLTE2 -= 1;
@@ -334,6 +338,8 @@ namespace framewordv2.View.ContentView.KhachSan
 
             iconCongTre.Clicked += (RenrelorLabel, EventArgs) =>
             {
+                SLTE1 = decimal.Parse(drPh["SL_Tre_Em1"].ToString());
+                SLTE2 = decimal.Parse(drPh["SL_Tre_Em2"].ToString());
                 SLTE2 += 1;
                 drPh["SL_Tre_Em2"] = SLTE2;
                 drPh["SL_Tre_Em"] = SLTE1 + SLTE2;
