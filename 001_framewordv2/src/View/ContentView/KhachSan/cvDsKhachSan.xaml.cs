@@ -93,7 +93,7 @@ namespace framewordv2.View.ContentView.KhachSan
 
         private void V_CheckTT()
         {
-            if (dtYC.Count == 0)
+            if (dtYC == null || dtYC.Count == 0)
             {
                 stackTTYC.IsVisible = false;
                 stackTTYC.IsEnabled = false;
@@ -103,7 +103,7 @@ namespace framewordv2.View.ContentView.KhachSan
                 stackTTYC.IsVisible = true;
                 stackTTYC.IsEnabled = true;
             }
-            if (dtLS.Count == 0)
+            if (dtLS == null || dtLS.Count == 0)
             {
                 stackTTLS.IsVisible = false;
                 stackTTLS.IsEnabled = false;
@@ -264,10 +264,16 @@ namespace framewordv2.View.ContentView.KhachSan
                 if (ngay_CT1 == "") ngay_CT1 = "19000101";
                 ReturnData dataReturn = await this.RenrelorSmlib.SQLExecute("CP_Mobi_Ks_DsYeuCau", $"{ngay_CT1}#{ngay_CT2}#{strMa_Post}#{user.Ma_Dvcs}#{user.UserName}");
                 if (!await this.RenrelorSmodb.V_CheckDataReturnAsync(dataReturn)) return;
-                // Only the two lists are replaced here; post lookups, empty-state panels, drPH and
-                // dtYC/dtLS keep their previous values.
-                listYC.ItemsSource = dataReturn.data.Tables(0);
-                listLS.ItemsSource = dataReturn.data.Tables(1);
+                // Only the two lists and their empty-state panels are updated here; post lookups,
+                // drPH and dtYC/dtLS keep their previous values.
+                var tYC = dataReturn.data.Tables(0);
+                var tLS = dataReturn.data.Tables(1);
+                listYC.ItemsSource = tYC;
+                listLS.ItemsSource = tLS;
+                stackNoYC.IsVisible = tYC.Count == 0;
+                stackYC.IsVisible = tYC.Count != 0;
+                stackNoLS.IsVisible = tLS.Count == 0;
+                stackLS.IsVisible = tLS.Count != 0;
             };
         }
     }
