@@ -83,10 +83,14 @@ namespace framewordv2.View.ContentView.ThanhToan.ContentView
         private void V_Save(object sender, EventArgs e)
         {
             RenrelorDataTable dt = new RenrelorDataTable();
-            // Only the first selected row is used. Rows(0) is read even when no row is selected.
+            // Only the first selected row is used. Nothing is saved when no row is selected.
             foreach (RenrelorDataRow ItemChon in dtGhe.Select("is_chon ='1'"))
             {
                 dt.Add(ItemChon);
+            }
+            if (dt.Count == 0)
+            {
+                return;
             }
             ID_LoTrinh = dt.Rows(0)["ID_LoTrinh"].ToString();
             Ma_Tuyen = dt.Rows(0)["Ma_Tuyen"].ToString();
