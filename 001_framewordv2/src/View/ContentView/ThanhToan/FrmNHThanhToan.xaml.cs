@@ -38,7 +38,7 @@ namespace framewordv2.View.ContentView.ThanhToan
                 return;
             }
           
-            // Until the first load succeeds drPH stays null, so a copy tap before then throws.
+            // Until the first load succeeds drPH stays null, so a copy tap before then does nothing.
             drPH = results.data.Tables(0).Rows(0);
             // The bank list is taken from the second-to-last table, so the table count must stay
             // at least two.
@@ -65,26 +65,31 @@ namespace framewordv2.View.ContentView.ThanhToan
         }
         private async void V_CopyCN(RenrelorLabel sender, EventArgs e)
         {
+            if (drPH == null) return;
             await Clipboard.SetTextAsync(drPH["Chi_Nhanh"].ToString());
             await this.DisplayToastAsync("Đã sao chép \n" + drPH["Chi_Nhanh"].ToString(), 1000);
         }
         private async void V_CopyCTK(RenrelorLabel sender, EventArgs e)
         {
+            if (drPH == null) return;
             await Clipboard.SetTextAsync(drPH["Chu_TK"].ToString());
             await this.DisplayToastAsync("Đã sao chép \n" + drPH["Chu_TK"].ToString(), 1000);
         }
         private async void V_CopyTien(RenrelorLabel sender, EventArgs e)
         {
+            if (drPH == null) return;
             await Clipboard.SetTextAsync(drPH["So_Tien"].ToString());
             await this.DisplayToastAsync("Đã sao chép \n" + drPH["So_Tien"].ToString(), 1000);
         }
         private async void V_CopySTK(RenrelorLabel sender, EventArgs e)
         {
+            if (drPH == null) return;
             await Clipboard.SetTextAsync(drPH["TK_NH"].ToString());
             await this.DisplayToastAsync("Đã sao chép \n" + drPH["TK_NH"].ToString(), 1000);
         }
         private async void V_CopyND(RenrelorLabel sender, EventArgs e)
         {
+            if (drPH == null) return;
             await Clipboard.SetTextAsync(drPH["Noi_dung"].ToString());
             await this.DisplayToastAsync("Đã sao chép \n" + drPH["Noi_dung"].ToString(), 1000);
         }
