@@ -28,7 +28,16 @@ namespace framewordv2.View.ContentView.VeCuaToi
 		{
 			base.OnAppearing();
 			// cp_name and strParameter are not set in this class; this runs again every time the
-			// page reappears, so the tables are reloaded after each popup.
+			// page reappears, but the tables are loaded only on the first appearance.
+			if (dtPH != null)
+			{
+				if (renrelorDefault.is_ClsHoanTien == true)
+				{
+					Close();
+					renrelorDefault.is_ClsHoanTien = false;
+				}
+				return;
+			}
 			var dataReturn = await RenrelorSmlib.SQLExecute(cp_name, strParameter);
 			if (!await RenrelorSmodb.V_CheckDataReturnAsync(dataReturn)) return;
 			// Row 0 of table 0 is the refund header; the bindings, the selected payout method and
