@@ -37,6 +37,7 @@ namespace framewordv2.View.ContentView.VeCuaToi
         /// first query sends empty date fields.
         /// </summary>
         string Ngay_CT1 = "", Ngay_CT2 = "";
+        string Is_Loc_Ngay = "1";
         /// <summary>
         /// Shows the LT pull-to-refresh indicator for about 500 ms. V_Load is async void and is not
         /// awaited, so the indicator is not tied to when the data arrives.
@@ -55,9 +56,8 @@ namespace framewordv2.View.ContentView.VeCuaToi
 
             // The procedure takes '#'-separated positional arguments: mode, from date, to date,
             // date-filter flag, unit code, user name. Keep this order in step with the procedure.
-            // The flag is a fixed 1 here, while the filter popup sends drPH["Is_Loc_Ngay"]
-            // instead.
-            ReturnData returnData = await RenrelorSmlib.SQLExecute("CP_Mobi_VTHK_DsVe", "A#" + Ngay_CT1 + "#" + Ngay_CT2 + "#1#" + user.Ma_Dvcs+"#"+user.UserName);
+            // The flag is 1 until the filter popup is saved, then the value chosen there.
+            ReturnData returnData = await RenrelorSmlib.SQLExecute("CP_Mobi_VTHK_DsVe", "A#" + Ngay_CT1 + "#" + Ngay_CT2 + "#" + Is_Loc_Ngay + "#" + user.Ma_Dvcs+"#"+user.UserName);
             // When the result fails the check, the method returns and the tables and lists keep
             // their previous contents.
             if (!await RenrelorSmodb.V_CheckDataReturnAsync(returnData)) return;
@@ -278,6 +278,7 @@ namespace framewordv2.View.ContentView.VeCuaToi
             frmHD.BorderColor = Color.FromHex("#323232");
             captionHD.TextColor = Color.FromHex("#323232");
             frmHD.IsEnabled = true;
+            if (dtLS == null) return;
             RenrelorDataTable filterDataTable = new RenrelorDataTable();
             // Builds a new table with only intercity rows (Loai_Ve '01'). dtLS itself keeps both
             // types, so switching type needs no reload.
@@ -309,6 +310,7 @@ namespace framewordv2.View.ContentView.VeCuaToi
             frmLT.BorderColor = Color.FromHex("#323232");
             captionLT.TextColor = Color.FromHex("#323232");
             frmLT.IsEnabled = true;
+            if (dtLS == null) return;
             RenrelorDataTable filterDataTable = new RenrelorDataTable();
             // Chartered history rows are those with Loai_Ve '02'.
             foreach (RenrelorDataRow row in dtLS.Select("Loai_Ve = '02'"))
@@ -414,6 +416,7 @@ namespace framewordv2.View.ContentView.VeCuaToi
                 // untouched "from" date becomes today's yyyyMMdd.
                 if (Ngay_CT1 == "19000101") Ngay_CT1 = DateTime.Now.ToString("yyyyMMdd");
                 if (Ngay_CT2 == "19000101") Ngay_CT2 = DateTime.Now.ToString("yyyyMMdd");
+                Is_Loc_Ngay = drPH["Is_Loc_Ngay"].ToString();
                 // Same argument layout as V_Load, but the date-filter flag comes from the popup.
                 // The stored Ngay_CT1 and Ngay_CT2 carry these dates into later pull-to-refresh
                 // loads.
