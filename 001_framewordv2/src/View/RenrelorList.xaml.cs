@@ -277,7 +277,7 @@ namespace framewordv2.View
 		{
 			if(M_IsLookUp)
 			{
-				RenrelorDataRow dr = (RenrelorDataRow)e.ItemData;
+				RenrelorDataRow dr = e.ItemData as RenrelorDataRow;
 				if(dr ==null)
 				{
 					return;
