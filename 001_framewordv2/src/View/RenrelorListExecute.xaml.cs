@@ -206,7 +206,7 @@ namespace framewordv2.View
             {
                 keytableview = "1=1";
             }
-            dvData.stringfilter = keytableview;
+            dvData.stringfilter = keytableview + " AND " + keyfillter;
             lsData.ItemsSource = dvData.data;
 
             // The long-press menu is only built when the screen is not a lookup. Lookup mode shows
@@ -247,8 +247,8 @@ namespace framewordv2.View
         {
             RenrelorDataRow dr = (RenrelorDataRow)e.ItemData;
             keytableview = dr["strkeyfillter"].ToString();
-            // Picking a tab replaces the view filter but not keyfillter.
-            dvData.stringfilter = keytableview;
+            // Picking a tab replaces the tab filter and keeps keyfillter.
+            dvData.stringfilter = keytableview + " AND " + keyfillter;
             dvData.RefreshData();
         }
         private void V_Search(object sender, TextChangedEventArgs e)
@@ -287,9 +287,11 @@ namespace framewordv2.View
                 keyfillter = "1=1";
             }
 
-            // The tab filter and the popup filter are combined, and the result becomes the list
-            // source instead of dvData.
-            lsData.ItemsSource = dtData.Select(keytableview + " AND " + keyfillter);
+            // The tab filter and the popup filter are combined, and the result becomes the view
+            // filter of dvData, which stays the list source.
+            dvData.stringfilter = keytableview + " AND " + keyfillter;
+            dvData.RefreshData();
+            lsData.ItemsSource = dvData.data;
         }
         private void V_lsItemTap(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
         {
@@ -327,8 +329,8 @@ namespace framewordv2.View
         }
         private void V_XacNhan(object sender, EventArgs e)
         {
-            // In multi-select the loop returns before Close as soon as it finds a checked, enabled
-            // row. SaveOk is already set when that happens.
+            // In multi-select the loop stops as soon as it finds a checked, enabled row. SaveOk is
+            // already set when that happens.
             this.SaveOk = true;
             if (!M_isOneCheck)
             {
@@ -337,7 +339,7 @@ namespace framewordv2.View
                     if ((bool)dr["isCheck"] && dr["IsEnable"].ToString().Trim().ToUpper() == "true".ToUpper().Trim())
                     {
 
-                        return;
+                        break;
                     }
                 }
             }
