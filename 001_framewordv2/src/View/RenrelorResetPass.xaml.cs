@@ -31,7 +31,7 @@ namespace framewordv2.View
                 Msgbox("Mật khẩu nhập lại không khớp!");
                 return;
             }
-            string enOldPass = MD5.CreateMD5(CTBOldPass.Text.Trim());
+            string enOldPass = MD5.CreateMD5((CTBOldPass.Text ?? string.Empty).Trim());
             string enNewPass = MD5.CreateMD5(CTBNewPass.Text.Trim());
             var ret = await RenrelorSmlib.SQLExecute("CP_MobiSysResetPass", user.UserName + "#" + enOldPass + "#" + enNewPass, false);
             if (!ret.status)
