@@ -66,6 +66,8 @@ namespace mobiapv2.View.Customer.ThanhToan
 
         private void V_Check(object sender, CheckedChangedEventArgs e)
         {
+            if (!e.Value)
+                return;
             RenrelorDataRow _drChose = (RenrelorDataRow)((RadioButton)sender).BindingContext;
             // Only the code is kept; the row's is_chon flag is left to the binding.
             ma_km = _drChose["Ma_km"].ToString();
