@@ -149,10 +149,10 @@ namespace framewordv2
             }
         }
 
-        public static readonly BindableProperty DataSourceProperty = BindableProperty.Create(nameof(DataSource), typeof(RenrelorDataTable), typeof(RenrelorChartCustomer), null, BindingMode.TwoWay, null, DataSourcePropertyChanged);
+        public static readonly BindableProperty DataSourceProperty = BindableProperty.Create(nameof(DataSource), typeof(RenrelorDataTable), typeof(renrelorCharCustomerView), null, BindingMode.TwoWay, null, DataSourcePropertyChanged);
         private static void DataSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            ((RenrelorChartCustomer)bindable).DataSource = (RenrelorDataTable)newValue;
+            ((renrelorCharCustomerView)bindable).DataSource = (RenrelorDataTable)newValue;
         }
 
         private void V_SelectionChanged(object sender, ChartSelectionEventArgs e)
