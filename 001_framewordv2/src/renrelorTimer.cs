@@ -225,11 +225,11 @@ namespace framewordv2
             try
             {
                 // The first hour and minute items are "00" and "00", so the initial value is
-                // "0:0", which the setter pads to "00:00".
+                // "00:00".
                 int currentHour = int.Parse((Time[0] as IList<Object>)[0].ToString());
                 int currentMin = int.Parse((Time[1] as IList<Object>)[0].ToString());
                 
-                this.Value = currentHour + ":" + currentMin;
+                this.Value = currentHour.ToString("00") + ":" + currentMin.ToString("00");
             }
             catch { }
             Headers = new ObservableCollection<string>();
