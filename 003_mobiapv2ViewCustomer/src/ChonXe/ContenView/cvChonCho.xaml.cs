@@ -163,6 +163,7 @@ namespace mobiapv2.View.Customer.ChonXe.ContenView
 		}
 		async void V_cmdSave(object sender, EventArgs e)
 		{
+			cmdSave.IsEnabled = false;
 			// The trip's selected count is cleared before the save. The server reply then sets the
 			// new values.
 			drLotrinh["Sl_Ghe_Da_Chon"] = 0;
@@ -194,6 +195,7 @@ namespace mobiapv2.View.Customer.ChonXe.ContenView
 			ReturnData returnData = await RenrelorSmlib.SQLExecute("CP_Mobi_VTHK_SaveCart", stt_rec + "#" + ID_LoTrinh + "#" + strDmcart + "#" + user.Ma_Dvcs+"#"+user.UserName);
 			if (!await this.RenrelorSmodb.V_CheckDataReturnAsync(returnData))
 			{
+				cmdSave.IsEnabled = true;
 				return;
 			}
 			// Status "N" means the server refused the cart. Its Note is shown and the screen stays
@@ -201,6 +203,7 @@ namespace mobiapv2.View.Customer.ChonXe.ContenView
 			if (returnData.data.Tables(0).Rows(0)["Status"].ToString().ToUpper() == "N")
 			{
 				Msgbox(returnData.data.Tables(0).Rows(0)["Note"].ToString());
+				cmdSave.IsEnabled = true;
 				return;
 			}
 			RenrelorDataRow drRe = returnData.data.Tables(0).Rows(0);
