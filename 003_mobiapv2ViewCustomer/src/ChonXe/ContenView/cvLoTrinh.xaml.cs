@@ -13,6 +13,9 @@ namespace mobiapv2.View.Customer.ChonXe.ContenView
     {
         public LoTrinh _frmLotrinh;
         RenrelorPopup popup = new RenrelorPopup();
+        RenrelorDataRow drItemChon;
+        cvChonCho frmChonChoMo;
+        bool isPopupClosedHooked;
         public string is_Di;
         public string isVe;
         public RenrelorDataTable dtDSChuyen;
@@ -82,18 +85,25 @@ namespace mobiapv2.View.Customer.ChonXe.ContenView
             frmchoncho.thisParent = popup;
             popup.ContentView = frmchoncho;
             popup.ShowBotton(false,"");
+            drItemChon = drItem;
+            frmChonChoMo = frmchoncho;
+            if (isPopupClosedHooked)
+            {
+                return;
+            }
+            isPopupClosedHooked = true;
             popup.Closed += (sednder, ei) =>
             {
                 // After the popup closes, the ticket count and the booking state are refreshed
                 // first, then the tapped row.
                 _frmLotrinh.getSlVe();
                 _frmLotrinh.V_UpdateStt();
-                if (frmchoncho.sl_Ghe_Da_Chon > 0)
+                if (frmChonChoMo.sl_Ghe_Da_Chon > 0)
                 {
                     // Visible_So_Ghe is set to 1 only when seats were chosen. Nothing here resets
                     // it to 0.
-                    drItem["Visible_So_Ghe"] = 1;
-                    drItem.RefreshData();
+                    drItemChon["Visible_So_Ghe"] = 1;
+                    drItemChon.RefreshData();
                 }
             };
         }
