@@ -189,9 +189,9 @@ namespace mobiapv2.View.Customer.GuiHang
         private void V_Khoi_luongTinhCuoc(object sender, FocusEventArgs e)
         {
             // The chargeable weight is the larger of the converted and the actual weight. Both are
-            // compared after conversion to int, so 5.7 against 5.2 compares 5 with 5. That is not
-            // greater, so the actual 5.2 is kept.
-            if (Convert.ToInt32(Khoi_luong.Value) > Convert.ToInt32(Khoi_luong_Thuc.Value))
+            // compared as decimals, so 5.7 against 5.2 is greater, and the converted 5.7 is
+            // kept.
+            if (Convert.ToDouble(Khoi_luong.Value) > Convert.ToDouble(Khoi_luong_Thuc.Value))
             {
                 Khoi_luongTinhCuoc.Value = Khoi_luong.Value;
             }
@@ -297,6 +297,9 @@ namespace mobiapv2.View.Customer.GuiHang
             drPh["dia_chi_gui"] = drPh["dia_chi_nhan"].ToString();
             drPh["dia_chi_nhan"] = diaChiGui;
             drPh.RefreshData();
+            string textGui = txtdiemgui.Text;
+            txtdiemgui.Text = txtdiemnhan.Text;
+            txtdiemnhan.Text = textGui;
         }
         
         private async void V_GiaCuoc()
