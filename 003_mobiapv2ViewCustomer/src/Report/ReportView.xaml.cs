@@ -87,7 +87,7 @@ namespace mobiapv2.View.Customer.Report
             // last is the header list. With a single table all three point at it.
             dtdata = response.data.Tables(0);
             dtMaster = response.data.Tables(response.data.Count - 1);
-            dtheader = response.data.Tables(response.data.Count - 2);
+            dtheader = response.data.Tables(Math.Max(response.data.Count - 2, 0));
 
             GridReport.fillGridView(dtdata, dtheader, dtMaster ,10);
             // Order matters: the pager must take the grid data before the grid is switched to the
