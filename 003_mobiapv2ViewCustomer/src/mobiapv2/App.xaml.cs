@@ -66,9 +66,9 @@ namespace mobiapv2
                     App.Current.MainPage = fla;
                     return;
                 }
-                // Each value is used with ToString, so a payload missing any of these three keys
-                // throws here.
-                thongbao.CallForm(PAGENAME.ToString(), CP_NAME.ToString(), STRPARAMETER.ToString());
+                // Each value is used with ToString, and a payload missing any of these three keys
+                // passes an empty string for it.
+                thongbao.CallForm((PAGENAME ?? "").ToString(), (CP_NAME ?? "").ToString(), (STRPARAMETER ?? "").ToString());
             }
         }
 
