@@ -61,6 +61,8 @@ namespace framewordv2.View.ContentView.VeCuaToi
         }
         private void V_Check(object sender, CheckedChangedEventArgs e)
         {
+            if (!e.Value)
+                return;
             // Each radio button's binding context is the data row of its own list item.
             var casted = (RenrelorDataRow)((RadioButton)sender).BindingContext;
             ma_km = casted["Ma_KM"].ToString();

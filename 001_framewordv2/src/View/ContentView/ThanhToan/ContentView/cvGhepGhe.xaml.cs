@@ -103,6 +103,8 @@ namespace framewordv2.View.ContentView.ThanhToan.ContentView
 
         private void V_Checked(object sender, CheckedChangedEventArgs e)
         {
+            if (!e.Value)
+                return;
             RenrelorDataRow row = (RenrelorDataRow)((RadioButton)sender).BindingContext;
             // All rows are cleared first so that at most one row holds is_chon = 1.
             foreach (RenrelorDataRow Item in dtGhe)
