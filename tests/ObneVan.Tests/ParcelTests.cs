@@ -2,6 +2,8 @@ using System.Linq;
 using framewordv2;
 using framewordv2.View.ContentView.HangHoa;
 using ObneVan.Host;
+using Syncfusion.XForms.Pickers;
+using Syncfusion.XForms.PopupLayout;
 using Syncfusion.XForms.TabView;
 using Xamarin.Forms;
 using Xunit;
@@ -50,6 +52,15 @@ namespace ObneVan.Tests
             screen.Act(() => Screen.Pick(page.Named<RenrelorNumeric>("Khoi_luong"), "4"));
             screen.Act(() => Screen.Pick(page.Named<RenrelorNumeric>("Khoi_luong_Thuc"), "7"));
             Assert.Equal("105,000 đ", page.Named<RenrelorLabel>("Gia_Cuoc").Text); // 7 kg, the greater weight
+            // Swapped places are sent the way round that the labels then show.
+            screen.TapOn("Điểm gửi hàng");
+            screen.Execute("type 2 Đà");
+            screen.TapOn("item: Đà Nẵng");
+            screen.TapOn("Điểm nhận hàng");
+            screen.Execute("type 2 Huế");
+            screen.TapOn("item: Huế");
+            screen.Act(() => Screen.Tap(page.Named<RenrelorIcon>("cmdDoiChieu")));
+            Assert.Equal("Huế", page.Named<RenrelorLabel>("txtdiemgui").Text);
             screen.TapOn("Tính cước");
             Assert.Contains("ĐÃ GỬI YÊU CẦU GỬI HÀNG.", screen.Render());
         }
@@ -71,6 +82,14 @@ namespace ObneVan.Tests
             Assert.Equal("DH0902", ((RenrelorDataRow)Assert.Single(history.DisplayItems))["Ma_DH"]);
             screen.Act(() => Screen.Tap(parcels.Named<RenrelorCheckBox>("isCheck")));
             Assert.Equal("DH0901", ((RenrelorDataRow)Assert.Single(history.DisplayItems))["Ma_DH"]);
+            // From 3 November on, only DH0902 is left, and it stays so with COD turned on and off.
+            screen.TapOn("Lọc");
+            var from = Phone.Run(() => Screen.Descendants(SfPopupLayout.OpenPopups.Last().ShownContent).OfType<SfDatePicker>().First());
+            screen.Act(() => Screen.Pick(from, "2026-11-03"));
+            screen.TapOn("button: Tìm kiếm");
+            screen.Act(() => Screen.Tap(parcels.Named<RenrelorCheckBox>("isCheck")));
+            screen.Act(() => Screen.Tap(parcels.Named<RenrelorCheckBox>("isCheck")));
+            Assert.DoesNotContain("DH0901", screen.Render());
         }
 
         [Fact]
