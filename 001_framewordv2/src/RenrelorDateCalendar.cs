@@ -293,8 +293,8 @@ namespace framewordv2
 
         private static void ValueTextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var cybemenu = (RenrelorDateCalendar)bindable;
-            cybemenu.Value = (DateTime)newValue;
+            var calendar = (RenrelorDateCalendar)bindable;
+            calendar.Value = (DateTime)newValue;
         }
     }
 

@@ -196,8 +196,8 @@ namespace framewordv2
             propertyChanged: IconTextPropertyChanged);
         private static void IconTextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var cybemenu = (RenrelorIcon)bindable;
-            cybemenu.Icon = (string)newValue;
+            var icon = (RenrelorIcon)bindable;
+            icon.Icon = (string)newValue;
         }
     }
     /// <summary>
@@ -241,10 +241,10 @@ namespace framewordv2
             propertyChanged: strValueTextPropertyChanged);
         private static void strValueTextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var cybemenu = (RenrelorIconCheckbox)bindable;
+            var checkbox = (RenrelorIconCheckbox)bindable;
             // Sets the glyph directly and not through strValue, so a bound change does not loop
             // back into SetValue.
-            cybemenu.Icon = (string)newValue == "1" ? "e92d" : "e836";
+            checkbox.Icon = (string)newValue == "1" ? "e92d" : "e836";
         }
 
         public delegate void valuechangedEvent(RenrelorIconCheckbox sender, EventArgs e);

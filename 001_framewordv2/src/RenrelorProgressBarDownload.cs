@@ -57,7 +57,7 @@ namespace framewordv2
                 }
                 // The name comes from Content-Disposition, or "2500.pdf" when the header is
                 // missing.
-                var totalLenth=response?.Content?.Headers?.ContentDisposition?.FileName ?? "2500.pdf";
+                var fileName=response?.Content?.Headers?.ContentDisposition?.FileName ?? "2500.pdf";
                 // A missing Content-Length gives -1, which turns progress reporting off.
                 var total = response.Content.Headers.ContentLength.GetValueOrDefault(-1);
                 
@@ -67,12 +67,12 @@ namespace framewordv2
                 if (!System.IO.Directory.Exists(filepath)) { System.IO.Directory.CreateDirectory(filepath);  }
                 // Quotes are stripped and any directory part is dropped, so a header name like
                 // "a/b.pdf" is saved as b.pdf inside the folder.
-                totalLenth = System.IO.Path.GetFileName(totalLenth.Trim('"'));
-                if (string.IsNullOrWhiteSpace(totalLenth) || totalLenth == "." || totalLenth == "..")
+                fileName = System.IO.Path.GetFileName(fileName.Trim('"'));
+                if (string.IsNullOrWhiteSpace(fileName) || fileName == "." || fileName == "..")
                 {
-                    totalLenth = "2500.pdf";
+                    fileName = "2500.pdf";
                 }
-                filepath = System.IO.Path.Combine(filepath, totalLenth);
+                filepath = System.IO.Path.Combine(filepath, fileName);
                 var bufferSize = 1024;
                 // FileMode.Create overwrites any file of the same name.
                 using (var fileStream = new FileStream(filepath,  

@@ -163,26 +163,26 @@ namespace framewordv2.View.ContentView.HangHoa
             frmNhan.IsEnabled = true;
             captionNhan.TextColor = Color.FromHex("#323232");
 
-            RenrelorDataTable dtDHNhan2 = new();
+            RenrelorDataTable dtDHGui2 = new();
             RenrelorDataTable dtCOD = new();
             // Loai_Don '01' marks sent orders in the history table. V_Don_Nhan uses '02' for
             // received ones.
             foreach (RenrelorDataRow dr in dtLichSu.Select("Loai_Don = '01'"))
             {
-                dtDHNhan2.Add(dr);
+                dtDHGui2.Add(dr);
             }
             // With COD on, this returns before the empty-state panels are set. An empty COD result
             // therefore leaves the list visible but empty, not the "no history" panel.
             if (drPH["Is_COD"].ToString() == "1")
             {
-                foreach (RenrelorDataRow dr in dtDHNhan2.Select("Is_COD = '1'"))
+                foreach (RenrelorDataRow dr in dtDHGui2.Select("Is_COD = '1'"))
                 {
                     dtCOD.Add(dr);
                 }
                 listLS.ItemsSource = dtCOD;
                 return;
             }
-            if (dtDHNhan2.Count == 0)
+            if (dtDHGui2.Count == 0)
             {
                 stackNoLSHH.IsVisible = true;
                 stackLS.IsVisible = false;
@@ -190,7 +190,7 @@ namespace framewordv2.View.ContentView.HangHoa
             else
             {
                 stackLS.IsVisible = true;
-                listLS.ItemsSource = dtDHNhan2;
+                listLS.ItemsSource = dtDHGui2;
                 stackNoLSHH.IsVisible = false;
             }
 

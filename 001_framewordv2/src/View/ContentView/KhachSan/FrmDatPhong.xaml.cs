@@ -141,14 +141,14 @@ namespace framewordv2.View.ContentView.KhachSan
             // Nights are whole days between check-in and check-out. A same-day stay counts as one
             // night, for example the 5th to the 5th gives 1. A negative span leaves SL_Dem as it
             // was.
-            var aa = (Ngay_tra.Value - Ngay_nhan.Value).Days;
-            if(aa == 0)
+            var soDem = (Ngay_tra.Value - Ngay_nhan.Value).Days;
+            if(soDem == 0)
             {
-                drPh["SL_Dem"] = aa+1;
+                drPh["SL_Dem"] = soDem+1;
             }
-            if (aa > 0)
+            if (soDem > 0)
             {
-                drPh["SL_Dem"] = aa;
+                drPh["SL_Dem"] = soDem;
             }
             drPh.RefreshData();
         }
