@@ -188,8 +188,8 @@ namespace framewordv2
                 // With null, or text without ":", the selection falls back to the device's current
                 // hour and minute, while _Value keeps the raw input.
                 _Value = value;
-                String strHour = System.DateTime.Now.ToString("HH").ToString();
-                String strMin = System.DateTime.Now.ToString("mm").ToString();
+                String strHour = System.DateTime.Now.ToString("HH");
+                String strMin = System.DateTime.Now.ToString("mm");
 
                 if (_Value != null && _Value.Trim().Split(":").Length > 1)
                 {

@@ -29,7 +29,6 @@ namespace framewordv2.ContenView
             if (ReturnDataPage == null)
             {
                 ReturnData returnData = await this.RenrelorSmlib.SQLExecute("CP_MobiSysDataPageName", this.ReturnPageName + "#" + this.user.Ma_Dvcs + "#" + this.user.UserName, true);
-                ReturnDataPage = new RenrelorDataSet();
                 ReturnDataPage = returnData.data;
                 return ReturnDataPage;
             }

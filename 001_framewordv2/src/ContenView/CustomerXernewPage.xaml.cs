@@ -25,7 +25,6 @@ namespace framewordv2.ContenView
             {
                 // The parameters are joined with "#" as page name, unit, then user name.
                 ReturnData returnData = await RenrelorSmlib.SQLExecute("CP_MobiSysDataPageName", ReturnPageName + "#" + user.Ma_Dvcs + "#" + user.UserName, true);
-                ReturnDataPage = new RenrelorDataSet();
                 ReturnDataPage = returnData.data;
                 return ReturnDataPage;
             }

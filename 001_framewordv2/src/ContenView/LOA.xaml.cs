@@ -35,7 +35,6 @@ namespace framewordv2.ContenView
                 ReturnData data =await RenrelorSmlib.SQLExecute("CP_MobiSysDataPageName", ReturnPageName + "#" + user.Ma_Dvcs+"#"+ user.UserName, true); 
               
 
-                ReturnDataPage = new RenrelorDataSet();
                 this.ReturnDataPage = data.data;
                 return ReturnDataPage;
 

@@ -36,7 +36,6 @@ namespace framewordv2.ContenView
                 // The request key joins page name, unit code and user name with "#", so each unit
                 // and user gets its own page data.
                 var kq = await this.RenrelorSmlib.SQLExecute("CP_MobiSysDataPageName",  ReturnPageName +"#"+user.Ma_Dvcs+"#"+user.UserName, true);
-                ReturnDataPage = new RenrelorDataSet();
                 ReturnDataPage = kq.data;
                 return ReturnDataPage;
             }

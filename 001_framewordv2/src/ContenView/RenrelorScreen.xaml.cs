@@ -35,7 +35,6 @@ namespace framewordv2.ContenView
             if (ReturnDataPage == null)
             {
                 var e = await this.RenrelorSmlib.SQLExecute(cp_name, strParameter, false);
-                ReturnDataPage = new RenrelorDataSet();
                 ReturnDataPage = e.data;
                 return ReturnDataPage;
 
