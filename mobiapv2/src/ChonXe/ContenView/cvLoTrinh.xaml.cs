@@ -13,9 +13,6 @@ namespace mobiapv2.View.Customer.ChonXe.ContenView
     {
         public LoTrinh _frmLotrinh;
         RenrelorPopup popup = new RenrelorPopup();
-        RenrelorDataRow drItemChon;
-        cvChonCho frmChonChoMo;
-        bool isPopupClosedHooked;
         public string is_Di;
         public string isVe;
         public RenrelorDataTable dtDSChuyen;
@@ -56,6 +53,7 @@ namespace mobiapv2.View.Customer.ChonXe.ContenView
         private void V_Addhandler()
         {
             DataChuyen.ItemTapped += V_DataChuyen;
+            popup.Closed += V_PopupClosed;
             refreshView.Refreshing += refreshView_Refreshing;
         }
 
@@ -85,27 +83,21 @@ namespace mobiapv2.View.Customer.ChonXe.ContenView
             frmchoncho.thisParent = popup;
             popup.ContentView = frmchoncho;
             popup.ShowBotton(false,"");
-            drItemChon = drItem;
-            frmChonChoMo = frmchoncho;
-            if (isPopupClosedHooked)
+        }
+        void V_PopupClosed(object sender, EventArgs e)
+        {
+            // After the popup closes, the ticket count and the booking state are refreshed first,
+            // then the tapped row, which the seat view shown in the popup holds.
+            cvChonCho frmchoncho = (cvChonCho)popup.ContentView;
+            _frmLotrinh.getSlVe();
+            _frmLotrinh.V_UpdateStt();
+            if (frmchoncho.sl_Ghe_Da_Chon > 0)
             {
-                return;
+                // Visible_So_Ghe is set to 1 only when seats were chosen. Nothing here resets it
+                // to 0.
+                frmchoncho.drLotrinh["Visible_So_Ghe"] = 1;
+                frmchoncho.drLotrinh.RefreshData();
             }
-            isPopupClosedHooked = true;
-            popup.Closed += (sednder, ei) =>
-            {
-                // After the popup closes, the ticket count and the booking state are refreshed
-                // first, then the tapped row.
-                _frmLotrinh.getSlVe();
-                _frmLotrinh.V_UpdateStt();
-                if (frmChonChoMo.sl_Ghe_Da_Chon > 0)
-                {
-                    // Visible_So_Ghe is set to 1 only when seats were chosen. Nothing here resets
-                    // it to 0.
-                    drItemChon["Visible_So_Ghe"] = 1;
-                    drItemChon.RefreshData();
-                }
-            };
         }
     }
 }
