@@ -51,13 +51,6 @@ namespace framewordv2
         {
             set
             {
-                // A new table is stored first; the changed callback then calls this setter again
-                // and the rows are appended on that pass.
-                if (!Equals(GetValue(DataSourceProperty), value))
-                {
-                    SetValue(DataSourceProperty, value);
-                    return;
-                }
                 // A null table leaves the series empty.
                 Data.Clear();
                 if (value != null)
@@ -67,7 +60,8 @@ namespace framewordv2
                     // so the point carries no link to its source row.
                     Data.Add(new dataChartSeries() { xSeries = R["xSeries"], ySeries = R["ySeries"] });
                 }
-                // The value is already stored here, so SetValue raises no changed callback.
+                // A changed value reenters this setter through the callback, which rebuilds the
+                // points.
                 SetValue(DataSourceProperty, value);
             }
         }

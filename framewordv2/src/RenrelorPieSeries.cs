@@ -56,8 +56,8 @@ namespace framewordv2
                 {
                     Data.Add(new dataChartSeries() { xSeries = R["xSeries"], ySeries = R["ySeries"] });
                 }
-                // A changed value reenters this setter through the callback, rebuilding the same rows
-                // again.
+                // A changed value reenters this setter through the callback, which rebuilds the
+                // points.
                 SetValue(DataSourceProperty, value);
             }
         }

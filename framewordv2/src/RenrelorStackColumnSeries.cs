@@ -31,18 +31,11 @@ namespace framewordv2
             set
             {
                 // Another table replaces the points. A null table leaves the series empty.
-                if (!ReferenceEquals(GetValue(DataSourceProperty), value))
-                {
-                    SetValue(DataSourceProperty, value);
-                    return;
-                }
                 Data.Clear();
                 if (value != null)
+                foreach (RenrelorDataRow r in value)
                 {
-                    foreach (RenrelorDataRow r in value)
-                    {
-                        Data.Add(new dataChartSeries() { xSeries = r["xSeries"], ySeries = r["ySeries"] });
-                    }
+                    Data.Add(new dataChartSeries() { xSeries = r["xSeries"], ySeries = r["ySeries"] });
                 }
                 SetValue(DataSourceProperty, value);
             }
