@@ -287,11 +287,10 @@ namespace framewordv2.View
                 keyfillter = "1=1";
             }
 
-            // The tab filter and the popup filter are combined, and the result becomes the view
-            // filter of dvData, which stays the list source.
+            // The tab filter and the popup filter are combined into the view filter of dvData,
+            // the list's source since the load.
             dvData.stringfilter = keytableview + " AND " + keyfillter;
             dvData.RefreshData();
-            lsData.ItemsSource = dvData.data;
         }
         private void V_lsItemTap(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
         {
