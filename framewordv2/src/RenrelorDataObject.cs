@@ -129,11 +129,11 @@ namespace framewordv2
             return ldata;
         }
         /// <summary>
-        /// Same filtering as Select, returned as a new bindable collection. There is no empty-table
-        /// shortcut, so an empty table still goes through DataTable.
+        /// Same filtering as Select, returned as a new bindable collection.
         /// </summary>
         public ObservableCollection<RenrelorDataRow> SelectData(string strfillter)
         {
+            if (this.Count < 1) return new ObservableCollection<RenrelorDataRow>(this);
             if (string.IsNullOrEmpty(strfillter))
             {
                 return new ObservableCollection<RenrelorDataRow>(this);

@@ -139,8 +139,8 @@ namespace framewordv2
                 try
                 {
                     _stringHorizonal = value;
-                    // Mapping is "2" or CENTER to centre, "1" or END to start, and anything else,
-                    // the empty default included, to end.
+                    // Mapping is "2" or CENTER to centre, "1" or END to end, and anything else,
+                    // the empty default included, to start.
                     if (_stringHorizonal == "2" || _stringHorizonal.ToUpper() == "CENTER")
                     {
                         HorizontalOptions = LayoutOptions.Center;
@@ -148,13 +148,13 @@ namespace framewordv2
                     }
                     else if (_stringHorizonal == "1" || _stringHorizonal.ToUpper() == "END")
                     {
-                        HorizontalOptions = LayoutOptions.Start;
-                        HorizontalTextAlignment = TextAlignment.Start;
+                        HorizontalOptions = LayoutOptions.End;
+                        HorizontalTextAlignment = TextAlignment.End;
                     }
                     else
                     {
-                        HorizontalOptions = LayoutOptions.End;
-                        HorizontalTextAlignment = TextAlignment.End;
+                        HorizontalOptions = LayoutOptions.Start;
+                        HorizontalTextAlignment = TextAlignment.Start;
                     }
                     SetValue(stringHorizonalProperty, value);
                 }

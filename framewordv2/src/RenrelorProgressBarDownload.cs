@@ -34,8 +34,7 @@ namespace framewordv2
 
         /// <summary>
         /// Saves the file into a WelbeNix folder under My Documents, showing progress while it
-        /// downloads. Every failure, HTTP errors included, is swallowed, so callers cannot tell
-        /// success from failure.
+        /// downloads. A failure, HTTP errors included, is shown in an alert.
         /// </summary>
         public async Task DownloadFileAsync(string url)
         {
@@ -108,8 +107,9 @@ namespace framewordv2
                     }  
                 }  
             }
-            catch
-            {                
+            catch (Exception e)
+            {
+                await Application.Current.MainPage.DisplayAlert("Lỗi", e.Message, "OK");
             } 
 
         }

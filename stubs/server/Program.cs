@@ -118,9 +118,9 @@ namespace ObneVan.Server
         }
 
         /// <summary>The first answer of the procedure's data file whose "match" fits the parameters, filled in: "{#n}" is
-        /// the parameters' n-th field (fields are joined with '#'), "{date#n}" that field's yyyyMMdd date (today when it
-        /// has none), "{customer.X}" the field X of the customer whose phone is the last field, or else whose token the
-        /// request carries. An answer that names a customer field or "saves" needs a known customer. "saves" writes the
+        /// the parameters' n-th field (fields are joined with '#', and a '#' in one is sent as CHAR(35)CHAR(35)),
+        /// "{date#n}" that field's yyyyMMdd date (today when it has none), "{customer.X}" the field X of the customer
+        /// whose phone is the last field, or else whose token the request carries. An answer that names a customer field or "saves" needs a known customer. "saves" writes the
         /// request into the customer: "xml" the fields of the XML sent (those the customer has), or {"X": n} field n into X.
         /// "record": [procedure, column, n] names the row of that procedure's data whose column is field n, which
         /// "{record.X}" reads; an unknown code is not found.</summary>
@@ -132,7 +132,7 @@ namespace ObneVan.Server
                 : null;
             if (file == null)
                 return Failure($"The server has no procedure {procedure}.");
-            string[] fields = parameters.Split('#');
+            string[] fields = parameters.Split('#').Select(f => f.Replace("CHAR(35)CHAR(35)", "#")).ToArray();
             if (!customers.TryGetValue(fields[^1], out var customer))
                 customer = customers.Values.FirstOrDefault(c => !string.IsNullOrEmpty(token) && (string)c["token"] == token);
             foreach (JObject answer in JArray.Parse(File.ReadAllText(file)))

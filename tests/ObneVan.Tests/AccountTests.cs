@@ -39,6 +39,8 @@ namespace ObneVan.Tests
             var screen = Account();
             screen.TapOn("RenrelorFram");
             var info = Assert.IsType<InfoDetail>(screen.CurrentPage);
+            var tier = Phone.Run(() => Screen.Descendants(info.Named<RenrelorListView>("DataTTVip")).OfType<RenrelorLabel>().Single(l => l.Text == "Bạc"));
+            Assert.Equal(TextAlignment.End, tier.HorizontalTextAlignment); // its Is_Cuoi is "1", the end code
             screen.TapOn("Chỉnh sửa");
             Assert.IsType<framewordv2.View.ContentView.TaiKhoan.EditUserInfo>(screen.CurrentPage);
             Assert.Contains("button: Kinh doanh", screen.Render());

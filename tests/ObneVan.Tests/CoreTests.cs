@@ -34,6 +34,7 @@ namespace ObneVan.Tests
             var rows = dt.Select("Qty > 5 AND Ma <> 'C'");
             Assert.Same(dt[1], Assert.Single(rows));
             Assert.Equal(3, dt.Select("1=1").Count);
+            Assert.Empty(new RenrelorDataView(new RenrelorDataTable()) { stringfilter = "Ma = 'A'" }.data); // an empty table has no columns to filter
         }
 
         [Fact]

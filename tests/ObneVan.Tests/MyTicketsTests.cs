@@ -52,6 +52,7 @@ namespace ObneVan.Tests
             // The first one has a refund form: the money comes back at an office.
             screen.TapOn("button: Hủy vé");
             Assert.IsType<VE_HoanTien>(screen.CurrentPage);
+            Assert.DoesNotContain("Thông tin tài khoản", screen.Render()); // no payout way is chosen yet
             Assert.Contains("Tiền hoàn | 120,000 đ", screen.Render());
             screen.TapOn("Xác nhận");
             Assert.Contains("ĐÃ GỬI YÊU CẦU HOÀN TIỀN.", screen.Render());

@@ -102,8 +102,14 @@ namespace ObneVan.Tests
             screen.TapOn("Hủy đơn hàng");
             screen.TapOn("Chọn lý do hủy");
             screen.TapOn("item: Sai thông tin người nhận");
-            screen.TapOn("Xác nhận");
+            screen.Execute("type " + screen.NumberOf("field \"Nhập nội dung diễn giải\"") + " Gửi lại đơn #3");
+            var sent = new System.IO.StringWriter();
+            var console = System.Console.Out;
+            System.Console.SetOut(sent);
+            try { screen.TapOn("Xác nhận"); }
+            finally { System.Console.SetOut(console); }
             Assert.Contains("ĐÃ HỦY ĐƠN HÀNG.", screen.Render());
+            Assert.Contains("#Gửi lại đơn CHAR(35)CHAR(35)3#DV01#", sent.ToString()); // the note's '#' escaped, the fields in place
 
             screen = Phone.StartSignedIn();
             screen.TapOn("tab Hàng hóa");

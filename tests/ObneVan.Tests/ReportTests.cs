@@ -91,9 +91,9 @@ namespace ObneVan.Tests
             string hold = "hold " + screen.NumberOf("item: DC0001");
             screen.Execute(hold);
             screen.TapOn("item: Ghi chú", inPopup: true);
-            screen.Execute("type " + screen.NumberOf("field (Ghi chú)") + " Gọi lại lúc 9 giờ");
+            screen.Execute("type " + screen.NumberOf("field (Ghi chú)") + " Gọi lại bàn #2 lúc 9 giờ");
             screen.TapOn("button: Lưu");
-            Assert.Contains("item: Gọi lại lúc 9 giờ | " + System.DateTime.Now.ToString("dd/MM/yyyy"), screen.Render()); // dated when saved
+            Assert.Contains("item: Gọi lại bàn #2 lúc 9 giờ | " + System.DateTime.Now.ToString("dd/MM/yyyy"), screen.Render()); // dated when saved
             string saved = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), "WelbeNix", "ve-DC0001.txt");
             if (System.IO.File.Exists(saved)) System.IO.File.Delete(saved);
             screen.TapOn("item: ve-DC0001.txt");

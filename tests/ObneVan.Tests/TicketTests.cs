@@ -102,7 +102,10 @@ namespace ObneVan.Tests
             var day = System.DateTime.Today.AddDays(7);
             screen.TapOn(System.DateTime.Today.ToString("dd/MM/yyyy"));
             screen.Execute("pick " + screen.NumberOf("] calendar", inPopup: true) + " " + day.ToString("yyyy-MM-dd"));
+            screen.TapOn("] Quảng Ngãi"); // the picker reopened and left: the place keeps its code
+            screen.Execute("back");
             screen.TapOn("Tìm chuyến");
+            Assert.Contains("Khởi hành 07:30", screen.Render());
             screen.TapOn("Thay đổi");
             string form = screen.Render();
             Assert.Contains("] Quảng Ngãi", form);

@@ -150,9 +150,7 @@ namespace mobiapv2.View.Customer.TimLoTrinh
 				chieuDi = "DEN",
 			};
 			frm.Show (Application.Current.MainPage, null);
-			// The code is cleared before the picker closes, so closing without a choice leaves the
-			// old text shown with an empty code.
-			ma_den = "";
+			// Closing without a choice keeps the place and its code.
 			frm.CloseEvent += (RenrelorForm _sender) =>
 			{
 
@@ -172,7 +170,6 @@ namespace mobiapv2.View.Customer.TimLoTrinh
 			};
 
 			frm.Show (Application.Current.MainPage, null);
-			ma_di = "";
 			frm.CloseEvent += (RenrelorForm _sender) =>
 			{
 				if (frm.ItemSelect == null)
@@ -278,7 +275,7 @@ namespace mobiapv2.View.Customer.TimLoTrinh
 			}
 			double LastDi = 0, LongDi = 0, LastDen = 0, LongDen = 0;
 			// Coordinates are only looked up when no place code was picked from the list, i.e. the
-			// text was never chosen or the code was cleared. Without a result both stay 0.
+			// text was handed in by the caller and not chosen here. Without a result both stay 0.
 			if (string.IsNullOrEmpty (ma_di))
 			{
 				List<double> origins = await RenrelorSmodb.getLocationsAsync (txtdiem_bd.Text);

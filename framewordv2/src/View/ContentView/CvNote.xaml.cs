@@ -108,7 +108,7 @@ namespace framewordv2.View.ContentView
                 return;
             }
             ReturnData data = await this.RenrelorSmlib.SQLExecute("CP_MobiSysGetdateAttach_Save",
-                    this.tb_name + '#' + this.key + '#' + this.value + '#' + this.txtNote.Text + '#' + user.Ma_Dvcs + '#' + user.UserName);
+                    this.tb_name + '#' + this.key + '#' + this.value + '#' + this.RenrelorSmodb.RenrelorTranstring(this.txtNote.Text, "#") + '#' + user.Ma_Dvcs + '#' + user.UserName);
             if (data == null)
             {
                 return;

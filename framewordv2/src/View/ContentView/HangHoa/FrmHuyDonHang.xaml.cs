@@ -64,9 +64,9 @@ namespace framewordv2.View.ContentView.HangHoa
             }
             string sttRec = drPH["stt_rec"].ToString();
             string maLyDo = Ma_LD.Value;
-            string lyDoHuy = drPH["Ly_Do_Huy"].ToString();
-            // Parameters are joined with '#', so a note containing '#' shifts the fields the
-            // procedure receives.
+            // Parameters are joined with '#', so a '#' in the note is sent as the server's escape
+            // for it.
+            string lyDoHuy = RenrelorSmodb.RenrelorTranstring(drPH["Ly_Do_Huy"].ToString(), "#");
             ReturnData ck = await RenrelorSmlib.SQLExecute("CP_Mobi_VTHH_Huy_Save", sttRec + "#" + maLyDo + "#" + lyDoHuy + "#" + user.Ma_Dvcs + "#" + user.UserName);
             if (!await RenrelorSmodb.V_CheckDataReturnAsync(ck) == true) return;
             RenrelorSmodb.PopupNotifiStatus(ck.data.Tables(0), (isTrue, ei) =>

@@ -50,9 +50,9 @@ namespace framewordv2.View.ContentView.VeCuaToi
 
 			BindingContext = drPH;
 			DataVe.ItemsSource = dtDataDSVeHuy;
-			// TM is passed to both popups as the refund mode code, so it must be read before
-			// either popup opens.
-			ma_HTHoanTien = drPH["TM"].ToString();
+			// HT_Hoan_Tien is passed to both popups as the refund mode code, so it must be read
+			// before either popup opens.
+			ma_HTHoanTien = drPH["HT_Hoan_Tien"].ToString();
 			// The flag is cleared after Close so that only one later appearance of the page closes
 			// it.
 			if(renrelorDefault.is_ClsHoanTien == true)
