@@ -120,8 +120,9 @@ namespace ObneVan.Server
         /// <summary>The first answer of the procedure's data file whose "match" fits the parameters, filled in: "{#n}" is
         /// the parameters' n-th field (fields are joined with '#', and a '#' in one is sent as CHAR(35)CHAR(35)),
         /// "{date#n}" that field's yyyyMMdd date (today when it has none), "{customer.X}" the field X of the customer
-        /// whose phone is the last field, or else whose token the request carries. An answer that names a customer field or "saves" needs a known customer. "saves" writes the
-        /// request into the customer: "xml" the fields of the XML sent (those the customer has), or {"X": n} field n into X.
+        /// whose phone is the last field, or else whose token the request carries. An answer that names a customer field
+        /// or "saves" needs a known customer. "saves" writes the request into the customer: "xml" the fields of the XML
+        /// sent (those the customer has), or {"X": n} field n into X.
         /// "record": [procedure, column, n] names the row of that procedure's data whose column is field n, which
         /// "{record.X}" reads; an unknown code is not found.</summary>
         public static JObject Answer(string dataDir, string procedure, string parameters, string token = null)
